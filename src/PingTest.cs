@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class PingTest : MonoBehaviour {
+
+	// Use this for initialization
+	public virtual void  Start (){
+		// Starts a coroutine so the ping does not hold up the frame.
+		StartCoroutine(PingGoogle());
+	}
+	
+	public virtual IEnumerator  PingGoogle (){
+		Ping googPing = new Ping("203.0.113.10");
+		// Checks the ping once per frame until it finishes, then logs the time it took.
+		while (!googPing.isDone)
+			yield return null;
+		Debug.Log(googPing.time);
+	}
+}
