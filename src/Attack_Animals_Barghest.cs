@@ -1,6 +1,17 @@
 using System;
 using UnityEngine;
 
+public enum Monster_States_Barghest
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Jump_Attack,
+	Jump_Attack_End
+}
+
 [Serializable]
 public class Attack_Animals_Barghest : MonoBehaviour 
 {

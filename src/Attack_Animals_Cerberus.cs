@@ -1,5 +1,20 @@
 using UnityEngine;
 
+public enum Monster_States_Cerberus
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Jump_Attack,
+	Jump_Attack_End,
+	Running_Attack_Ready,
+	Running_Attack,
+	Flame,
+	End_Flame
+}
+
 
 [System.Serializable]
 

@@ -4,6 +4,16 @@ using UnityEngine;
 using UnityScript.Lang;
 using Boo.Lang.Runtime;
 
+public enum Monster_States_Chimera
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Stomp_Attack
+}
+
 [Serializable]
 public class Attack_Animals_Chimera : MonoBehaviour
 {

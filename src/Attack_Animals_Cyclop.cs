@@ -1,6 +1,17 @@
 using UnityEngine;
 using System.Collections;
 
+public enum Monster_States_Cyclop
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Stomp_Attack_Ready,
+	Stomp_Attack
+}
+
 [System.Serializable]
 public class Attack_Animals_Cyclop : MonoBehaviour
 {

@@ -1,6 +1,22 @@
 using UnityEngine;
 using System;
 
+public enum Monster_States_Demon
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Jump_Attack,
+	Jump_Attack_End,
+	Running_Attack_Ready,
+	Running_Attack,
+	Flame,
+	End_Flame,
+	Fireball
+}
+
 [Serializable]
 public class Attack_Animals_Demon : MonoBehaviour
 {

@@ -1,5 +1,15 @@
 using UnityEngine;
 
+public enum Monster_States_Dragonide
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Straight_Attack
+}
+
 /// <summary>
 /// Single-monster AI state machine. It runs only while isControll is true, and its state and timer
 /// fields are the ones a remote copy can overwrite.

@@ -1,5 +1,14 @@
 using UnityEngine;
 
+public enum Monster_States_Evil_Watcher
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death
+}
+
 
 [System.Serializable]
 public class Attack_Animals_Evil_Watcher : MonoBehaviour

@@ -4,6 +4,17 @@ using System.Collections.Generic;
 using UnityEngine;
 using Boo.Lang.Runtime;
 
+public enum Monster_States
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Jump_to_Water,
+	Water_Get_Out
+}
+
 [Serializable]
 public class Attack_Animals_Fishman : MonoBehaviour
 {

@@ -1,6 +1,21 @@
 using UnityEngine;
 using System.Collections;
 
+public enum Monster_States_Gargoyle
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Eat_Chasing,
+	Eating,
+	Legs_to_Air,
+	Flying_Target,
+	Flying_Attack,
+	Legs_to_Landing
+}
+
 [System.Serializable]
 public class Attack_Animals_Gargoyle : MonoBehaviour{
 	

@@ -1,5 +1,13 @@
 using UnityEngine;
 
+public enum Monster_States_Golem_Controller
+{
+	Wait,
+	Create_Golem_Pieces,
+	Create_Golem,
+	Destroy_Golem
+}
+
 [System.Serializable]
 public class Attack_Animals_Golem_Controller : MonoBehaviour
 {

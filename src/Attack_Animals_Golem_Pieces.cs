@@ -1,5 +1,12 @@
 using UnityEngine;
 
+public enum Monster_States_Golem_Pieces
+{
+	Idle,
+	IntoPices,
+	IntoGolem
+}
+
 [System.Serializable]
 public class Attack_Animals_Golem_Pieces : MonoBehaviour
 {

@@ -1,6 +1,18 @@
 using UnityEngine;
 using System.Collections;
 
+public enum Monster_States_Gorilla
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Ready,
+	Eat_Chasing,
+	Eating
+}
+
 [System.Serializable]
 public class Attack_Animals_Gorilla : MonoBehaviour
 {

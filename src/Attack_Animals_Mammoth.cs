@@ -2,6 +2,17 @@ using UnityEngine;
 using Boo.Lang;
 using System.Collections;
 
+public enum Monster_States_Mammoth
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Ready,
+	WakeUp
+}
+
 [System.Serializable]
 public class Attack_Animals_Mammoth : MonoBehaviour {
 	public float health = 100;

@@ -1,6 +1,15 @@
 using UnityEngine;
 using System.Collections;
 
+public enum Monster_States_Mummy
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death
+}
+
 [System.Serializable]
 public class Attack_Animals_Mummy : MonoBehaviour {
 	

@@ -4,6 +4,19 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
+public enum Monster_States_Ogre
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Stomp_Attack_Ready,
+	Stomp_Attack,
+	Running_Attack_Ready,
+	Running_Attack
+}
+
 [Serializable]
 public class Attack_Animals_Ogre : MonoBehaviour
 {

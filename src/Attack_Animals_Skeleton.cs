@@ -1,6 +1,17 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+
+public enum Monster_States_Skeleton
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Stomp_Attack_Ready,
+	Stomp_Attack
+}
 [System.Serializable]
 public class Attack_Animals_Skeleton : MonoBehaviour{
 	public float health = 100;

@@ -2,6 +2,17 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public enum Monster_States_Tree_Ent
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Stomp_Attack_Ready,
+	Stomp_Attack
+}
+
 [System.Serializable]
 public class Attack_Animals_Tree_Ent : MonoBehaviour
 {

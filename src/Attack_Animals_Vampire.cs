@@ -1,6 +1,19 @@
 using UnityEngine;
 using System.Collections;
 
+public enum Monster_States_Vampire
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Stomp_Attack_Ready,
+	Stomp_Attack,
+	Running_Attack_Ready,
+	Running_Attack
+}
+
 [System.Serializable]
 public class Attack_Animals_Vampire : MonoBehaviour
 {

@@ -1,6 +1,20 @@
 using UnityEngine;
 using System.Collections;
 
+public enum Monster_States_Werewolf
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Jump_Attack_Start,
+	Jump_Attack,
+	Jump_Attack_End,
+	Straight_Attack,
+	Protection
+}
+
 [System.Serializable]
 public class Attack_Animals_Werewolf : MonoBehaviour
 {

@@ -45,7 +45,7 @@ public class Attack_Animals_Wild_Wolf_Guardian : MonoBehaviour
 	private Vector3 freePosition;
 	private Transform target;
 	private bool attack_flag;
-	private int attack_type;
+	public int attack_type;
 	private bool attack_Check_flag;
 	
 	private Effect_Sound effect_Sound;

@@ -1,5 +1,18 @@
 using UnityEngine;
 
+public enum Monster_States_Wyvern
+{
+	Idle,
+	Walking,
+	Chasing,
+	Attack,
+	Death,
+	Legs_to_Air,
+	Flying_Target,
+	Flying_Attack,
+	Legs_to_Landing
+}
+
 [System.Serializable]
 public class Attack_Animals_Wyvern : MonoBehaviour {
 	

@@ -11,7 +11,7 @@ public class Effect_Sound : MonoBehaviour {
 	
 	public virtual void  Update (){}
 
-	public virtual void Effect_Sound_Play(int num,bool loop){
+	public virtual void Effect_Sound_Play(int num,bool loop=false){
 		// An empty list or an index past its end plays nothing rather than throwing; a negative
 		// index is not guarded.
 		if(sound_clip.Length==0)return;

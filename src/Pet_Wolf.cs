@@ -1,5 +1,16 @@
 using UnityEngine;
 
+public enum PET_WOLF
+{
+	Idle,
+	Walking,
+	Chasing_Player,
+	Chasing_Target,
+	Attack,
+	Attack_Idle,
+	Death
+}
+
 [System.Serializable]
 public class Pet_Wolf : MonoBehaviour {
 

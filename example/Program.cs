@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The host's part, as Unity plays it: a scene with a camera, a player and Player_Info, one monster
+/// (with its _Remote script and PhotonView where it has one) on the master client, then frames run,
+/// the monster left to find the player and then hit until it dies. Prints each change of its state,
+/// clip and health, and the player's health.
+/// </summary>
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		string name = args.Length > 0 ? args[0] : "Attack_Animals";
+		Type type = Type.GetType(name + ", Game");
+		if (type == null)
+		{
+			Console.Error.WriteLine("No script named " + name);
+			Environment.Exit(1);
+		}
+		Engine.Reset(1);
+		PhotonNetwork.Reset();
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
+		Console.WriteLine(name + (monster.GetComponent(Type.GetType(name + "_Remote, Game")) ? " with its Remote" : "") + ", the player 12 units away");
+
+		var status = monster.GetComponent(type);
+		string last = "";
+		for (int frame = 0; frame < 50 * 60; frame++)
+		{
+			// After 20 seconds the player strikes back once a second until the monster is dead.
+			if (frame >= 50 * 20 && frame % 50 == 0 && status && Scene.Health(status) > 0)
+				monster.SendMessage("Damage", 25);
+			Engine.Step();
+			PhotonNetwork.Serialize();
+			string now = status ? $"state {Scene.State(status)}, clip {monster.GetComponent<Animation>().clip?.name}, health {Scene.Health(status)}" : "removed";
+			now += $", player hp {player.GetComponent<Characters_Status>().hp}";
+			if (now != last)
+				Console.WriteLine($"{Time.time,6:F2}s  {now}");
+			last = now;
+			if (!monster)
+				break;
+		}
+		foreach (var error in Engine.logs.Where(l => l.StartsWith("Error")).Distinct())
+			Console.WriteLine(error);
+	}
+}
