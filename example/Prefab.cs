@@ -20,7 +20,7 @@ public static class Prefab
 		Need<Animation>(go);
 		Need<AudioSource>(go);
 		Need<Rigidbody>(go);
-		foreach (Component script in go.GetComponentsInChildren(typeof(MonoBehaviour)))
+		foreach (Component script in go.GetComponentsInChildren(typeof(MonoBehaviour), true))
 			foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
 				object value = f.GetValue(script);
@@ -72,7 +72,7 @@ public static class Prefab
 		if (typeof(Collider).IsAssignableFrom(type) || type == typeof(ParticleSystem) || type == typeof(_ExtraShaders_Dissolve))
 			return go.GetComponent(type) ?? go.AddComponent(type);
 		if (typeof(Component).IsAssignableFrom(type))
-			return go.GetComponentInChildren(type);
+			return go.GetComponentsInChildren(type, true).FirstOrDefault();
 		return null;
 	}
 }

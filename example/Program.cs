@@ -24,7 +24,7 @@ public static class Program
 		PhotonNetwork.Reset();
 		GameObject player = Scene.Build();
 		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
-		Console.WriteLine(name + (monster.GetComponent(Type.GetType(name + "_Remote, Game")) ? " with its Remote" : "") + ", the player 12 units away");
+		Console.WriteLine(name + (Type.GetType(name + "_Remote, Game") != null ? " with its Remote" : "") + ", the player 12 units away");
 
 		var status = monster.GetComponent(type);
 		string last = "";

@@ -28,6 +28,7 @@ public static class Scene
 	public static GameObject Monster(Type type, Vector3 position)
 	{
 		var go = new GameObject(type.Name) { tag = "AttackAnimal", layer = LayerMask.NameToLayer("Animal") };
+		go.SetActive(false);
 		go.transform.position = position;
 		Type remote = Type.GetType(type.Name + "_Remote, Game");
 		if (remote != null)
@@ -41,6 +42,7 @@ public static class Scene
 		Prefab.Fill(go);
 		if (remote == null)
 			type.GetField("isControll")?.SetValue(go.GetComponent(type), true);
+		go.SetActive(true);
 		return go;
 	}
 

@@ -24,7 +24,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly HashSet<Component> started = new HashSet<Component>();
+		static readonly HashSet<Component> started = new HashSet<Component>(), awoken = new HashSet<Component>();
 		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 		internal static int frame;
 
@@ -35,6 +35,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			coroutines.Clear();
 			started.Clear();
+			awoken.Clear();
 			logs.Clear();
 			draws.Clear();
 			client = 0;
@@ -98,9 +99,10 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed && g.client == client).ToList();
 
+		/// <summary>Once, when the script's object is first active in the scene.</summary>
 		internal static void Awake(Component c)
 		{
-			if (c is MonoBehaviour && c.gameObject.activeInHierarchy && objects.Contains(c.gameObject))
+			if (c is MonoBehaviour && c.gameObject.activeInHierarchy && objects.Contains(c.gameObject) && awoken.Add(c))
 				Call(c, "Awake");
 		}
 

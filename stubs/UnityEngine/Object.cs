@@ -103,7 +103,12 @@ namespace UnityEngine
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-		public void SetActive(bool value) => active = value;
+		public void SetActive(bool value)
+		{
+			active = value;
+			foreach (var c in Hierarchy().SelectMany(g => g.components).ToList())
+				Engine.Awake(c);
+		}
 
 		public Component AddComponent(Type type)
 		{
@@ -122,9 +127,10 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponentInChildren(Type type) => All(type).FirstOrDefault();
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
-		public Component[] GetComponentsInChildren(Type type)
+		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
-			var found = All(type).ToList();
+			var found = All(type, includeInactive).ToList();
 			var array = (Component[])Array.CreateInstance(type, found.Count);
 			found.CopyTo(array);
 			return array;
@@ -138,9 +144,9 @@ namespace UnityEngine
 					yield return go;
 		}
 
-		IEnumerable<Component> All(Type type)
+		IEnumerable<Component> All(Type type, bool includeInactive = false)
 		{
-			return Hierarchy().Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c));
+			return Hierarchy().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c));
 		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
