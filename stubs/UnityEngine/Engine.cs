@@ -135,10 +135,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Calls every script's method of that name on the object; false when none has one.</summary>
+		/// <summary>Calls every script's method of that name on the active object; false when none has one.</summary>
 		internal static bool Send(GameObject go, string name, object value)
 		{
 			bool received = false;
+			if (!go.activeInHierarchy)
+				return false;
 			foreach (var c in go.components.OfType<MonoBehaviour>().Where(c => !c.destroyed).ToList())
 			{
 				MethodInfo m = Find(c.GetType(), name, value?.GetType() ?? typeof(void));

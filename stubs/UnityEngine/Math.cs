@@ -151,7 +151,7 @@ namespace UnityEngine
 
 		/// <summary>The int range leaves out max; the float range takes both ends.</summary>
 		public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
-		public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
+		public static float Range(float min, float max) => min + (float)(generator.NextInt64((1L << 24) + 1) / (double)(1 << 24)) * (max - min);
 	}
 
 	public struct Rect

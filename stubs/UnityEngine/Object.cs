@@ -69,7 +69,7 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-				.Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)).ToList();
+				.Where(c => type.IsInstanceOfType(c)).ToList();
 			var array = (Object[])Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++)
 				array[i] = found[i];
