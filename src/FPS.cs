@@ -26,6 +26,16 @@ public class FPS : MonoBehaviour
 	}
 
 	public virtual void  Update (){
+		timeleft -= Time.deltaTime;
+		accum += 1.0f/Time.deltaTime;
+		++frames;
+		// Interval over: show the average rate and start again
+		if( timeleft <= 0.0f ){
+			GetComponent<GUIText>().text = (accum/frames).ToString("F2") + " FPS";
+			timeleft += updateInterval;
+			accum = 0.0f;
+			frames = 0;
+		}
 	}
 	public virtual void Main (){}
 }

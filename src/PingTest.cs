@@ -3,6 +3,7 @@ using System.Collections;
 
 [System.Serializable]
 public class PingTest : MonoBehaviour {
+	public string address = "203.0.113.10";
 
 	// Use this for initialization
 	public virtual void  Start (){
@@ -11,7 +12,7 @@ public class PingTest : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator  PingGoogle (){
-		Ping googPing = new Ping("203.0.113.10");
+		Ping googPing = new Ping(address);
 		// Checks the ping once per frame until it finishes, then logs the time it took.
 		while (!googPing.isDone)
 			yield return null;
