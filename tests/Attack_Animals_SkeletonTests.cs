@@ -1,0 +1,84 @@
+using UnityEngine;
+using Xunit;
+
+public class Attack_Animals_SkeletonTests : Host
+{
+	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
+
+	[Fact]
+	public void Master_chases_hits_stomps_and_dies_while_the_client_copy_mirrors_it()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Skeleton), new Vector3(0, 0, 12));
+		var skeleton = monster.GetComponent<Attack_Animals_Skeleton>();
+		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Skeleton));
+		var copied = copy.GetComponent<Attack_Animals_Skeleton>();
+		var animation = monster.GetComponent<Animation>();
+		var status = player.GetComponent<Characters_Status>();
+		bool Both(string clip) => animation.IsPlaying(clip) && copy.GetComponent<Animation>().IsPlaying(clip);
+
+		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Chasing);
+		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Attack);
+		Step();
+		Assert.True(Both("attackAnimation" + skeleton.attack_type));
+		Assert.Equal(Monster_States_Skeleton.Attack, copied.monster_States);
+		RunUntil(() => status.hp < 100);
+		Assert.Equal(90, status.hp);
+		Assert.True((monster.transform.position - new Vector3(0, 0, 12)).magnitude > 1);
+		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Stomp_Attack_Ready);
+		Step();
+		Assert.True(Both("stomp_Attack_ReadyAnimation"));
+		Assert.Equal("sound_clip1", Sound(copy));
+		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Stomp_Attack);
+		float hp = status.hp;
+		Run(0.6f);
+		Assert.True(Both("stomp_AttackAnimation"));
+		Assert.Equal(hp - 10, status.hp);
+		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
+		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+
+		// Each hit is capped at 27.
+		monster.SendMessage("Damage", 100);
+		Step();
+		Assert.Equal(73, copied.health);
+		Engine.client = 1;
+		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
+		Engine.client = 0;
+		for (int hit = 0; hit < 3; hit++)
+			monster.SendMessage("Damage", 100);
+		Assert.Equal(Monster_States_Skeleton.Death, skeleton.monster_States);
+		Assert.Equal(0, skeleton.health);
+		Step();
+		Assert.Equal(Monster_States_Skeleton.Death, copied.monster_States);
+		Assert.True(Both("deathAnimation"));
+		Assert.Equal("sound_clip3", Sound(copy));
+		NoErrors();
+	}
+
+	[Fact]
+	public void Only_a_single_swing_is_followed_by_the_stomp()
+	{
+		Scene.Build();
+		var skeleton = Scene.Monster(typeof(Attack_Animals_Skeleton), new Vector3(0, 0, 12)).GetComponent<Attack_Animals_Skeleton>();
+		var was = skeleton.monster_States;
+		int swings = 0, type = -1;
+		var seen = new System.Collections.Generic.HashSet<int>();
+		for (float t = 0; t < 60; t += Engine.step)
+		{
+			Step();
+			var now = skeleton.monster_States;
+			if (now == Monster_States_Skeleton.Attack && (was != now || skeleton.attack_type != type))
+				swings++;
+			if (was == Monster_States_Skeleton.Attack && now != was)
+			{
+				Assert.Equal(swings == 1 ? Monster_States_Skeleton.Stomp_Attack_Ready : Monster_States_Skeleton.Idle, now);
+				seen.Add(swings);
+				swings = 0;
+			}
+			type = skeleton.attack_type;
+			was = now;
+		}
+		Assert.Contains(1, seen);
+		Assert.True(seen.Count > 1);
+	}
+}
