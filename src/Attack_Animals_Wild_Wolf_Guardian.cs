@@ -475,6 +475,7 @@ public class Attack_Animals_Wild_Wolf_Guardian : MonoBehaviour
 		// and the rigidbody turns kinematic at 4 s.
 		yield return new WaitForSeconds (GetComponent<Animation>()[deathAnimation.name].length + 3.0f);
 		GetComponent<Rigidbody>().isKinematic = true;
+		dissolve.enabled = true;
 	}
 	
 	public virtual Transform Swap_Target (GameObject taget_0, GameObject taget_1)
