@@ -371,11 +371,12 @@ public class Attack_Animals_Wyvern : MonoBehaviour {
      	GetComponent<Rigidbody>().MovePosition( _transform.position + moveDirection * run_speed * Time.deltaTime);
      	
      	Vector3 distance_vec3 = _transform.position - fly_target ;
-     	// check_time is not reset on this switch. The 30 second limit and the clip length check in
-     	// Legs_to_Landing both count from the reset in Start_Legs_to_Air.
+     	// check_time is reset on this switch, so the 30 second limit counts from the volley and the
+     	// clip length check in Legs_to_Landing from the landing.
      	if(distance_vec3.magnitude <= 1 || check_time >= 30){
      		Debug.Log("Flying_Target =====================");
      		monster_States = monster_States_next;
+     		check_time = 0;
      	}
 		
      }
