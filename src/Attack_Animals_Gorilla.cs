@@ -152,6 +152,7 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 	{
 		
 		check_time +=Time.deltaTime;
+		eat_time_check +=Time.deltaTime;
 		
 		if  	 (monster_States == Monster_States_Gorilla.Ready)			Ready();               //대기
 		else if(monster_States == Monster_States_Gorilla.Idle)			Idle();                //아이들 
@@ -257,8 +258,6 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 		Set_Animation(eatingAnimation, 1);
 		if(BloodEffect2) BloodEffect2.SetActive(true);
 		
-		// eat_time_check is not advanced anywhere in this class, so the meal only ends once
-		// something else raises it to eat_time_delay.
 		if(eat_time_check >= eat_time_delay)
 		{
 			eat_time_check = 0 ;

@@ -1,0 +1,83 @@
+using UnityEngine;
+using Xunit;
+using S = Monster_States_Gorilla;
+
+public class Attack_Animals_GorillaTests : Host
+{
+	class Heard : MonoBehaviour { public int last; void Last_Damage() => last++; }
+
+	[Fact]
+	public void Woken_by_its_range_it_chases_hits_eats_a_body_and_dies_while_the_client_copy_mirrors_it()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Gorilla), new Vector3(0, 0, 12));
+		var ape = monster.GetComponent<Attack_Animals_Gorilla>();
+		var heard = monster.AddComponent<Heard>();
+		var hinge = new GameObject("hand") { transform = { parent = monster.transform } }.AddComponent<HingeJoint>();
+		var king = Scene.Monster(typeof(Attack_Animals_Gorilla_KingKong), new Vector3(0, 0, 300)).GetComponent<Attack_Animals_Gorilla_KingKong>();
+		ape.monster_States = king.monster_States = S.Ready;
+		ape.eat_time = 10;
+		var copied = ClientCopy(monster, typeof(Attack_Animals_Gorilla)).GetComponent<Attack_Animals_Gorilla>();
+		var status = player.GetComponent<Characters_Status>();
+
+		Run(1);
+		Assert.Equal("readyAnimation", monster.GetComponent<Animation>().clip.name);
+		Assert.Equal(new Vector3(0, 0, 12), monster.transform.position);
+		new GameObject("range").AddComponent<Gorilla_Range>().OnTriggerEnter(player.GetComponent<Collider>());
+		Assert.Equal(S.Idle, ape.monster_States);
+		Assert.Equal(S.Idle, king.monster_States);
+
+		RunUntil(() => ape.monster_States == S.Chasing);
+		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation0"));
+		Step();
+		Assert.Equal(S.Attack, copied.monster_States);
+		Assert.Equal("sound_clip5", copied.GetComponent<AudioSource>().clip.name);
+		RunUntil(() => status.hp < 100);
+		Assert.Equal(90, status.hp);
+		Assert.True((copied.transform.position - monster.transform.position).magnitude < 0.5f);
+		Assert.True((copied.transform.forward - monster.transform.forward).magnitude < 0.1f);
+
+		// A player's body lying near by: hungry and idle, the ape walks to it, holds it by its catch point and eats it.
+		var body = new GameObject("body");
+		body.AddComponent<Ragdoll_Player>();
+		var point = new GameObject("spine") { transform = { parent = body.transform } };
+		point.AddComponent<CatchPoint>();
+		var held = point.AddComponent<Rigidbody>();
+		body.transform.position = monster.transform.position + new Vector3(4, 0, 0);
+		RunUntil(() => ape.monster_States == S.Eating, 30);
+		Assert.Same(held, hinge.connectedBody);
+		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), point.layer);
+		Step();
+		Assert.Equal("eatingAnimation", monster.GetComponent<Animation>().clip.name);
+		Assert.True(ape.BloodEffect2.activeSelf);
+		Assert.Equal(S.Eating, copied.monster_States);
+		Assert.True(copied.GetComponent<AudioSource>().loop);
+
+		// Hits are capped at 27; while it eats none kills it.
+		ape.Damage(50);
+		Step();
+		Assert.Equal(73, ape.health);
+		Assert.Equal(73, copied.health);
+		Engine.client = 1;
+		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
+		Engine.client = 0;
+		for (int hit = 0; hit < 3; hit++)
+			ape.Damage(27);
+		Assert.Equal(1, ape.health);
+		RunUntil(() => ape.monster_States == S.Idle, 11);
+		Assert.False(ape.BloodEffect2.activeSelf);
+
+		ape.Damage(5);
+		Assert.Equal(S.Death, ape.monster_States);
+		Assert.Equal(0, ape.health);
+		Assert.Equal(1, heard.last);
+		Assert.Equal("Ragdoll", monster.tag);
+		Step();
+		Assert.Equal(S.Death, copied.monster_States);
+		Assert.Equal("deathAnimation", copied.GetComponent<Animation>().clip.name);
+		Assert.Equal("Ragdoll", copied.tag);
+		Run(2.5f);
+		Assert.Equal("sound_clip0", copied.GetComponent<AudioSource>().clip.name);
+		NoErrors();
+	}
+}
