@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's legacy Animation: clips by name, each state's time advancing by
-// deltaTime x speed while it plays. Once stops at the end, Loop (and Default) wraps, ClampForever holds
-// the last frame and stays playing. CrossFade and Play start a state from its current time and stop the
-// others at once (no blending).
+// deltaTime x speed while it plays. Once (and Default, which Unity plays once) stops at the end, Loop
+// wraps, ClampForever holds the last frame and stays playing. CrossFade and Play start a state from its
+// current time and stop the others at once (no blending).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,7 +34,7 @@ namespace UnityEngine
 			time += dt * speed;
 			if (time < length || length <= 0)
 				return;
-			if (wrapMode == WrapMode.Once)
+			if (wrapMode == WrapMode.Once || wrapMode == WrapMode.Default)
 			{
 				playing = false;
 				time = 0;

@@ -1,0 +1,66 @@
+using UnityEngine;
+using Xunit;
+
+public class Attack_Animals_HellhoundTests : Host
+{
+	class Heard : MonoBehaviour { public int n; void Death_Boss() => n++; }
+
+	[Fact]
+	public void Started_by_the_controller_it_chases_bites_and_dies_while_the_client_copy_mirrors_it()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Hellhound), new Vector3(0, 0, 12));
+		var hound = monster.GetComponent<Attack_Animals_Hellhound>();
+		hound.attackAnimation_Ex = new[] { hound.attackAnimation };
+		var heard = monster.AddComponent<Heard>();
+		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Hellhound));
+		var copied = copy.GetComponent<Attack_Animals_Hellhound>();
+		var status = player.GetComponent<Characters_Status>();
+
+		// Until the raid starts it neither moves nor takes damage.
+		Run(4);
+		hound.Damage(50);
+		Assert.Equal(100, hound.health);
+		Assert.Equal(new Vector3(0, 0, 12), monster.transform.position);
+		new GameObject("Hell_Controller").AddComponent<Hell_Controller>().Create_Hellhound();
+		Step();
+		Assert.True(copied.start_flag);
+		Assert.Equal("EnemyWolf", copy.tag);
+
+		RunUntil(() => hound.status == 2);
+		Step();
+		Assert.True(copy.GetComponent<Animation>().IsPlaying("runAnimation"));
+		RunUntil(() => hound.status == 3);
+		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation"));
+		Step();
+		Assert.True(copy.GetComponent<Animation>().IsPlaying("attackAnimation"));
+		Assert.Equal("sound_clip0", copy.GetComponent<AudioSource>().clip.name);
+		RunUntil(() => status.hp < 100);
+		Assert.Equal(90, status.hp);
+		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
+		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		RunUntil(() => hound.status == 0);
+
+		// Hits are capped at 27.
+		hound.Damage(50);
+		Step();
+		Assert.Equal(73, copied.health);
+		Engine.client = 1;
+		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
+		Engine.client = 0;
+		for (int hit = 0; hit < 3; hit++)
+			hound.Damage(27);
+		Assert.Equal(-99, hound.status);
+		Assert.Equal(0, hound.health);
+		Assert.Equal(1, heard.n);
+		Step();
+		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.Equal(-99, copied.status);
+		Assert.Equal("Ragdoll", copy.tag);
+		Assert.Equal("sound_clip1", copy.GetComponent<AudioSource>().clip.name);
+		Run(3);
+		Assert.True(monster == null);
+		Assert.True(copy == null);
+		NoErrors();
+	}
+}
