@@ -11,6 +11,7 @@ public class Attack_Animals_HellhoundTests : Host
 		GameObject player = Scene.Build();
 		GameObject monster = Scene.Monster(typeof(Attack_Animals_Hellhound), new Vector3(0, 0, 12));
 		var hound = monster.GetComponent<Attack_Animals_Hellhound>();
+		// Its swing picks from attackAnimation_Ex; the copy sounds a bite only for the clip named attackAnimation.
 		hound.attackAnimation_Ex = new[] { hound.attackAnimation };
 		var heard = monster.AddComponent<Heard>();
 		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Hellhound));
