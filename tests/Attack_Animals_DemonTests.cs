@@ -1,0 +1,104 @@
+using UnityEngine;
+using Xunit;
+
+public class Attack_Animals_DemonTests : Host
+{
+	public class Shakes : MonoBehaviour
+	{
+		public bool on;
+
+		public void Set_Shake(bool value) => on = value;
+	}
+
+	[Fact]
+	public void Master_jumps_bites_flames_throws_charges_and_dies_while_the_client_copy_mirrors_it()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Demon), new Vector3(0, 0, 12));
+		var demon = monster.GetComponent<Attack_Animals_Demon>();
+		// Its prefab's throw outlasts fireball_time, and it charges after 70 s.
+		demon.fireballAnimation.length = 2;
+		demon.running_attack_time = 70;
+		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Demon));
+		var copied = copy.GetComponent<Attack_Animals_Demon>();
+		var status = player.GetComponent<Characters_Status>();
+		status.hp = 1000; // a player who lasts the whole fight
+		Animation animation = monster.GetComponent<Animation>(), copyAnimation = copy.GetComponent<Animation>();
+		AudioSource copySound = copy.GetComponent<AudioSource>();
+		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
+		Engine.client = 1;
+		var copyShakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
+		Engine.client = 0;
+
+		// Between 1.6 and 2.4 from the player it pounces, and the pounce lands at the clip's end.
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Chasing);
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Jump_Attack && animation.IsPlaying("jump_AttackAnimation"));
+		Assert.InRange(monster.transform.position.z, 1.6f, 2.4f);
+		Run(0.5f);
+		Assert.Equal(Monster_States_Demon.Jump_Attack, copied.monster_States);
+		Assert.True(copyAnimation.IsPlaying("jump_AttackAnimation"));
+		Assert.Equal("sound_clip4", copySound.clip.name);
+		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.1f);
+		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		RunUntil(() => status.hp < 1000);
+		Assert.Equal(990, status.hp);
+
+		// Within attack_Distance it bites.
+		player.transform.position = monster.transform.position + monster.transform.forward * 0.5f;
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Attack && animation.IsPlaying(demon.attackAnimation[demon.attack_type].name));
+		RunUntil(() => status.hp < 990);
+		Assert.True(copyAnimation.IsPlaying(animation.clip.name));
+
+		// One hit takes at most 27; at half health it may breathe fire once flame_time has passed.
+		monster.SendMessage("Damage", 40);
+		monster.SendMessage("Damage", 40);
+		Assert.Equal(46, demon.health);
+		Step();
+		Assert.Equal(46, copied.health);
+		Engine.client = 1;
+		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
+		Engine.client = 0;
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Flame && animation.IsPlaying("flameAnimation"));
+		Assert.True(Time.time >= demon.flame_time);
+		Step();
+		Assert.Equal(1, demon.flame_ParticleSystems[0].emissionRate);
+		Assert.Equal(1, copied.flame_ParticleSystems[0].emissionRate);
+		float hp = status.hp;
+		RunUntil(() => status.hp < hp);
+		RunUntil(() => demon.monster_States == Monster_States_Demon.End_Flame);
+		Run(0.5f);
+		Assert.InRange(copied.flame_ParticleSystems[0].emissionRate, 0.4f, 0.6f);
+
+		// Five seconds of chasing out of reach end in a fireball.
+		player.transform.position = monster.transform.position + monster.transform.forward * 40;
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Fireball);
+		RunUntil(() => GameObject.Find("fireball(Clone)") != null);
+		Assert.True(animation.IsPlaying("fireballAnimation"));
+		Assert.True(copyAnimation.IsPlaying("fireballAnimation"));
+
+		// A chase after running_attack_time turns into a charge at the player, once per player.
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Running_Attack);
+		Step();
+		Assert.True(shakes.on && copyShakes.on);
+		Assert.True(copySound.loop && copySound.clip.name == "sound_clip0");
+		Assert.True(copyAnimation.IsPlaying("running_AttackAnimation"));
+		hp = status.hp;
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Idle);
+		Assert.True(status.hp < hp);
+		Assert.True((monster.transform.position - player.transform.position).magnitude <= demon.attack_Distance);
+		Step();
+		Assert.False(shakes.on || copyShakes.on);
+
+		monster.SendMessage("Damage", 27);
+		monster.SendMessage("Damage", 27);
+		Assert.Equal(Monster_States_Demon.Death, demon.monster_States);
+		Assert.Equal(0, demon.health);
+		Assert.True(animation.IsPlaying("deathAnimation"));
+		Assert.Equal("Ragdoll", monster.tag);
+		Step();
+		Assert.Equal(Monster_States_Demon.Death, copied.monster_States);
+		Assert.True(copyAnimation.IsPlaying("deathAnimation"));
+		Assert.Equal("sound_clip6", copySound.clip.name);
+		NoErrors();
+	}
+}
