@@ -101,4 +101,38 @@ public class Attack_Animals_DemonTests : Host
 		Assert.Equal("sound_clip6", copySound.clip.name);
 		NoErrors();
 	}
+
+	[Fact]
+	public void Flame_waits_for_half_health_and_a_charge_comes_once_per_player()
+	{
+		GameObject player = Scene.Build();
+		var other = new GameObject("Player 2") { tag = "Player" };
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Demon), new Vector3(0, 0, -0.5f));
+		var demon = monster.GetComponent<Attack_Animals_Demon>();
+		demon.running_attack_time = 0;
+		Step();
+		monster.SendMessage("Damage", 27);
+		monster.SendMessage("Damage", 22);
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Flame || Time.time > 36, 37);
+		Assert.Equal(51, demon.health);
+		Assert.NotEqual(Monster_States_Demon.Flame, demon.monster_States);
+		monster.SendMessage("Damage", 1);
+		RunUntil(() => demon.monster_States == Monster_States_Demon.Flame, 5);
+
+		// Out of reach, a chase past running_attack_time charges as many times as there are players.
+		player.transform.position = new Vector3(0, 0, 20);
+		other.transform.position = new Vector3(1, 0, 20);
+		int charges = 0;
+		var was = demon.monster_States;
+		RunUntil(() =>
+		{
+			if (demon.monster_States == Monster_States_Demon.Running_Attack && was != Monster_States_Demon.Running_Attack)
+				charges++;
+			was = demon.monster_States;
+			return charges > 0 && was == Monster_States_Demon.Idle;
+		}, 20);
+		Assert.Equal(2, charges);
+		Assert.True(player.GetComponent<Characters_Status>().hp < 100);
+		NoErrors();
+	}
 }
