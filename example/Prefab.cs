@@ -69,6 +69,14 @@ public static class Prefab
 		}
 		if (type == typeof(Transform))
 			return name.EndsWith("_position") || name.EndsWith("_transform") ? new GameObject(name) { transform = { parent = go.transform, localPosition = Vector3.up } }.transform : null;
+		if (type == typeof(Change_Shader))
+		{
+			var body = new GameObject("body") { transform = { parent = go.transform } };
+			body.AddComponent<Renderer>();
+			var change = body.AddComponent<Change_Shader>();
+			change.shaders = (Shader[])Make(body, "shaders", typeof(Shader[]));
+			return change;
+		}
 		if (typeof(Collider).IsAssignableFrom(type) || type == typeof(ParticleSystem) || type == typeof(_ExtraShaders_Dissolve))
 			return go.GetComponent(type) ?? go.AddComponent(type);
 		if (typeof(Component).IsAssignableFrom(type))

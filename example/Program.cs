@@ -24,6 +24,15 @@ public static class Program
 		PhotonNetwork.Reset();
 		GameObject player = Scene.Build();
 		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
+		// The hellhounds wait in the scene until the Hell_Controller's waves call them.
+		var hell = new GameObject("Hell_Controller").AddComponent<Hell_Controller>();
+		if (type == typeof(Attack_Animals_Hellhound))
+			hell.Create_Hellhound();
+		if (type == typeof(Attack_Animals_Hellhound_Boss))
+		{
+			monster.tag = "Fantasy_AttackAnimal";
+			hell.Create_Hellhound_Boss();
+		}
 		Console.WriteLine(name + (Type.GetType(name + "_Remote, Game") != null ? " with its Remote" : "") + ", the player 12 units away");
 
 		var status = monster.GetComponent(type);

@@ -5,13 +5,8 @@ public class Attack_Animals_Hellhound_BossTests : Host
 {
 	class Heard : MonoBehaviour { public int n; void Start_Shake() => n++; void Death_Boss() => n++; }
 
-	/// <summary>The boss's skin: a renderer whose shader Change_Shader switches (0 solid, 1 transparent).</summary>
-	static Renderer Skin(GameObject boss)
-	{
-		var skin = new GameObject("skin") { transform = { parent = boss.transform } };
-		skin.AddComponent<Change_Shader>().shaders = new[] { new Shader { name = "solid" }, new Shader { name = "transparent" } };
-		return skin.AddComponent<Renderer>();
-	}
+	/// <summary>The boss's skin: the renderer whose shader Change_Shader switches (0 solid, 1 transparent).</summary>
+	static Renderer Skin(GameObject boss) => boss.GetComponentInChildren<Change_Shader>().GetComponent<Renderer>();
 
 	static GameObject Boss(Vector3 position)
 	{
@@ -83,13 +78,13 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		Engine.client = 1;
 		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
 		Engine.client = 0;
-		Assert.Equal("transparent", skin.material.shader.name);
-		Assert.Equal("transparent", copySkin.material.shader.name);
+		Assert.Equal("shaders1", skin.material.shader.name);
+		Assert.Equal("shaders1", copySkin.material.shader.name);
 		boss.Damage(27);
 		Assert.Equal(46, boss.health);
 		Run(20.5f);
-		Assert.Equal("solid", skin.material.shader.name);
-		Assert.Equal("solid", copySkin.material.shader.name);
+		Assert.Equal("shaders0", skin.material.shader.name);
+		Assert.Equal("shaders0", copySkin.material.shader.name);
 
 		boss.Damage(27);
 		boss.Damage(27);
