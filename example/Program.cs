@@ -24,7 +24,10 @@ public static class Program
 		PhotonNetwork.Reset();
 		GameObject player = Scene.Build();
 		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
-		// The hellhounds wait in the scene until the Hell_Controller's waves call them.
+		// The Bullhound waits in standby until the scene sets its status; the hellhounds wait until
+		// the Hell_Controller's waves call them.
+		if (type == typeof(Attack_Animals_Bullhound))
+			monster.GetComponent<Attack_Animals_Bullhound>().status = 0;
 		var hell = new GameObject("Hell_Controller").AddComponent<Hell_Controller>();
 		if (type == typeof(Attack_Animals_Hellhound))
 			hell.Create_Hellhound();

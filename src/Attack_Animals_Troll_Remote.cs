@@ -63,6 +63,7 @@ public class Attack_Animals_Troll_Remote : MonoBehaviour {
     {
         bool bTemp = true;
         check_time += Time.deltaTime;
+        Start_Shake();
 
         
         if (!PhotonNetwork.isMasterClient)

@@ -23,6 +23,9 @@ public class Attack_Animals_TrollTests : Host
 		var probe = monster.AddComponent<Probe>();
 		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Troll));
 		var copied = copy.GetComponent<Attack_Animals_Troll>();
+		Engine.client = 1;
+		var copyShake = GameObject.FindWithTag("CameraShake").AddComponent<Probe>();
+		Engine.client = 0;
 		var status = player.GetComponent<Characters_Status>();
 		bool Both(string clip) => monster.GetComponent<Animation>().IsPlaying(clip) && copy.GetComponent<Animation>().IsPlaying(clip);
 
@@ -42,16 +45,21 @@ public class Attack_Animals_TrollTests : Host
 		Step();
 		Assert.True(Both("stomp_Attack_ReadyAnimation"));
 		Assert.Equal("sound_clip8", Sound(copy));
+		troll.stomp_AttackAnimation.length = copied.stomp_AttackAnimation.length = 2;
 		RunUntil(() => troll.monster_States == Monster_States_Troll.Stomp_Attack);
 		float hp = status.hp;
-		int shakes = shake.shakes;
-		// The stomp hits at half its clip, shakes and booms 0.8 s in.
-		Run(0.9f);
+		int shakes = shake.shakes, copyShakes = copyShake.shakes;
+		Step();
+		Assert.Equal("sound_clip2", Sound(copy));
+		// The stomp shakes and booms 0.8 s in, the copy's 1 s after its state arrives, and it hits
+		// at half its clip.
+		Run(1.1f);
 		Assert.True(Both("stomp_AttackAnimation"));
 		Assert.Equal(hp - 10, status.hp);
 		Assert.Equal(shakes + 1, shake.shakes);
+		Assert.Equal(copyShakes + 1, copyShake.shakes);
 		Assert.Equal("sound_clip0", Sound(monster));
-		Assert.Equal("sound_clip2", Sound(copy));
+		Assert.Equal("sound_clip0", Sound(copy));
 
 		// Each hit is capped at 27.
 		monster.SendMessage("Damage", 100);
