@@ -70,7 +70,7 @@ public class CharacterHUD : MonoBehaviour
 		// Screen y grows upward here while GUI y grows downward, hence Screen.height - pos.y
 		// below.
 		Vector3 pos = Camera.main.WorldToScreenPoint(gameObject.transform.position);
-		Vector3 dir = (Camera.main.transform.position - transform.position).normalized;
+		Vector3 dir = (transform.position - Camera.main.transform.position).normalized;
 		// Dot of the camera-to-object direction with camera forward; only values of 0.6 or more
 		// pass, which drops objects off to the side of the camera's line of sight.
 		float direction =Vector3.Dot (dir, Camera.main.transform.forward);
