@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class CubeTests : Host
+{
+	class SceneMover : MonoBehaviour
+	{
+		public readonly List<string> scenes = new List<string>();
+
+		void Move_Scene(string scene) => scenes.Add(scene);
+	}
+
+	static Cube Mission() => new GameObject("Cube").AddComponent<Cube>();
+
+	static Collider Arm(GameObject root)
+	{
+		var arm = new GameObject("Arm");
+		arm.transform.parent = root.transform;
+		return arm.AddComponent<BoxCollider>();
+	}
+
+	[Fact]
+	public void The_player_leaving_opens_the_mission_and_asks_for_the_snow_scene()
+	{
+		GameObject player = Scene.Build();
+		var mover = Camera.main.gameObject.AddComponent<SceneMover>();
+		PlayerPrefs.SetInt("GAME_TYPE", 1);
+
+		Mission().SendMessage("OnTriggerExit", Arm(player));
+		Assert.Equal(1, PlayerPrefs.GetInt("PLAY_MISSION"));
+		Assert.Equal(1, PlayerPrefs.GetInt("OPEN_MISSION"));
+		Assert.Equal(0, PlayerPrefs.GetInt("MISSION"));
+		Assert.Equal(new[] { "Life Of Black Tiger Scene Snow" }, mover.scenes);
+		NoErrors();
+	}
+
+	[Fact]
+	public void The_game_type_picks_the_mark_and_others_leaving_do_nothing()
+	{
+		Scene.Build();
+		var mover = Camera.main.gameObject.AddComponent<SceneMover>();
+		var cube = Mission();
+		cube.OnTriggerExit(Arm(new GameObject("Wolf") { tag = "OurWolf" }));
+		Assert.Equal(0, PlayerPrefs.GetInt("PLAY_MISSION"));
+		Assert.Empty(mover.scenes);
+
+		PlayerPrefs.SetInt("GAME_TYPE", 2);
+		cube.OnTriggerExit(Arm(GameObject.FindWithTag("Player")));
+		Assert.Equal((1, 0, 0), (PlayerPrefs.GetInt("PLAY_MISSION"), PlayerPrefs.GetInt("OPEN_MISSION"), PlayerPrefs.GetInt("MISSION")));
+		PlayerPrefs.SetInt("GAME_TYPE", 0);
+		cube.OnTriggerExit(Arm(GameObject.FindWithTag("Player")));
+		Assert.Equal((0, 1), (PlayerPrefs.GetInt("OPEN_MISSION"), PlayerPrefs.GetInt("MISSION")));
+		Assert.Equal(2, mover.scenes.Count);
+	}
+}
