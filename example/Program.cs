@@ -38,17 +38,30 @@ public static class Program
 		}
 		Console.WriteLine(name + (Type.GetType(name + "_Remote, Game") != null ? " with its Remote" : "") + ", the player 12 units away");
 
+		// The pet wolf is not hit: after 10 seconds its player attacks a prey, which the wolf joins.
+		Characters_Status prey = null;
+		if (type == typeof(Pet_Wolf))
+		{
+			prey = new GameObject("Prey") { transform = { position = new Vector3(4, 0, 0) } }.AddComponent<Characters_Status>();
+			Prefab.Fill(prey.gameObject);
+		}
+
 		var status = monster.GetComponent(type);
 		string last = "";
 		for (int frame = 0; frame < 50 * 60; frame++)
 		{
+			if (prey && frame == 50 * 10)
+			{
+				player.GetComponent<ThirdPersonController>()._characterState = CharacterState.Attack;
+				player.GetComponent<ThirdPersonController>().attackAnimal = prey.gameObject;
+			}
 			// After 20 seconds the player strikes back once a second until the monster is dead.
-			if (frame >= 50 * 20 && frame % 50 == 0 && status && Scene.Health(status) > 0)
+			if (!prey && frame >= 50 * 20 && frame % 50 == 0 && status && Scene.Health(status) > 0)
 				monster.SendMessage("Damage", 25);
 			Engine.Step();
 			PhotonNetwork.Serialize();
 			string now = status ? $"state {Scene.State(status)}, clip {monster.GetComponent<Animation>().clip?.name}, health {Scene.Health(status)}" : "removed";
-			now += $", player hp {player.GetComponent<Characters_Status>().hp}";
+			now += $", player hp {player.GetComponent<Characters_Status>().hp}" + (prey ? $", prey hp {prey.hp}" : "");
 			if (now != last)
 				Console.WriteLine($"{Time.time,6:F2}s  {now}");
 			last = now;

@@ -18,6 +18,7 @@ public static class Scene
 		new GameObject("CameraShake") { tag = "CameraShake" };
 		var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
 		player.AddComponent<Characters_Status>();
+		player.AddComponent<ThirdPersonController>();
 		player.AddComponent<CapsuleCollider>();
 		Prefab.Fill(player);
 		new GameObject("Player_Info").AddComponent<Player_Info>();

@@ -9,7 +9,7 @@ public class Pet_WolfTests : Host
 		PlayerPrefs.SetInt("START_CHARACTER", 2);
 		PlayerPrefs.SetInt("PET_GRADE_1", 10);
 		GameObject player = Scene.Build();
-		var controller = player.AddComponent<ThirdPersonController>();
+		var controller = player.GetComponent<ThirdPersonController>();
 		GameObject wolf = Scene.Monster(typeof(Pet_Wolf), new Vector3(0, 0, 12));
 		var pet = wolf.GetComponent<Pet_Wolf>();
 		GameObject copy = ClientCopy(wolf, typeof(Pet_Wolf));
@@ -41,7 +41,7 @@ public class Pet_WolfTests : Host
 	public void Experience_passes_several_grades_at_once_carrying_the_rest()
 	{
 		PlayerPrefs.SetInt("START_CHARACTER", 1);
-		Scene.Build().AddComponent<ThirdPersonController>();
+		Scene.Build();
 		GameObject wolf = Scene.Monster(typeof(Pet_Wolf), Vector3.zero);
 		Step();
 		Assert.Equal(3, wolf.GetComponent<Attack_Damage>().damage);

@@ -22,7 +22,6 @@ public class Ragdoll_HumansTests : Host
 	public void An_eaten_body_heals_the_player_and_dissolves_away_with_its_root()
 	{
 		GameObject player = Scene.Build();
-		player.AddComponent<ThirdPersonController>();
 		var health = player.AddComponent<Health>();
 		Ragdoll_Humans body = Body();
 		GameObject root = body.transform.root.gameObject;
@@ -41,7 +40,7 @@ public class Ragdoll_HumansTests : Host
 	public void Its_time_is_up_only_once_the_player_neither_eats_nor_holds_it()
 	{
 		GameObject player = Scene.Build();
-		var controller = player.AddComponent<ThirdPersonController>();
+		var controller = player.GetComponent<ThirdPersonController>();
 		var health = player.AddComponent<Health>();
 		Ragdoll_Humans body = Body();
 		controller._characterState = CharacterState.Eating;
