@@ -70,7 +70,7 @@ public class Attack_Animals_GargoyleTests : Host
 		var eaten = body.AddComponent<Heard>();
 		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Eat_Chasing);
 		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Eating);
-		Assert.Equal(body.transform.GetChild(0).GetComponent<Rigidbody>(), hinge.connectedBody);
+		Assert.Equal(body.GetComponentInChildren(typeof(CatchPoint)).GetComponent<Rigidbody>(), hinge.connectedBody);
 		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), body.layer);
 		Assert.Equal("Set_Hunter Attack_Animals_Gargoyle ", eaten.got);
 		Assert.Equal("sound_clip6", sound.clip.name);

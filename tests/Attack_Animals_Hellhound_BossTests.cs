@@ -6,7 +6,7 @@ public class Attack_Animals_Hellhound_BossTests : Host
 	class Heard : MonoBehaviour { public int n; void Start_Shake() => n++; void Death_Boss() => n++; }
 
 	/// <summary>The boss's skin: the renderer whose shader Change_Shader switches (0 solid, 1 transparent).</summary>
-	static Renderer Skin(GameObject boss) => boss.GetComponentInChildren<Change_Shader>().GetComponent<Renderer>();
+	static Renderer Skin(GameObject boss) => boss.GetComponentInChildren(typeof(Change_Shader)).GetComponent<Renderer>();
 
 	static GameObject Boss(Vector3 position)
 	{

@@ -4,7 +4,7 @@ using Xunit;
 public class Attack_Animals_VampireTests : Host
 {
 	/// <summary>The body the prefab carries: a child whose renderer Change_Shader switches.</summary>
-	static Renderer Body(GameObject monster) => monster.GetComponentInChildren<Change_Shader>().GetComponent<Renderer>();
+	static Renderer Body(GameObject monster) => monster.GetComponentInChildren(typeof(Change_Shader)).GetComponent<Renderer>();
 
 	[Fact]
 	public void Master_attacks_stomps_charges_turns_invisible_and_dies_while_the_client_copy_mirrors_it()

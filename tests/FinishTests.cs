@@ -34,12 +34,12 @@ public class FinishTests : Host
 	{
 		Finish finish = Line();
 		wolf.transform.position = new Vector3(0, 0, 12);
-		finish.SendMessage("OnTriggerEnter", wolf.GetComponentInChildren<Collider>());
+		finish.SendMessage("OnTriggerEnter", (Collider)wolf.GetComponentInChildren(typeof(Collider)));
 		Assert.Equal(new[] { "accomplished" }, outcome.calls);
 
 		outcome.calls.Clear();
 		wolf.transform.position = new Vector3(0, 0, 14);
-		finish.SendMessage("OnTriggerEnter", wolf.GetComponentInChildren<Collider>());
+		finish.SendMessage("OnTriggerEnter", (Collider)wolf.GetComponentInChildren(typeof(Collider)));
 		Run(9.9f);
 		Assert.Empty(outcome.calls);
 		Run(0.2f);
@@ -58,7 +58,7 @@ public class FinishTests : Host
 		Assert.Empty(outcome.calls);
 
 		wolf.transform.position = new Vector3(0, 0, 30);
-		finish.OnTriggerEnter(wolf.GetComponentInChildren<Collider>());
+		finish.OnTriggerEnter((Collider)wolf.GetComponentInChildren(typeof(Collider)));
 		Run(5);
 		player.transform.position = new Vector3(0, 0, 20);
 		Step();

@@ -11,9 +11,10 @@ public class Ragdoll_AddForceTests : Host
 		prefab.AddComponent<Rigidbody>();
 		prefab.AddComponent<Ragdoll_AddForce>();
 		Resources.Add("Animals/ragdoll", prefab);
-		GameObject ragdoll = PhotonNetwork.Instantiate("Animals/ragdoll", Vector3.zero, Quaternion.Euler(0, 90, 0), 0);
+		GameObject ragdoll = PhotonNetwork.Instantiate("Animals/ragdoll", Vector3.zero, Quaternion.identity, 0);
+		ragdoll.transform.Rotate(0, 90, 0);
 		Engine.client = 1;
-		GameObject copy = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.Euler(0, 90, 0));
+		GameObject copy = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		Engine.client = 0;
 		copy.GetComponent<PhotonView>().viewID = ragdoll.GetComponent<PhotonView>().viewID;
 

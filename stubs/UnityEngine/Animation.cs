@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's legacy Animation: clips by name, each state's time advancing by
 // deltaTime x speed while it plays. Once (and Default, which Unity plays once) stops at the end, Loop
-// wraps, ClampForever holds the last frame and stays playing. CrossFade and Play start a state from its
-// current time and stop the others at once (no blending).
+// wraps, ClampForever holds the last frame and stays playing. CrossFade starts a state from its current
+// time and stops the others at once (no blending).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -25,7 +25,6 @@ namespace UnityEngine
 		public float time;
 		public float speed = 1;
 		public WrapMode wrapMode;
-		public bool enabled { get => playing; set => playing = value; }
 
 		internal void Advance(float dt)
 		{
@@ -63,30 +62,19 @@ namespace UnityEngine
 
 		public AnimationClip GetClip(string name) => this[name]?.clip;
 
-		public bool isPlaying => states.Values.Any(s => s.playing);
 		public bool IsPlaying(string name) => this[name] != null && this[name].playing;
 
-		public void CrossFade(string name) => Play(name);
-		public bool Play(string name)
+		public void CrossFade(string name)
 		{
 			AnimationState state = this[name];
 			if (state == null)
-				return false;
+				return;
 			foreach (var other in states.Values.Where(s => s != state))
-				Stop(other);
+			{
+				other.playing = false;
+				other.time = 0;
+			}
 			state.playing = true;
-			return true;
-		}
-
-		public void Stop()
-		{
-			foreach (var s in states.Values)
-				Stop(s);
-		}
-		static void Stop(AnimationState s)
-		{
-			s.playing = false;
-			s.time = 0;
 		}
 
 		internal void Advance(float dt)

@@ -299,12 +299,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Engine.logs.Add(message?.ToString() ?? "Null");
-		public static void LogError(object message)
+		internal static void LogError(object message)
 		{
 			Engine.logs.Add("Error: " + message);
 			Console.Error.WriteLine("Error: " + message);
 		}
-		public static void LogException(Exception e) => LogError(e);
+		internal static void LogException(Exception e) => LogError(e);
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 }

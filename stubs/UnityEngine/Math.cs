@@ -48,11 +48,6 @@ namespace UnityEngine
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
 	}
 
-	public struct Vector2
-	{
-		public float x, y;
-	}
-
 	public struct Quaternion
 	{
 		public float x, y, z, w;
@@ -62,11 +57,10 @@ namespace UnityEngine
 		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
 		/// <summary>Rotates about z, then x, then y, as the engine does.</summary>
-		public static Quaternion Euler(float x, float y, float z)
+		internal static Quaternion Euler(Vector3 e)
 		{
-			return Axis(new Vector3(0, 1, 0), y) * Axis(new Vector3(1, 0, 0), x) * Axis(new Vector3(0, 0, 1), z);
+			return Axis(new Vector3(0, 1, 0), e.y) * Axis(new Vector3(1, 0, 0), e.x) * Axis(new Vector3(0, 0, 1), e.z);
 		}
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
 		static Quaternion Axis(Vector3 axis, float degrees)
 		{
@@ -75,7 +69,7 @@ namespace UnityEngine
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
 		}
 
-		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+		internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
@@ -87,24 +81,6 @@ namespace UnityEngine
 			float m = (float)Math.Sqrt(Dot(q, q));
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// Inverse of Euler: y from the forward axis, x from its pitch, z from the up axis.
-				Vector3 f = this * Vector3.forward;
-				Vector3 u = this * Vector3.up;
-				float yaw = (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg;
-				float pitch = (float)Math.Asin(Mathf.Clamp(-f.y, -1, 1)) * Mathf.Rad2Deg;
-				Vector3 u0 = Euler(pitch, yaw, 0) * Vector3.up;
-				Vector3 r0 = Euler(pitch, yaw, 0) * Vector3.right;
-				float roll = (float)Math.Atan2(-Vector3.Dot(u, r0), Vector3.Dot(u, u0)) * Mathf.Rad2Deg;
-				return new Vector3(Wrap(pitch), Wrap(yaw), Wrap(roll));
-			}
-			set { this = Euler(value.x, value.y, value.z); }
-		}
-		static float Wrap(float a) => a < 0 ? a + 360 : a;
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
@@ -132,9 +108,8 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Rad2Deg = 180f / PI;
-		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / (float)Math.PI;
+		internal const float Deg2Rad = (float)Math.PI / 180f;
 
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int i) => Math.Abs(i);
@@ -170,7 +145,7 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
 		public static Color red => new Color(1, 0, 0, 1);
-		public static Color white => new Color(1, 1, 1, 1);
+		internal static Color white => new Color(1, 1, 1, 1);
 	}
 
 	public struct Ray
@@ -179,6 +154,6 @@ namespace UnityEngine
 
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
+		internal Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 }

@@ -58,7 +58,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
+		const float fieldOfView = 60;
 
 		public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c);
 
@@ -140,7 +140,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-		public static void DeleteAll() => values.Clear();
+		internal static void DeleteAll() => values.Clear();
 		public static void SetInt(string key, int value) => values[key] = value;
 		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 		public static void SetFloat(string key, float value) => values[key] = value;
@@ -175,7 +175,7 @@ namespace UnityEngine
 		/// <summary>The host registers a prefab under its path, as the project's Resources folder holds it.</summary>
 		public static void Add(string path, Object prefab) => prefabs[path] = prefab;
 
-		public static Object Load(string path) => prefabs.TryGetValue(path, out var o) ? o : null;
+		internal static Object Load(string path) => prefabs.TryGetValue(path, out var o) ? o : null;
 	}
 
 	/// <summary>Pings the address for real through .NET; time is -1 until the answer, or when none came.</summary>

@@ -126,7 +126,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponentInChildren(Type type) => All(type).FirstOrDefault();
-		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
 		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{

@@ -7,24 +7,21 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Impulse }
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1;
 		public float drag, angularDrag = 0.05f, maxAngularVelocity = 7;
 		public bool isKinematic, useGravity = true, freezeRotation;
 
 		public void MovePosition(Vector3 position) => transform.position = position;
 
-		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-		public void AddForce(Vector3 force, ForceMode mode)
+		/// <summary>A force over one step changes the velocity of a body of unit mass.</summary>
+		public void AddForce(Vector3 force)
 		{
 			if (!isKinematic)
-				velocity += mode == ForceMode.Force ? force * (Time.deltaTime / mass) : force / mass;
+				velocity += force * Time.deltaTime;
 		}
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
+		public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force));
 	}
 
 	public class Collider : Component
@@ -53,25 +50,23 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		public float radius = 0.5f;
-		public Vector3 center;
 
 		internal override float Hit(Ray ray)
 		{
 			Vector3 s = transform.localScale;
-			return Sphere(ray, transform.TransformPoint(center), radius * Math.Max(s.x, Math.Max(s.y, s.z)));
+			return Sphere(ray, transform.position, radius * Math.Max(s.x, Math.Max(s.y, s.z)));
 		}
 	}
 
 	public class CapsuleCollider : Collider
 	{
 		public float radius = 0.5f, height = 2;
-		public Vector3 center;
 
 		/// <summary>Marches the ray in small steps against the capsule's axis segment.</summary>
 		internal override float Hit(Ray ray)
 		{
 			float half = Math.Max(0, height / 2 - radius);
-			Vector3 a = transform.TransformPoint(center + Vector3.up * half), b = transform.TransformPoint(center - Vector3.up * half);
+			Vector3 a = transform.TransformPoint(Vector3.up * half), b = transform.TransformPoint(-Vector3.up * half);
 			float r = radius * Math.Max(transform.localScale.x, transform.localScale.z);
 			float best = -1;
 			for (int i = 0; i <= 16; i++)
@@ -86,13 +81,13 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 size = Vector3.one, center;
+		public Vector3 size = Vector3.one;
 
 		/// <summary>Slab test in the box's own space.</summary>
 		internal override float Hit(Ray ray)
 		{
-			Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
-			Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
+			Vector3 o = transform.InverseTransformPoint(ray.origin);
+			Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
 			float near = float.MinValue, far = float.MaxValue;
 			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { size.x / 2, size.y / 2, size.z / 2 };
 			for (int i = 0; i < 3; i++)

@@ -1,19 +1,16 @@
 // Stand-in for the Unity engine's Transform: position, rotation and scale in a parent chain, with the
 // direction and point conversions the game's scripts call.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal List<Transform> children = new List<Transform>();
 		internal Transform parentTransform;
 
 		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
+		internal Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent
@@ -45,16 +42,10 @@ namespace UnityEngine
 			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
 
-		public Vector3 eulerAngles
-		{
-			get => rotation.eulerAngles;
-			set => rotation = Quaternion.Euler(value);
-		}
-
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
 
-		public Vector3 TransformPoint(Vector3 point)
+		internal Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, point);
 			return parentTransform == null ? local : parentTransform.TransformPoint(local);
@@ -70,18 +61,9 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-		public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * Quaternion.Euler(eulers);
-			else
-				rotation = Quaternion.Euler(eulers) * rotation;
-		}
+		public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
+		public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.GetEnumerator();
 
 		internal override Object Copy()
 		{
