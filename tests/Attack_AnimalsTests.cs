@@ -14,7 +14,7 @@ public class Attack_AnimalsTests : Host
 		var status = player.GetComponent<Characters_Status>();
 
 		RunUntil(() => animal.status == 2);
-		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation"));
+		RunUntil(() => Playing("attackAnimation", monster));
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.True((monster.transform.position - new Vector3(0, 0, 12)).magnitude > 1);
@@ -28,9 +28,7 @@ public class Attack_AnimalsTests : Host
 		monster.SendMessage("Damage", 25);
 		Step();
 		Assert.Equal(75, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		for (int hit = 0; hit < 3; hit++)
 			monster.SendMessage("Damage", 25);
 		Assert.Equal(-99, animal.status);

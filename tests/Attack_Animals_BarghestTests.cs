@@ -3,8 +3,6 @@ using Xunit;
 
 public class Attack_Animals_BarghestTests : Host
 {
-	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
-
 	[Fact]
 	public void Master_leaps_bites_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -14,7 +12,6 @@ public class Attack_Animals_BarghestTests : Host
 		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Barghest));
 		var copied = copy.GetComponent<Attack_Animals_Barghest>();
 		var status = player.GetComponent<Characters_Status>();
-		bool Both(string clip) => monster.GetComponent<Animation>().IsPlaying(clip) && copy.GetComponent<Animation>().IsPlaying(clip);
 
 		RunUntil(() => beast.monster_States == Monster_States_Barghest.Chasing);
 		RunUntil(() => beast.monster_States == Monster_States_Barghest.Jump_Attack);
@@ -22,13 +19,12 @@ public class Attack_Animals_BarghestTests : Host
 		Assert.Equal(Monster_States_Barghest.Jump_Attack, copied.monster_States);
 		Assert.Equal("sound_clip" + copied.sound_attack, Sound(copy));
 		Step();
-		Assert.True(Both("jump_AttackAnimation"));
+		Assert.True(Playing("jump_AttackAnimation", monster, copy));
 		Assert.Equal(beast.sound_attack, copied.sound_attack);
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.Equal(Monster_States_Barghest.Idle, beast.monster_States);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 		Step();
 		Assert.Equal(beast.idleAnimation_type == 0 ? "sound_clip0" : "sound_clip1", Sound(copy));
 
@@ -37,24 +33,17 @@ public class Attack_Animals_BarghestTests : Host
 		RunUntil(() => beast.monster_States == Monster_States_Barghest.Attack);
 		Assert.Equal("sound_clip" + copied.sound_attack, Sound(copy));
 		Step();
-		Assert.True(Both("attackAnimation" + beast.attack_type));
+		Assert.True(Playing("attackAnimation" + beast.attack_type, monster, copy));
 		RunUntil(() => status.hp < 90);
 		Assert.Equal(80, status.hp);
 
 		// Each hit is capped at 27.
-		monster.SendMessage("Damage", 100);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 100);
+		HitToDeath(monster, copied, 100, 100);
 		Assert.Equal(Monster_States_Barghest.Death, beast.monster_States);
 		Assert.Equal(0, beast.health);
 		Step();
 		Assert.Equal(Monster_States_Barghest.Death, copied.monster_States);
-		Assert.True(Both("deathAnimation"));
+		Assert.True(Playing("deathAnimation", monster, copy));
 		Assert.Equal("sound_clip7", Sound(copy));
 		Assert.Equal("Ragdoll", copy.tag);
 		NoErrors();

@@ -4,14 +4,6 @@ using Xunit;
 
 public class Attack_Animals_CerberusTests : Host
 {
-	class Probe : MonoBehaviour
-	{
-		public int deaths;
-		void Death_Boss() => deaths++;
-	}
-
-	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
-
 	[Fact]
 	public void Master_charges_breathes_fire_leaps_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -19,17 +11,16 @@ public class Attack_Animals_CerberusTests : Host
 		GameObject monster = Scene.Monster(typeof(Attack_Animals_Cerberus), new Vector3(0, 0, 12));
 		var dog = monster.GetComponent<Attack_Animals_Cerberus>();
 		dog.running_attack_time = 5;
-		var probe = monster.AddComponent<Probe>();
+		var probe = monster.AddComponent<Heard>();
 		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Cerberus));
 		var copied = copy.GetComponent<Attack_Animals_Cerberus>();
 		var status = player.GetComponent<Characters_Status>();
-		bool Both(string clip) => monster.GetComponent<Animation>().IsPlaying(clip) && copy.GetComponent<Animation>().IsPlaying(clip);
 
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Chasing);
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Running_Attack);
 		Assert.True(Time.time >= 5);
 		Step();
-		Assert.True(Both("running_AttackAnimation"));
+		Assert.True(Playing("running_AttackAnimation", monster, copy));
 		Assert.Equal(Monster_States_Cerberus.Running_Attack, copied.monster_States);
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
@@ -37,42 +28,34 @@ public class Attack_Animals_CerberusTests : Host
 		// One player, so one pass and then the flame.
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Flame);
 		Step();
-		Assert.True(Both("flameAnimation"));
+		Assert.True(Playing("flameAnimation", monster, copy));
 		Assert.Equal("sound_clip2", Sound(copy));
 		Assert.Equal(1, copied.flame_ParticleSystems[0].emissionRate);
 		RunUntil(() => status.hp < 90);
 		Assert.Equal(80, status.hp);
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.End_Flame);
 		Run(0.5f);
-		Assert.True(Both("idleflameAnimation"));
+		Assert.True(Playing("idleflameAnimation", monster, copy));
 		Assert.InRange(copied.flame_ParticleSystems[0].emissionRate, 0.01f, 0.6f);
 		RunUntil(() => copied.monster_States == Monster_States_Cerberus.Walking || copied.monster_States == Monster_States_Cerberus.Chasing);
 		Assert.Equal(0, copied.flame_ParticleSystems[0].emissionRate);
 
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Jump_Attack);
 		Step();
-		Assert.True(Both("jump_AttackAnimation"));
+		Assert.True(Playing("jump_AttackAnimation", monster, copy));
 		Assert.Equal("sound_clip1", Sound(copy));
 		RunUntil(() => status.hp < 80);
 		Assert.Equal(70, status.hp);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 
 		// Each hit is capped at 27.
-		monster.SendMessage("Damage", 100);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 100);
+		HitToDeath(monster, copied, 100, 100);
 		Assert.Equal(Monster_States_Cerberus.Death, dog.monster_States);
 		Assert.Equal(0, dog.health);
-		Assert.Equal(1, probe.deaths);
+		Assert.Equal(new[] { "Death_Boss" }, probe.log);
 		Step();
 		Assert.Equal(Monster_States_Cerberus.Death, copied.monster_States);
-		Assert.True(Both("deathAnimation"));
+		Assert.True(Playing("deathAnimation", monster, copy));
 		Assert.Equal("sound_clip5", Sound(copy));
 		Assert.Equal("Ragdoll", copy.tag);
 		NoErrors();

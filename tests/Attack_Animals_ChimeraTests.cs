@@ -23,8 +23,7 @@ public class Attack_Animals_ChimeraTests : Host
 		Run(0.1f);
 		Assert.Equal(chimera.monster_States, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying(animation.clip.name));
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.1f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster, 0.1f);
 		Assert.True(copy.GetComponent<AudioSource>().isPlaying);
 
 		// A combo of one hit ends in a stomp, which hits once more.
@@ -35,15 +34,7 @@ public class Attack_Animals_ChimeraTests : Host
 		Assert.True(copyAnimation.IsPlaying("stomp_AttackAnimation"));
 
 		// One hit takes at most 27.
-		monster.SendMessage("Damage", 40);
-		Assert.Equal(73, chimera.health);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 27);
+		HitToDeath(monster, copied, 40, 27);
 		Assert.Equal(Monster_States_Chimera.Death, chimera.monster_States);
 		Assert.Equal(0, chimera.health);
 		Assert.True(animation.IsPlaying("deathAnimation"));
@@ -51,7 +42,7 @@ public class Attack_Animals_ChimeraTests : Host
 		Step();
 		Assert.Equal(Monster_States_Chimera.Death, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying("deathAnimation"));
-		Assert.Equal("sound_clip6", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip6", Sound(copy));
 		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), copy.layer);
 		NoErrors();
 	}

@@ -3,13 +3,6 @@ using Xunit;
 
 public class Attack_Animals_CyclopTests : Host
 {
-	public class Shakes : MonoBehaviour
-	{
-		public int count;
-
-		public void Start_Shake() => count++;
-	}
-
 	[Fact]
 	public void Master_chases_hits_stomps_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -20,10 +13,8 @@ public class Attack_Animals_CyclopTests : Host
 		var copied = copy.GetComponent<Attack_Animals_Cyclop>();
 		var status = player.GetComponent<Characters_Status>();
 		Animation animation = monster.GetComponent<Animation>(), copyAnimation = copy.GetComponent<Animation>();
-		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 1;
-		var copyShakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 0;
+		var shakes = CameraShake();
+		var copyShakes = OnClient(CameraShake);
 
 		RunUntil(() => cyclop.monster_States == Monster_States_Cyclop.Chasing);
 		RunUntil(() => cyclop.monster_States == Monster_States_Cyclop.Attack && animation.IsPlaying(cyclop.attackAnimation[cyclop.attack_type].name));
@@ -32,35 +23,26 @@ public class Attack_Animals_CyclopTests : Host
 		Assert.True(monster.transform.position.z < 1);
 		Assert.Equal(cyclop.monster_States, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying(animation.clip.name));
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.1f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster, 0.1f);
 		Assert.True(copy.GetComponent<AudioSource>().isPlaying);
 
 		// The third hit shakes the camera on both clients.
-		RunUntil(() => shakes.count > 0 && copyShakes.count > 0);
+		RunUntil(() => shakes.Count("Start_Shake") > 0 && copyShakes.Count("Start_Shake") > 0);
 		Assert.Equal(2, cyclop.attack_type);
 
 		// A combo of one hit ends in a stomp: ready, then the stomp, which hits again.
 		RunUntil(() => cyclop.monster_States == Monster_States_Cyclop.Stomp_Attack_Ready && animation.IsPlaying("stomp_Attack_ReadyAnimation"));
 		Step();
-		Assert.Equal("sound_clip1", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip1", Sound(copy));
 		RunUntil(() => cyclop.monster_States == Monster_States_Cyclop.Stomp_Attack && animation.IsPlaying("stomp_AttackAnimation"));
 		float hp = status.hp;
 		RunUntil(() => status.hp < hp);
 		Assert.Equal(Monster_States_Cyclop.Stomp_Attack, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying("stomp_AttackAnimation"));
-		Assert.Equal("sound_clip2", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip2", Sound(copy));
 
 		// One hit takes at most 27.
-		monster.SendMessage("Damage", 40);
-		Assert.Equal(73, cyclop.health);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 27);
+		HitToDeath(monster, copied, 40, 27);
 		Assert.Equal(Monster_States_Cyclop.Death, cyclop.monster_States);
 		Assert.Equal(0, cyclop.health);
 		Assert.True(animation.IsPlaying("deathAnimation"));
@@ -68,7 +50,7 @@ public class Attack_Animals_CyclopTests : Host
 		Step();
 		Assert.Equal(Monster_States_Cyclop.Death, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying("deathAnimation"));
-		Assert.Equal("sound_clip6", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip6", Sound(copy));
 		NoErrors();
 	}
 }

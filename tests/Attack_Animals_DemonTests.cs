@@ -3,13 +3,6 @@ using Xunit;
 
 public class Attack_Animals_DemonTests : Host
 {
-	public class Shakes : MonoBehaviour
-	{
-		public bool on;
-
-		public void Set_Shake(bool value) => on = value;
-	}
-
 	[Fact]
 	public void Master_jumps_bites_flames_throws_charges_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -25,10 +18,8 @@ public class Attack_Animals_DemonTests : Host
 		status.hp = 1000; // a player who lasts the whole fight
 		Animation animation = monster.GetComponent<Animation>(), copyAnimation = copy.GetComponent<Animation>();
 		AudioSource copySound = copy.GetComponent<AudioSource>();
-		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 1;
-		var copyShakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 0;
+		var shakes = CameraShake();
+		var copyShakes = OnClient(CameraShake);
 
 		// Between 1.6 and 2.4 from the player it pounces, and the pounce lands at the clip's end.
 		RunUntil(() => demon.monster_States == Monster_States_Demon.Chasing);
@@ -38,8 +29,7 @@ public class Attack_Animals_DemonTests : Host
 		Assert.Equal(Monster_States_Demon.Jump_Attack, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying("jump_AttackAnimation"));
 		Assert.Equal("sound_clip4", copySound.clip.name);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.1f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster, 0.1f);
 		RunUntil(() => status.hp < 1000);
 		Assert.Equal(990, status.hp);
 
@@ -55,9 +45,7 @@ public class Attack_Animals_DemonTests : Host
 		Assert.Equal(46, demon.health);
 		Step();
 		Assert.Equal(46, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		RunUntil(() => demon.monster_States == Monster_States_Demon.Flame && animation.IsPlaying("flameAnimation"));
 		Assert.True(Time.time >= demon.flame_time);
 		Step();
@@ -79,7 +67,7 @@ public class Attack_Animals_DemonTests : Host
 		// A chase after running_attack_time turns into a charge at the player, once per player.
 		RunUntil(() => demon.monster_States == Monster_States_Demon.Running_Attack);
 		Step();
-		Assert.True(shakes.on && copyShakes.on);
+		Assert.True(Equals(true, shakes.Last("Set_Shake")) && Equals(true, copyShakes.Last("Set_Shake")));
 		Assert.True(copySound.loop && copySound.clip.name == "sound_clip0");
 		Assert.True(copyAnimation.IsPlaying("running_AttackAnimation"));
 		hp = status.hp;
@@ -87,7 +75,7 @@ public class Attack_Animals_DemonTests : Host
 		Assert.True(status.hp < hp);
 		Assert.True((monster.transform.position - player.transform.position).magnitude <= demon.attack_Distance);
 		Step();
-		Assert.False(shakes.on || copyShakes.on);
+		Assert.True(Equals(false, shakes.Last("Set_Shake")) && Equals(false, copyShakes.Last("Set_Shake")));
 
 		monster.SendMessage("Damage", 27);
 		monster.SendMessage("Damage", 27);

@@ -3,13 +3,6 @@ using Xunit;
 
 public class Attack_Animals_DragonideTests : Host
 {
-	public class Shakes : MonoBehaviour
-	{
-		public int count;
-
-		public void Start_Shake() => count++;
-	}
-
 	[Fact]
 	public void Master_chases_bites_charges_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -22,10 +15,8 @@ public class Attack_Animals_DragonideTests : Host
 		var status = player.GetComponent<Characters_Status>();
 		Animation animation = monster.GetComponent<Animation>(), copyAnimation = copy.GetComponent<Animation>();
 		AudioSource copySound = copy.GetComponent<AudioSource>();
-		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 1;
-		var copyShakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 0;
+		var shakes = CameraShake();
+		var copyShakes = OnClient(CameraShake);
 
 		RunUntil(() => dragonide.monster_States == Monster_States_Dragonide.Chasing);
 		RunUntil(() => dragonide.monster_States == Monster_States_Dragonide.Attack && animation.IsPlaying(dragonide.attackAnimation[dragonide.attack_type].name));
@@ -34,12 +25,11 @@ public class Attack_Animals_DragonideTests : Host
 		Assert.Equal(90, status.hp);
 		Assert.Equal(dragonide.monster_States, copied.monster_States);
 		Assert.True(copyAnimation.IsPlaying(animation.clip.name));
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.1f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster, 0.1f);
 		Assert.True(copySound.isPlaying);
 		// Attack types 0, 2 and 4 shake the camera a moment later, on both clients.
 		Assert.Equal(0, dragonide.attack_type % 2);
-		RunUntil(() => shakes.count == 1 && copyShakes.count == 1);
+		RunUntil(() => shakes.Count("Start_Shake") == 1 && copyShakes.Count("Start_Shake") == 1);
 
 		// From Idle, once straight_attack_time has passed, it charges straight ahead for
 		// straight_attack_delay_time, then walks on; it hits what is in front every 0.8 s.
@@ -57,15 +47,7 @@ public class Attack_Animals_DragonideTests : Host
 		Assert.InRange((monster.transform.position - start).magnitude, 29, 31);
 
 		// One hit takes at most 27.
-		monster.SendMessage("Damage", 40);
-		Assert.Equal(73, dragonide.health);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 27);
+		HitToDeath(monster, copied, 40, 27);
 		Assert.Equal(Monster_States_Dragonide.Death, dragonide.monster_States);
 		Assert.Equal(0, dragonide.health);
 		Assert.True(animation.IsPlaying("deathAnimation"));

@@ -3,12 +3,6 @@ using Xunit;
 
 public class Attack_Animals_Evil_WatcherTests : Host
 {
-	class Heard : MonoBehaviour
-	{
-		public string got = "";
-		void Death_Boss() => got += "Death_Boss ";
-	}
-
 	[Fact]
 	public void Master_chases_strikes_its_chain_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -31,10 +25,9 @@ public class Attack_Animals_Evil_WatcherTests : Host
 		Assert.False(copied.isControll);
 		Assert.Equal(Monster_States_Evil_Watcher.Attack, copied.monster_States);
 		Assert.Equal(watcher.attack_type, copied.attack_type);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying(animation.clip.name));
-		Assert.Equal("sound_clip" + watcher.attack_type, copy.GetComponent<AudioSource>().clip.name);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Assert.True(Playing(animation.clip.name, copy));
+		Assert.Equal("sound_clip" + watcher.attack_type, Sound(copy));
+		Mirrors(copy, monster);
 		// Each attack plays a chain of consecutive clips, each one hitting once.
 		for (var chain = new System.Collections.Generic.List<int>(); chain.Count < 2;)
 		{
@@ -50,22 +43,14 @@ public class Attack_Animals_Evil_WatcherTests : Host
 			Assert.Equal(chain[0] + chain.Count - 1, chain[^1]);
 		}
 
-		monster.SendMessage("Damage", 40);
-		Assert.Equal(73, watcher.health);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 27);
+		HitToDeath(monster, copied, 40, 27);
 		Assert.Equal(Monster_States_Evil_Watcher.Death, watcher.monster_States);
 		Assert.Equal(0, watcher.health);
-		Assert.Equal("Death_Boss ", heard.got);
+		Assert.Equal(new[] { "Death_Boss" }, heard.log);
 		Assert.True(animation.IsPlaying("deathAnimation"));
 		Step();
 		Assert.Equal(Monster_States_Evil_Watcher.Death, copied.monster_States);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.True(Playing("deathAnimation", copy));
 		Assert.Equal("Ragdoll", copy.tag);
 		NoErrors();
 	}

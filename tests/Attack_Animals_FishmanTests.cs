@@ -3,18 +3,11 @@ using Xunit;
 
 public class Attack_Animals_FishmanTests : Host
 {
-	class Heard : MonoBehaviour
-	{
-		public string got = "";
-		void Death_Boss() => got += "Death_Boss ";
-		void Start_Shake() => got += "Start_Shake ";
-	}
-
 	[Fact]
 	public void Chases_bites_jumps_to_water_swims_back_out_and_dies_on_land()
 	{
 		GameObject player = Scene.Build();
-		var shake = GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
+		var shake = CameraShake();
 		GameObject monster = Scene.Monster(typeof(Attack_Animals_Fishman), new Vector3(0, 0, 12));
 		var fishman = monster.GetComponent<Attack_Animals_Fishman>();
 		fishman.swim_attack_count = 2;
@@ -40,8 +33,8 @@ public class Attack_Animals_FishmanTests : Host
 		Step();
 		Assert.Equal(Monster_States.Jump_to_Water, fishman.monster_States);
 		RunUntil(() => animation.IsPlaying("jump_to_water_Animation"), 0.05f);
-		RunUntil(() => shake.got != "");
-		Assert.Equal("sound_clip0", monster.GetComponent<AudioSource>().clip.name);
+		RunUntil(() => shake.log.Count > 0);
+		Assert.Equal("sound_clip0", Sound(monster));
 		RunUntil(() => fishman.monster_States == Monster_States.Idle);
 		Assert.Equal(1, fishman.monster_pattern);
 		RunUntil(() => animation.IsPlaying("idleAnimation_swim"), 0.05f);
@@ -60,7 +53,7 @@ public class Attack_Animals_FishmanTests : Host
 			monster.SendMessage("Damage", 30);
 		Assert.Equal(Monster_States.Death, fishman.monster_States);
 		Assert.Equal(0, fishman.health);
-		Assert.Equal("Death_Boss ", heard.got);
+		Assert.Equal(new[] { "Death_Boss" }, heard.log);
 		Assert.True(animation.IsPlaying("deathAnimation"));
 		Assert.Equal("Ragdoll", monster.tag);
 		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));

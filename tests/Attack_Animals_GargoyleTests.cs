@@ -3,14 +3,6 @@ using Xunit;
 
 public class Attack_Animals_GargoyleTests : Host
 {
-	class Heard : MonoBehaviour
-	{
-		public string got = "";
-		void Death_Boss() => got += "Death_Boss ";
-		void Set_Hunter(GameObject hunter) => got += "Set_Hunter " + hunter.name + " ";
-		void Set_Destroy() => got += "Set_Destroy ";
-	}
-
 	/// <summary>A player's ragdoll on the ground, with the catch point a hunter's hinge holds.</summary>
 	static GameObject Body(Vector3 position)
 	{
@@ -72,11 +64,11 @@ public class Attack_Animals_GargoyleTests : Host
 		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Eating);
 		Assert.Equal(body.GetComponentInChildren(typeof(CatchPoint)).GetComponent<Rigidbody>(), hinge.connectedBody);
 		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), body.layer);
-		Assert.Equal("Set_Hunter Attack_Animals_Gargoyle ", eaten.got);
+		Assert.Equal(new[] { "Set_Hunter Attack_Animals_Gargoyle" }, eaten.log);
 		Assert.Equal("sound_clip6", sound.clip.name);
 		RunUntil(() => animation.IsPlaying("eatingAnimation"), 0.05f);
 		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Idle, 10);
-		Assert.Equal("Set_Hunter Attack_Animals_Gargoyle Set_Destroy ", eaten.got);
+		Assert.Equal(new[] { "Set_Hunter Attack_Animals_Gargoyle", "Set_Destroy" }, eaten.log);
 
 		monster.SendMessage("Damage", 40);
 		Assert.Equal(73, gargoyle.health);
@@ -85,7 +77,7 @@ public class Attack_Animals_GargoyleTests : Host
 			monster.SendMessage("Damage", 27);
 		Assert.Equal(Monster_States_Gargoyle.Death, gargoyle.monster_States);
 		Assert.Equal(0, gargoyle.health);
-		Assert.Equal("Death_Boss ", heard.got);
+		Assert.Equal(new[] { "Death_Boss" }, heard.log);
 		Assert.Equal("sound_clip5", sound.clip.name);
 		Assert.True(animation.IsPlaying("deathAnimation"));
 		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), monster.layer);

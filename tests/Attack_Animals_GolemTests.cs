@@ -4,13 +4,6 @@ using Xunit;
 
 public class Attack_Animals_GolemTests : Host
 {
-	class Heard : MonoBehaviour
-	{
-		public string got = "";
-		void Death_Boss() => got += "Death_Boss ";
-		void Start_Shake() => got += "Start_Shake ";
-	}
-
 	/// <summary>A prefab of the game's Resources folder under "Raid Monsters/", playing its first clip by default.</summary>
 	static GameObject Asset(string name, string clip, params Type[] scripts)
 	{
@@ -52,16 +45,16 @@ public class Attack_Animals_GolemTests : Host
 		piecesCopy.GetComponent<PhotonView>().viewID = pieces.GetComponent<PhotonView>().viewID;
 		Engine.client = 0;
 		Step();
-		Assert.True(pieces.GetComponent<Animation>().IsPlaying("idleAnimation"));
+		Assert.True(Playing("idleAnimation", pieces));
 		// The player walks into the heap.
 		player.transform.position = new Vector3(0, 0, 10);
 		pieces.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
 		Assert.Equal(Monster_States_Golem_Pieces.IntoGolem, pieces.GetComponent<Attack_Animals_Golem_Pieces>().monster_States);
-		Assert.Equal("sound_clip0", pieces.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip0", Sound(pieces));
 		Step();
 		Assert.Equal(Monster_States_Golem_Pieces.IntoGolem, piecesCopy.GetComponent<Attack_Animals_Golem_Pieces>().monster_States);
-		Assert.True(piecesCopy.GetComponent<Animation>().IsPlaying("intoGolemAnimation"));
-		Assert.Equal("sound_clip0", piecesCopy.GetComponent<AudioSource>().clip.name);
+		Assert.True(Playing("intoGolemAnimation", piecesCopy));
+		Assert.Equal("sound_clip0", Sound(piecesCopy));
 		RunUntil(() => pieces == null, 1.1f);
 		Assert.True(piecesCopy == null);
 		Assert.Equal(Monster_States_Golem_Controller.Create_Golem, controller.monster_States);
@@ -71,9 +64,7 @@ public class Attack_Animals_GolemTests : Host
 		var animation = golem.GetComponent<Animation>();
 		GameObject copy = ClientCopy(golem, typeof(Attack_Animals_Golem));
 		var copied = copy.GetComponent<Attack_Animals_Golem>();
-		Engine.client = 1;
-		var shake = GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
-		Engine.client = 0;
+		var shake = OnClient(CameraShake);
 		var heard = golem.AddComponent<Heard>();
 
 		RunUntil(() => attack.monster_States == Monster_States_Golem.Running_Attack);
@@ -81,16 +72,16 @@ public class Attack_Animals_GolemTests : Host
 		Assert.True(attack.isControll);
 		Assert.False(copied.isControll);
 		Assert.Equal(Monster_States_Golem.Running_Attack, copied.monster_States);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("running_AttackAnimation"));
+		Assert.True(Playing("running_AttackAnimation", copy));
 		RunUntil(() => attack.monster_States == Monster_States_Golem.Stomp_Attack_Ready);
 		Assert.Equal(90, status.hp);
 		Step();
 		Assert.True(animation.IsPlaying("stomp_Attack_ReadyAnimation"));
-		Assert.Equal("sound_clip0", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip0", Sound(copy));
 		RunUntil(() => attack.monster_States == Monster_States_Golem.Stomp_Attack);
-		RunUntil(() => shake.got != "", 1.1f);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("stomp_AttackAnimation"));
-		Assert.Equal("sound_clip1", copy.GetComponent<AudioSource>().clip.name);
+		RunUntil(() => shake.log.Count > 0, 1.1f);
+		Assert.True(Playing("stomp_AttackAnimation", copy));
+		Assert.Equal("sound_clip1", Sound(copy));
 		Assert.Equal(80, status.hp);
 		RunUntil(() => attack.monster_States == Monster_States_Golem.Attack);
 		RunUntil(() => animation.IsPlaying("attackAnimation" + attack.attack_type), 0.05f);
@@ -103,13 +94,11 @@ public class Attack_Animals_GolemTests : Host
 		Assert.Equal(73, attack.health);
 		Step();
 		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		Vector3 fell = golem.transform.position;
 		for (int hit = 0; hit < 3; hit++)
 			golem.SendMessage("Damage", 27);
-		Assert.Equal("Death_Boss ", heard.got);
+		Assert.Equal(new[] { "Death_Boss" }, heard.log);
 		Assert.Equal(Monster_States_Golem.Death, attack.monster_States);
 		Step();
 		Assert.True(golem == null);
@@ -117,8 +106,8 @@ public class Attack_Animals_GolemTests : Host
 		pieces = GameObject.Find("Golem_Pieces(Clone)");
 		Assert.Equal(fell, pieces.transform.position);
 		Assert.Equal(Monster_States_Golem_Pieces.IntoPices, pieces.GetComponent<Attack_Animals_Golem_Pieces>().monster_States);
-		Assert.Equal("sound_clip1", pieces.GetComponent<AudioSource>().clip.name);
-		Assert.True(pieces.GetComponent<Animation>().IsPlaying("intoPiecesAnimation"));
+		Assert.Equal("sound_clip1", Sound(pieces));
+		Assert.True(Playing("intoPiecesAnimation", pieces));
 		NoErrors();
 	}
 

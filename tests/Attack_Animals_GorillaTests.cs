@@ -4,8 +4,6 @@ using S = Monster_States_Gorilla;
 
 public class Attack_Animals_GorillaTests : Host
 {
-	class Heard : MonoBehaviour { public int last; void Last_Damage() => last++; }
-
 	[Fact]
 	public void Woken_by_its_range_it_chases_hits_eats_a_body_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -28,10 +26,10 @@ public class Attack_Animals_GorillaTests : Host
 		Assert.Equal(S.Idle, king.monster_States);
 
 		RunUntil(() => ape.monster_States == S.Chasing);
-		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation0"));
+		RunUntil(() => Playing("attackAnimation0", monster));
 		Step();
 		Assert.Equal(S.Attack, copied.monster_States);
-		Assert.Equal("sound_clip5", copied.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip5", Sound(copied));
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.True((copied.transform.position - monster.transform.position).magnitude < 0.5f);
@@ -58,9 +56,7 @@ public class Attack_Animals_GorillaTests : Host
 		Step();
 		Assert.Equal(73, ape.health);
 		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		for (int hit = 0; hit < 3; hit++)
 			ape.Damage(27);
 		Assert.Equal(1, ape.health);
@@ -70,14 +66,14 @@ public class Attack_Animals_GorillaTests : Host
 		ape.Damage(5);
 		Assert.Equal(S.Death, ape.monster_States);
 		Assert.Equal(0, ape.health);
-		Assert.Equal(1, heard.last);
+		Assert.Equal(new[] { "Last_Damage" }, heard.log);
 		Assert.Equal("Ragdoll", monster.tag);
 		Step();
 		Assert.Equal(S.Death, copied.monster_States);
 		Assert.Equal("deathAnimation", copied.GetComponent<Animation>().clip.name);
 		Assert.Equal("Ragdoll", copied.tag);
 		Run(2.5f);
-		Assert.Equal("sound_clip0", copied.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip0", Sound(copied));
 		NoErrors();
 	}
 }

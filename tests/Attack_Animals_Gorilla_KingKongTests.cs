@@ -4,14 +4,12 @@ using S = Monster_States_Gorilla;
 
 public class Attack_Animals_Gorilla_KingKongTests : Host
 {
-	class Heard : MonoBehaviour { public int n; void Start_Shake() => n++; void Death_Kingkong() => n++; }
-
 	[Fact]
 	public void Woken_by_its_range_it_chases_hits_shakes_eats_to_heal_and_dies_while_the_client_copy_mirrors_it()
 	{
 		Prefab.clipLength = 2;
 		GameObject player = Scene.Build();
-		var shake = GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
+		var shake = CameraShake();
 		GameObject monster = Scene.Monster(typeof(Attack_Animals_Gorilla_KingKong), new Vector3(0, 0, 12));
 		var kong = monster.GetComponent<Attack_Animals_Gorilla_KingKong>();
 		var heard = monster.AddComponent<Heard>();
@@ -19,9 +17,7 @@ public class Attack_Animals_Gorilla_KingKongTests : Host
 		kong.monster_States = S.Ready;
 		kong.eat_time = 10;
 		var copied = ClientCopy(monster, typeof(Attack_Animals_Gorilla_KingKong)).GetComponent<Attack_Animals_Gorilla_KingKong>();
-		Engine.client = 1;
-		var copyShake = GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
-		Engine.client = 0;
+		var copyShake = OnClient(CameraShake);
 		var status = player.GetComponent<Characters_Status>();
 
 		Run(1);
@@ -31,26 +27,24 @@ public class Attack_Animals_Gorilla_KingKongTests : Host
 		Assert.Equal(S.Idle, kong.monster_States);
 
 		RunUntil(() => kong.monster_States == S.Chasing);
-		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation0"));
+		RunUntil(() => Playing("attackAnimation0", monster));
 		Step();
 		Assert.Equal(S.Attack, copied.monster_States);
-		Assert.Equal("sound_clip5", copied.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip5", Sound(copied));
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.True((copied.transform.position - monster.transform.position).magnitude < 0.5f);
 		Assert.True((copied.transform.forward - monster.transform.forward).magnitude < 0.1f);
 		// 1.3 s into the swing the camera shakes on both clients, with sound 0.
-		RunUntil(() => shake.n == 1 && copyShake.n == 1, 1);
-		Assert.Equal("sound_clip0", monster.GetComponent<AudioSource>().clip.name);
-		Assert.Equal("sound_clip0", copied.GetComponent<AudioSource>().clip.name);
+		RunUntil(() => shake.log.Count == 1 && copyShake.log.Count == 1, 1);
+		Assert.Equal("sound_clip0", Sound(monster));
+		Assert.Equal("sound_clip0", Sound(copied));
 
 		kong.Damage(50);
 		Step();
 		Assert.Equal(73, kong.health);
 		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 
 		// A player's body near by: hungry and idle, it walks to it, holds it by its catch point, and the meal heals it.
 		var body = new GameObject("body");
@@ -75,7 +69,7 @@ public class Attack_Animals_Gorilla_KingKongTests : Host
 			kong.Damage(27);
 		Assert.Equal(S.Death, kong.monster_States);
 		Assert.Equal(0, kong.health);
-		Assert.Equal(1, heard.n);
+		Assert.Equal(new[] { "Death_Kingkong" }, heard.log);
 		Assert.Equal("Ragdoll", monster.tag);
 		Step();
 		Assert.Equal(S.Death, copied.monster_States);

@@ -3,8 +3,6 @@ using Xunit;
 
 public class Attack_Animals_HellhoundTests : Host
 {
-	class Heard : MonoBehaviour { public int n; void Death_Boss() => n++; }
-
 	[Fact]
 	public void Started_by_the_controller_it_chases_bites_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -30,35 +28,32 @@ public class Attack_Animals_HellhoundTests : Host
 
 		RunUntil(() => hound.status == 2);
 		Step();
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("runAnimation"));
+		Assert.True(Playing("runAnimation", copy));
 		RunUntil(() => hound.status == 3);
-		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation"));
+		RunUntil(() => Playing("attackAnimation", monster));
 		Step();
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("attackAnimation"));
-		Assert.Equal("sound_clip0", copy.GetComponent<AudioSource>().clip.name);
+		Assert.True(Playing("attackAnimation", copy));
+		Assert.Equal("sound_clip0", Sound(copy));
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 		RunUntil(() => hound.status == 0);
 
 		// Hits are capped at 27.
 		hound.Damage(50);
 		Step();
 		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		for (int hit = 0; hit < 3; hit++)
 			hound.Damage(27);
 		Assert.Equal(-99, hound.status);
 		Assert.Equal(0, hound.health);
-		Assert.Equal(1, heard.n);
+		Assert.Equal(new[] { "Death_Boss" }, heard.log);
 		Step();
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.True(Playing("deathAnimation", copy));
 		Assert.Equal(-99, copied.status);
 		Assert.Equal("Ragdoll", copy.tag);
-		Assert.Equal("sound_clip1", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip1", Sound(copy));
 		Run(3);
 		Assert.True(monster == null);
 		Assert.True(copy == null);

@@ -3,8 +3,6 @@ using Xunit;
 
 public class Attack_Animals_Hellhound_BossTests : Host
 {
-	class Heard : MonoBehaviour { public int n; void Start_Shake() => n++; void Death_Boss() => n++; }
-
 	/// <summary>The boss's skin: the renderer whose shader Change_Shader switches (0 solid, 1 transparent).</summary>
 	static Renderer Skin(GameObject boss) => boss.GetComponentInChildren(typeof(Change_Shader)).GetComponent<Renderer>();
 
@@ -22,7 +20,7 @@ public class Attack_Animals_Hellhound_BossTests : Host
 	public void Called_by_the_controller_it_leaps_lands_chases_bites_turns_transparent_and_dies_while_the_client_copy_mirrors_it()
 	{
 		GameObject player = Scene.Build();
-		var shake = GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
+		var shake = CameraShake();
 		Ground();
 		GameObject monster = Boss(new Vector3(0, 0, 12));
 		var boss = monster.GetComponent<Attack_Animals_Hellhound_Boss>();
@@ -32,7 +30,7 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		var copied = copy.GetComponent<Attack_Animals_Hellhound_Boss>();
 		Engine.client = 1;
 		var copySkin = Skin(copy);
-		var copyShake = GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
+		var copyShake = CameraShake();
 		Engine.client = 0;
 		var status = player.GetComponent<Characters_Status>();
 
@@ -43,10 +41,10 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		Assert.Equal("standbyAnimation", monster.GetComponent<Animation>().clip.name);
 		new GameObject("Hell_Controller").AddComponent<Hell_Controller>().Create_Hellhound_Boss();
 		Assert.Equal(0, boss.status);
-		RunUntil(() => monster.GetComponent<Animation>().IsPlaying("jumpAnimation0"), 0.1f);
+		RunUntil(() => Playing("jumpAnimation0", monster), 0.1f);
 		Step();
 		Assert.Equal(1, copied.status);
-		Assert.Equal("sound_clip1", copy.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("sound_clip1", Sound(copy));
 
 		// It leaps, and lands once the ground ray meets the ground, a second into the air.
 		RunUntil(() => boss.status == 2);
@@ -55,9 +53,9 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		RunUntil(() => boss.status == 3);
 		Assert.InRange(Time.time - leap, 1, 1.1f);
 		Step();
-		Assert.Equal(1, copyShake.n);
-		Assert.Equal("sound_clip0", copy.GetComponent<AudioSource>().clip.name);
-		RunUntil(() => shake.n == 1, 1.1f);
+		Assert.Equal(new[] { "Start_Shake" }, copyShake.log);
+		Assert.Equal("sound_clip0", Sound(copy));
+		RunUntil(() => shake.log.Count == 1, 1.1f);
 		RunUntil(() => boss.status == 4);
 		RunUntil(() => boss.status == 7);
 		Step();
@@ -67,17 +65,14 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		Assert.Equal(90, status.hp);
 		Assert.Equal("attackAnimation" + boss.attack_type, monster.GetComponent<Animation>().clip.name);
 		Assert.True(copy.GetComponent<Animation>().IsPlaying(monster.GetComponent<Animation>().clip.name));
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 
 		// Hits are capped at 27; at half health it turns transparent and takes no damage for 20 s.
 		boss.Damage(50);
 		boss.Damage(50);
 		Step();
 		Assert.Equal(46, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		Assert.Equal("shaders1", skin.material.shader.name);
 		Assert.Equal("shaders1", copySkin.material.shader.name);
 		boss.Damage(27);
@@ -90,12 +85,12 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		boss.Damage(27);
 		Assert.Equal(-99, boss.status);
 		Assert.Equal(0, boss.health);
-		Assert.Equal(1, heard.n);
+		Assert.Equal(new[] { "Death_Boss" }, heard.log);
 		Assert.Equal("Ragdoll", monster.tag);
 		Step();
 		Assert.Equal(-99, copied.status);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
-		Assert.Equal("sound_clip2", copy.GetComponent<AudioSource>().clip.name);
+		Assert.True(Playing("deathAnimation", copy));
+		Assert.Equal("sound_clip2", Sound(copy));
 		Assert.Equal("Ragdoll", copy.tag);
 		NoErrors();
 	}

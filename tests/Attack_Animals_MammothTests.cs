@@ -13,8 +13,6 @@ public class Attack_Animals_MammothTests : Host
 		return range;
 	}
 
-	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
-
 	[Fact]
 	public void Woken_mammoth_chases_hits_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -44,28 +42,20 @@ public class Attack_Animals_MammothTests : Host
 		string clip = "attackAnimation" + mammoth.attack_type;
 		Assert.True(animation.IsPlaying(clip));
 		Assert.Equal(Monster_States_Mammoth.Attack, copied.monster_States);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying(clip));
+		Assert.True(Playing(clip, copy));
 		Assert.Equal(mammoth.attack_type == 0 ? "sound_clip2" : "sound_clip1", Sound(copy));
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 
 		// Each hit is capped at 27.
-		monster.SendMessage("Damage", 100);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 100);
+		HitToDeath(monster, copied, 100, 100);
 		Assert.Equal(Monster_States_Mammoth.Death, mammoth.monster_States);
 		Assert.Equal(0, mammoth.health);
 		Assert.Equal("Ragdoll", monster.tag);
 		Step();
 		Assert.Equal(Monster_States_Mammoth.Death, copied.monster_States);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.True(Playing("deathAnimation", copy));
 		Assert.Equal("sound_clip4", Sound(copy));
 		NoErrors();
 	}

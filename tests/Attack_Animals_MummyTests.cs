@@ -3,8 +3,6 @@ using Xunit;
 
 public class Attack_Animals_MummyTests : Host
 {
-	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
-
 	[Fact]
 	public void Master_chases_hits_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -19,33 +17,25 @@ public class Attack_Animals_MummyTests : Host
 		RunUntil(() => mummy.monster_States == Monster_States_Mummy.Attack);
 		Step();
 		string clip = "attackAnimation" + mummy.attack_type;
-		Assert.True(monster.GetComponent<Animation>().IsPlaying(clip));
-		Assert.True(copy.GetComponent<Animation>().IsPlaying(clip));
+		Assert.True(Playing(clip, monster));
+		Assert.True(Playing(clip, copy));
 		Assert.Equal(Monster_States_Mummy.Attack, copied.monster_States);
 		Assert.Contains(Sound(copy), new[] { "sound_clip4", "sound_clip5", "sound_clip6" });
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.True((monster.transform.position - new Vector3(0, 0, 12)).magnitude > 1);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 		RunUntil(() => copied.monster_States == Monster_States_Mummy.Idle);
 		Assert.Equal("sound_clip0", Sound(copy));
 
 		// Each hit is capped at 27.
-		monster.SendMessage("Damage", 100);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 100);
+		HitToDeath(monster, copied, 100, 100);
 		Assert.Equal(Monster_States_Mummy.Death, mummy.monster_States);
 		Assert.Equal(0, mummy.health);
-		Assert.True(monster.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.True(Playing("deathAnimation", monster));
 		Step();
 		Assert.Equal(Monster_States_Mummy.Death, copied.monster_States);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.True(Playing("deathAnimation", copy));
 		Assert.Equal("sound_clip3", Sound(copy));
 		NoErrors();
 	}

@@ -3,8 +3,6 @@ using Xunit;
 
 public class Attack_Animals_OgreTests : Host
 {
-	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
-
 	[Fact]
 	public void Master_charges_hits_stomps_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -17,13 +15,12 @@ public class Attack_Animals_OgreTests : Host
 		var copied = copy.GetComponent<Attack_Animals_Ogre>();
 		var animation = monster.GetComponent<Animation>();
 		var status = player.GetComponent<Characters_Status>();
-		bool Both(string clip) => animation.IsPlaying(clip) && copy.GetComponent<Animation>().IsPlaying(clip);
 
 		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Chasing);
 		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Running_Attack);
 		Assert.True(Time.time >= 5);
 		Step();
-		Assert.True(Both("running_AttackAnimation"));
+		Assert.True(Playing("running_AttackAnimation", monster, copy));
 		Assert.Equal(Monster_States_Ogre.Running_Attack, copied.monster_States);
 		Assert.Equal("sound_clip0", Sound(copy));
 		RunUntil(() => status.hp < 100);
@@ -33,35 +30,27 @@ public class Attack_Animals_OgreTests : Host
 
 		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Attack);
 		Step();
-		Assert.True(Both("attackAnimation" + ogre.attack_type));
+		Assert.True(Playing("attackAnimation" + ogre.attack_type, monster, copy));
 		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Stomp_Attack_Ready);
 		Step();
-		Assert.True(Both("stomp_Attack_ReadyAnimation"));
+		Assert.True(Playing("stomp_Attack_ReadyAnimation", monster, copy));
 		Assert.Equal("sound_clip1", Sound(copy));
 		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Stomp_Attack);
 		float hp = status.hp;
 		// The stomp hits at half its clip; the copy's shake and sound come after 1 s.
 		Run(1.6f);
-		Assert.True(Both("stomp_AttackAnimation"));
+		Assert.True(Playing("stomp_AttackAnimation", monster, copy));
 		Assert.Equal(hp - 10, status.hp);
 		Assert.Equal("sound_clip2", Sound(copy));
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 
 		// Each hit is capped at 27.
-		monster.SendMessage("Damage", 100);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 100);
+		HitToDeath(monster, copied, 100, 100);
 		Assert.Equal(Monster_States_Ogre.Death, ogre.monster_States);
 		Assert.Equal(0, ogre.health);
 		Step();
 		Assert.Equal(Monster_States_Ogre.Death, copied.monster_States);
-		Assert.True(Both("deathAnimation"));
+		Assert.True(Playing("deathAnimation", monster, copy));
 		Assert.Equal("sound_clip3", Sound(copy));
 		NoErrors();
 	}

@@ -3,8 +3,6 @@ using Xunit;
 
 public class Attack_Animals_SkeletonTests : Host
 {
-	static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
-
 	[Fact]
 	public void Master_chases_hits_stomps_and_dies_while_the_client_copy_mirrors_it()
 	{
@@ -15,42 +13,33 @@ public class Attack_Animals_SkeletonTests : Host
 		var copied = copy.GetComponent<Attack_Animals_Skeleton>();
 		var animation = monster.GetComponent<Animation>();
 		var status = player.GetComponent<Characters_Status>();
-		bool Both(string clip) => animation.IsPlaying(clip) && copy.GetComponent<Animation>().IsPlaying(clip);
 
 		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Chasing);
 		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Attack);
 		Step();
-		Assert.True(Both("attackAnimation" + skeleton.attack_type));
+		Assert.True(Playing("attackAnimation" + skeleton.attack_type, monster, copy));
 		Assert.Equal(Monster_States_Skeleton.Attack, copied.monster_States);
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.True((monster.transform.position - new Vector3(0, 0, 12)).magnitude > 1);
 		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Stomp_Attack_Ready);
 		Step();
-		Assert.True(Both("stomp_Attack_ReadyAnimation"));
+		Assert.True(Playing("stomp_Attack_ReadyAnimation", monster, copy));
 		Assert.Equal("sound_clip1", Sound(copy));
 		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Stomp_Attack);
 		float hp = status.hp;
 		Run(0.6f);
-		Assert.True(Both("stomp_AttackAnimation"));
+		Assert.True(Playing("stomp_AttackAnimation", monster, copy));
 		Assert.Equal(hp - 10, status.hp);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
+		Mirrors(copy, monster);
 
 		// Each hit is capped at 27.
-		monster.SendMessage("Damage", 100);
-		Step();
-		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
-		for (int hit = 0; hit < 3; hit++)
-			monster.SendMessage("Damage", 100);
+		HitToDeath(monster, copied, 100, 100);
 		Assert.Equal(Monster_States_Skeleton.Death, skeleton.monster_States);
 		Assert.Equal(0, skeleton.health);
 		Step();
 		Assert.Equal(Monster_States_Skeleton.Death, copied.monster_States);
-		Assert.True(Both("deathAnimation"));
+		Assert.True(Playing("deathAnimation", monster, copy));
 		Assert.Equal("sound_clip3", Sound(copy));
 		NoErrors();
 	}

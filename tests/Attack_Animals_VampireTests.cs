@@ -18,7 +18,7 @@ public class Attack_Animals_VampireTests : Host
 		var copied = copy.GetComponent<Attack_Animals_Vampire>();
 		Engine.client = 1;
 		Renderer copyBody = Body(copy);
-		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
+		var shakes = CameraShake();
 		Engine.client = 0;
 		var status = player.GetComponent<Characters_Status>();
 		var animation = monster.GetComponent<Animation>();
@@ -29,16 +29,16 @@ public class Attack_Animals_VampireTests : Host
 		Assert.Equal(90, status.hp);
 		Assert.StartsWith("attackAnimation", animation.clip.name);
 		Assert.Equal(Monster_States_Vampire.Attack, copied.monster_States);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying(animation.clip.name));
+		Assert.True(Playing(animation.clip.name, copy));
 		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
 
 		// One swing of the combo is followed by the stomp, which the copy's camera feels a second in.
 		RunUntil(() => vampire.monster_States == Monster_States_Vampire.Stomp_Attack);
-		shakes.count = 0;
+		shakes.log.Clear();
 		Step();
 		Assert.True(animation.IsPlaying("stomp_AttackAnimation"));
 		Assert.Equal(Monster_States_Vampire.Stomp_Attack, copied.monster_States);
-		RunUntil(() => shakes.count > 0, 1.1f);
+		RunUntil(() => shakes.Count("Start_Shake") > 0, 1.1f);
 
 		// Chasing a player 12 away after running_attack_time turns into the charge.
 		player.transform.position = monster.transform.position + new Vector3(0, 0, 12);
@@ -71,10 +71,8 @@ public class Attack_Animals_VampireTests : Host
 		Step();
 		Assert.Equal(Monster_States_Vampire.Death, copied.monster_States);
 		Assert.True(animation.IsPlaying("deathAnimation"));
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.True(Playing("deathAnimation", copy));
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		NoErrors();
 	}
 }

@@ -10,7 +10,7 @@ public class Attack_Animals_WerewolfTests : Host
 		GameObject monster = Scene.Monster(typeof(Attack_Animals_Werewolf), new Vector3(0, 0, 12));
 		var werewolf = monster.GetComponent<Attack_Animals_Werewolf>();
 		werewolf.straight_attack_time = 15;
-		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
+		var shakes = CameraShake();
 		var status = player.GetComponent<Characters_Status>();
 		var animation = monster.GetComponent<Animation>();
 
@@ -31,7 +31,7 @@ public class Attack_Animals_WerewolfTests : Host
 		Step();
 		Assert.True(animation.IsPlaying("jump_AttackAnimation1"));
 		Assert.Equal(80, status.hp);
-		Assert.Equal(1, shakes.count);
+		Assert.Equal(1, shakes.Count("Start_Shake"));
 
 		// Idle after straight_attack_time: a charge ahead that hits every half second for 10 s.
 		RunUntil(() => werewolf.monster_States == Monster_States_Werewolf.Straight_Attack);

@@ -3,14 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's camera shake, as the Remotes reach it: counts the shakes.</summary>
-public class Shakes : MonoBehaviour
-{
-	public int count;
-
-	public void Start_Shake() => count++;
-}
-
 public class Attack_Animals_Wild_Wolf_GuardianTests : Host
 {
 	[Fact]
@@ -33,9 +25,7 @@ public class Attack_Animals_Wild_Wolf_GuardianTests : Host
 		var wolf = (Attack_Animals_Wild_Wolf_Guardian)monster.GetComponent(type);
 		GameObject copy = ClientCopy(monster, type);
 		var copied = (Attack_Animals_Wild_Wolf_Guardian)copy.GetComponent(type);
-		Engine.client = 1;
-		var shakes = GameObject.FindWithTag("CameraShake").AddComponent<Shakes>();
-		Engine.client = 0;
+		var shakes = OnClient(CameraShake);
 		var status = player.GetComponent<Characters_Status>();
 		var heard = new HashSet<string>();
 		void Until(Func<bool> condition) => RunUntil(() =>
@@ -43,21 +33,20 @@ public class Attack_Animals_Wild_Wolf_GuardianTests : Host
 			var audio = copy ? copy.GetComponent<AudioSource>() : null;
 			if (audio && audio.isPlaying)
 				heard.Add(copied.status + ":" + audio.clip.name);
-			if (shakes.count > 0)
+			if (shakes.Count("Start_Shake") > 0)
 				heard.Add(copied.status + ":shake");
-			shakes.count = 0;
+			shakes.log.Clear();
 			return condition();
 		});
 
 		Until(() => wolf.status == 2);
-		Until(() => monster.GetComponent<Animation>().IsPlaying("attackAnimation0"));
+		Until(() => Playing("attackAnimation0", monster));
 		Until(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Until(() => copied.status == 3);
 		Assert.False(copied.isControll);
-		Assert.True((copy.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copy.transform.forward - monster.transform.forward).magnitude < 0.1f);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("attackAnimation0"));
+		Mirrors(copy, monster);
+		Assert.True(Playing("attackAnimation0", copy));
 
 		// A player 40 away is leapt at: attack_type 1 from 10.8 away, the jump clip.
 		player.transform.position = monster.transform.position + new Vector3(0, 0, 40);
@@ -65,7 +54,7 @@ public class Attack_Animals_Wild_Wolf_GuardianTests : Host
 		Until(() => wolf.status == 3);
 		Assert.True((monster.transform.position - player.transform.position).magnitude > 5);
 		Until(() => monster.GetComponent<Animation>()["attackAnimation1"].time > 0.6f);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("attackAnimation1"));
+		Assert.True(Playing("attackAnimation1", copy));
 		atJump?.Invoke(copy, Until);
 
 		// 50 is capped to 27 a hit; the copy bleeds.
@@ -73,16 +62,14 @@ public class Attack_Animals_Wild_Wolf_GuardianTests : Host
 		Step();
 		Assert.Equal(73, wolf.health);
 		Assert.Equal(73, copied.health);
-		Engine.client = 1;
-		Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
-		Engine.client = 0;
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
 		for (int hit = 0; hit < 3; hit++)
 			monster.SendMessage("Damage", 50);
 		Assert.Equal(0, wolf.health);
 		Assert.Equal(-99, wolf.status);
 		Step();
 		Assert.Equal(-99, copied.status);
-		Assert.True(copy.GetComponent<Animation>().IsPlaying("deathAnimation"));
+		Assert.True(Playing("deathAnimation", copy));
 		Until(() => wolf.dissolve.enabled);
 		Until(() => monster == null);
 		Assert.True(wolf.check_time < 60);

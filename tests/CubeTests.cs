@@ -1,16 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class CubeTests : Host
 {
-	class SceneMover : MonoBehaviour
-	{
-		public readonly List<string> scenes = new List<string>();
-
-		void Move_Scene(string scene) => scenes.Add(scene);
-	}
-
 	static Cube Mission() => new GameObject("Cube").AddComponent<Cube>();
 
 	static Collider Arm(GameObject root)
@@ -24,14 +16,14 @@ public class CubeTests : Host
 	public void The_player_leaving_opens_the_mission_and_asks_for_the_snow_scene()
 	{
 		GameObject player = Scene.Build();
-		var mover = Camera.main.gameObject.AddComponent<SceneMover>();
+		var mover = Camera.main.gameObject.AddComponent<Heard>();
 		PlayerPrefs.SetInt("GAME_TYPE", 1);
 
 		Mission().SendMessage("OnTriggerExit", Arm(player));
 		Assert.Equal(1, PlayerPrefs.GetInt("PLAY_MISSION"));
 		Assert.Equal(1, PlayerPrefs.GetInt("OPEN_MISSION"));
 		Assert.Equal(0, PlayerPrefs.GetInt("MISSION"));
-		Assert.Equal(new[] { "Life Of Black Tiger Scene Snow" }, mover.scenes);
+		Assert.Equal(new[] { "Move_Scene Life Of Black Tiger Scene Snow" }, mover.log);
 		NoErrors();
 	}
 
@@ -39,11 +31,11 @@ public class CubeTests : Host
 	public void The_game_type_picks_the_mark_and_others_leaving_do_nothing()
 	{
 		Scene.Build();
-		var mover = Camera.main.gameObject.AddComponent<SceneMover>();
+		var mover = Camera.main.gameObject.AddComponent<Heard>();
 		var cube = Mission();
 		cube.OnTriggerExit(Arm(new GameObject("Wolf") { tag = "OurWolf" }));
 		Assert.Equal(0, PlayerPrefs.GetInt("PLAY_MISSION"));
-		Assert.Empty(mover.scenes);
+		Assert.Empty(mover.log);
 
 		PlayerPrefs.SetInt("GAME_TYPE", 2);
 		cube.OnTriggerExit(Arm(GameObject.FindWithTag("Player")));
@@ -51,6 +43,6 @@ public class CubeTests : Host
 		PlayerPrefs.SetInt("GAME_TYPE", 0);
 		cube.OnTriggerExit(Arm(GameObject.FindWithTag("Player")));
 		Assert.Equal((0, 1), (PlayerPrefs.GetInt("OPEN_MISSION"), PlayerPrefs.GetInt("MISSION")));
-		Assert.Equal(2, mover.scenes.Count);
+		Assert.Equal(2, mover.Count("Move_Scene"));
 	}
 }

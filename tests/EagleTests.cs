@@ -3,18 +3,11 @@ using Xunit;
 
 public class EagleTests : Host
 {
-	public class Calls : MonoBehaviour
-	{
-		public string log = "";
-		void Hunt(int type) => log += "Hunt " + type + ";";
-		void _TriggerExit() => log += "_TriggerExit;";
-	}
-
 	[Fact]
 	public void A_hunted_eagle_reports_the_hunt_frees_the_player_and_leaves_a_ragdoll_once()
 	{
-		var player = Scene.Build().AddComponent<Calls>();
-		var info = new GameObject("Info").AddComponent<Calls>();
+		var player = Scene.Build().AddComponent<Heard>();
+		var info = new GameObject("Info").AddComponent<Heard>();
 		var eagle = new GameObject("Eagle");
 		eagle.AddComponent<Eagle>().type = 7;
 		Prefab.Fill(eagle);
@@ -23,8 +16,8 @@ public class EagleTests : Host
 
 		eagle.SendMessage("Damage", 30);
 		eagle.SendMessage("Damage", 30);
-		Assert.Equal("Hunt 7;", info.log);
-		Assert.Equal("_TriggerExit;", player.log);
+		Assert.Equal(new[] { "Hunt 7" }, info.log);
+		Assert.Equal(new[] { "_TriggerExit" }, player.log);
 		Step();
 		Assert.True(eagle == null);
 		var ragdolls = Object.FindObjectsOfType(typeof(Transform));

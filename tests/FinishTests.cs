@@ -1,24 +1,15 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class FinishTests : Host
 {
-	class Outcome : MonoBehaviour
-	{
-		public readonly List<string> calls = new List<string>();
-
-		void Mission_Accomplished() => calls.Add("accomplished");
-		void Set_GameOver(bool flag) => calls.Add("game over " + flag);
-	}
-
 	GameObject player, wolf;
-	Outcome outcome;
+	Heard outcome;
 
 	Finish Line()
 	{
 		player = Scene.Build();
-		outcome = Camera.main.gameObject.AddComponent<Outcome>();
+		outcome = Camera.main.gameObject.AddComponent<Heard>();
 		wolf = new GameObject("Wolf") { tag = "OurWolf" };
 		var leg = new GameObject("Leg");
 		leg.transform.parent = wolf.transform;
@@ -35,17 +26,17 @@ public class FinishTests : Host
 		Finish finish = Line();
 		wolf.transform.position = new Vector3(0, 0, 12);
 		finish.SendMessage("OnTriggerEnter", (Collider)wolf.GetComponentInChildren(typeof(Collider)));
-		Assert.Equal(new[] { "accomplished" }, outcome.calls);
+		Assert.Equal(new[] { "Mission_Accomplished" }, outcome.log);
 
-		outcome.calls.Clear();
+		outcome.log.Clear();
 		wolf.transform.position = new Vector3(0, 0, 14);
 		finish.SendMessage("OnTriggerEnter", (Collider)wolf.GetComponentInChildren(typeof(Collider)));
 		Run(9.9f);
-		Assert.Empty(outcome.calls);
+		Assert.Empty(outcome.log);
 		Run(0.2f);
-		Assert.Equal(new[] { "game over True" }, outcome.calls);
+		Assert.Equal(new[] { "Set_GameOver True" }, outcome.log);
 		Run(11);
-		Assert.Single(outcome.calls);
+		Assert.Single(outcome.log);
 		NoErrors();
 	}
 
@@ -55,15 +46,15 @@ public class FinishTests : Host
 		Finish finish = Line();
 		finish.OnTriggerEnter(player.GetComponent<Collider>());
 		Run(11);
-		Assert.Empty(outcome.calls);
+		Assert.Empty(outcome.log);
 
 		wolf.transform.position = new Vector3(0, 0, 30);
 		finish.OnTriggerEnter((Collider)wolf.GetComponentInChildren(typeof(Collider)));
 		Run(5);
 		player.transform.position = new Vector3(0, 0, 20);
 		Step();
-		Assert.Equal(new[] { "accomplished" }, outcome.calls);
+		Assert.Equal(new[] { "Mission_Accomplished" }, outcome.log);
 		Run(11);
-		Assert.Single(outcome.calls);
+		Assert.Single(outcome.log);
 	}
 }

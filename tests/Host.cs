@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,15 +38,21 @@ public abstract class Host
 	}
 
 	/// <summary>The monster's copy in a second client's scene, with the master's viewID.</summary>
-	protected static GameObject ClientCopy(GameObject master, Type type)
+	protected static GameObject ClientCopy(GameObject master, Type type) => OnClient(() =>
+	{
+		Scene.Build();
+		var copy = Scene.Monster(type, Vector3.zero);
+		copy.GetComponent<PhotonView>().viewID = master.GetComponent<PhotonView>().viewID;
+		return copy;
+	});
+
+	/// <summary>What f finds or makes in client 1's scene.</summary>
+	protected static T OnClient<T>(Func<T> f)
 	{
 		Engine.client = 1;
 		try
 		{
-			Scene.Build();
-			var copy = Scene.Monster(type, Vector3.zero);
-			copy.GetComponent<PhotonView>().viewID = master.GetComponent<PhotonView>().viewID;
-			return copy;
+			return f();
 		}
 		finally
 		{
@@ -52,5 +60,66 @@ public abstract class Host
 		}
 	}
 
+	/// <summary>A recorder on the current client's camera shake object.</summary>
+	protected static Heard CameraShake() => GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
+
+	/// <summary>The clip the object's AudioSource holds.</summary>
+	protected static string Sound(Component c) => c.GetComponent<AudioSource>().clip?.name;
+	protected static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
+
+	/// <summary>Whether the clip plays on each object (a monster and its copy).</summary>
+	protected static bool Playing(string clip, params GameObject[] objects) => objects.All(o => o.GetComponent<Animation>().IsPlaying(clip));
+
+	/// <summary>The copy stands within distance of the master and faces its way.</summary>
+	protected static void Mirrors(GameObject copy, GameObject master, float distance = 0.5f)
+	{
+		Assert.True((copy.transform.position - master.transform.position).magnitude < distance);
+		Assert.True((copy.transform.forward - master.transform.forward).magnitude < 0.1f);
+	}
+
+	/// <summary>A hit of damage, capped at 27, leaves the monster and its copy 73 and the copy bleeds; three of next follow.</summary>
+	protected static void HitToDeath(GameObject monster, Component copied, float damage, float next)
+	{
+		monster.SendMessage("Damage", damage);
+		Assert.Equal(73, Scene.Health(monster.GetComponent(copied.GetType())));
+		Step();
+		Assert.Equal(73, Scene.Health(copied));
+		Assert.NotNull(OnClient(() => GameObject.Find("BloodEffect(Clone)")));
+		for (int hit = 0; hit < 3; hit++)
+			monster.SendMessage("Damage", next);
+	}
+
 	protected static void NoErrors() => Assert.DoesNotContain(Engine.logs, l => l.StartsWith("Error"));
+}
+
+/// <summary>Stands for the game's receivers of the scripts' messages: logs each one heard, as "name" or "name value".</summary>
+public class Heard : MonoBehaviour
+{
+	public readonly List<string> log = new List<string>();
+	readonly Dictionary<string, object> last = new Dictionary<string, object>();
+
+	public int Count(string message) => log.Count(m => m == message || m.StartsWith(message + " "));
+
+	/// <summary>The value the message last came with.</summary>
+	public object Last(string message) => last.GetValueOrDefault(message);
+
+	void Add(string message, object value = null)
+	{
+		log.Add(value == null ? message : message + " " + value);
+		last[message] = value;
+	}
+
+	void Start_Shake() => Add(nameof(Start_Shake));
+	void Set_Shake(bool on) => Add(nameof(Set_Shake), on);
+	void Death_Boss() => Add(nameof(Death_Boss));
+	void Death_Kingkong() => Add(nameof(Death_Kingkong));
+	void Last_Damage() => Add(nameof(Last_Damage));
+	void Set_GameOver(bool over) => Add(nameof(Set_GameOver), over);
+	void Mission_Accomplished() => Add(nameof(Mission_Accomplished));
+	void Move_Scene(string scene) => Add(nameof(Move_Scene), scene);
+	void Hunt(int type) => Add(nameof(Hunt), type);
+	void _TriggerExit() => Add(nameof(_TriggerExit));
+	void Set_HP(float hp) => Add(nameof(Set_HP), hp);
+	void Set_Hunter(GameObject hunter) => Add(nameof(Set_Hunter), hunter.name);
+	void Set_Destroy() => Add(nameof(Set_Destroy));
 }

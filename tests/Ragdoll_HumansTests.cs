@@ -3,12 +3,6 @@ using Xunit;
 
 public class Ragdoll_HumansTests : Host
 {
-	public class Health : MonoBehaviour
-	{
-		public float healed;
-		void Set_HP(float hp) => healed += hp;
-	}
-
 	static Ragdoll_Humans Body()
 	{
 		var root = new GameObject("human");
@@ -22,14 +16,14 @@ public class Ragdoll_HumansTests : Host
 	public void An_eaten_body_heals_the_player_and_dissolves_away_with_its_root()
 	{
 		GameObject player = Scene.Build();
-		var health = player.AddComponent<Health>();
+		var health = player.AddComponent<Heard>();
 		Ragdoll_Humans body = Body();
 		GameObject root = body.transform.root.gameObject;
 		Run(1);
 		Assert.False(body.dissolve[0].enabled);
 
 		body.Start_Destroy();
-		Assert.Equal(body.heal, health.healed);
+		Assert.Equal(new[] { "Set_HP " + body.heal }, health.log);
 		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), body.gameObject.layer);
 		RunUntil(() => root == null, 1);
 		Assert.InRange(body.dissolve[0].m_fTime, 0.9f, 0.95f);
@@ -41,7 +35,7 @@ public class Ragdoll_HumansTests : Host
 	{
 		GameObject player = Scene.Build();
 		var controller = player.GetComponent<ThirdPersonController>();
-		var health = player.AddComponent<Health>();
+		var health = player.AddComponent<Heard>();
 		Ragdoll_Humans body = Body();
 		controller._characterState = CharacterState.Eating;
 		Run(31);
@@ -54,7 +48,7 @@ public class Ragdoll_HumansTests : Host
 		Step();
 		Assert.True(body.dissolve[0].enabled);
 		RunUntil(() => body == null, 1);
-		Assert.Equal(0, health.healed);
+		Assert.Equal(0, health.Count("Set_HP"));
 		NoErrors();
 	}
 }
