@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -53,15 +55,24 @@ public class Attack_Animals_BarghestTests : Host
 	public void A_chase_bites_within_reach_leaps_from_two_to_three_reaches_and_runs_between()
 	{
 		Scene.Build();
-		var beasts = new System.Collections.Generic.Dictionary<float, Attack_Animals_Barghest>();
+		Reaches(typeof(Attack_Animals_Barghest));
+	}
+
+	/// <summary>
+	/// Monsters of the type facing the player at the origin from 0.5, 1.2, 2 and 3 away all spot it at once:
+	/// within reach they bite, from two to three reaches they leap, and they run between. Returns them by distance.
+	/// </summary>
+	internal static Dictionary<float, Component> Reaches(Type type)
+	{
+		var beasts = new Dictionary<float, Component>();
 		foreach (float d in new[] { 0.5f, 1.2f, 2f, 3f })
-			beasts[d] = Scene.Monster(typeof(Attack_Animals_Barghest), new Vector3(0, 0, -d)).GetComponent<Attack_Animals_Barghest>();
-		// Each faces the player at the origin, d away, and all spot it at once.
-		RunUntil(() => beasts[3f].monster_States == Monster_States_Barghest.Chasing);
+			beasts[d] = Scene.Monster(type, new Vector3(0, 0, -d)).GetComponent(type);
+		RunUntil(() => State(beasts[3f]) == "Chasing");
 		Step();
-		Assert.Equal(Monster_States_Barghest.Attack, beasts[0.5f].monster_States);
-		Assert.Equal(Monster_States_Barghest.Chasing, beasts[1.2f].monster_States);
-		Assert.Equal(Monster_States_Barghest.Jump_Attack, beasts[2f].monster_States);
-		Assert.Equal(Monster_States_Barghest.Chasing, beasts[3f].monster_States);
+		Assert.Equal("Attack", State(beasts[0.5f]));
+		Assert.Equal("Chasing", State(beasts[1.2f]));
+		Assert.Equal("Jump_Attack", State(beasts[2f]));
+		Assert.Equal("Chasing", State(beasts[3f]));
+		return beasts;
 	}
 }

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -65,42 +65,39 @@ public class Attack_Animals_CerberusTests : Host
 	public void A_chase_bites_within_reach_leaps_from_two_to_three_reaches_and_runs_between()
 	{
 		GameObject player = Scene.Build();
-		var dogs = new Dictionary<float, Attack_Animals_Cerberus>();
-		foreach (float d in new[] { 0.5f, 1.2f, 2f, 3f })
-			dogs[d] = Scene.Monster(typeof(Attack_Animals_Cerberus), new Vector3(0, 0, -d)).GetComponent<Attack_Animals_Cerberus>();
-		// Each faces the player at the origin, d away, and all spot it at once.
-		RunUntil(() => dogs[3f].monster_States == Monster_States_Cerberus.Chasing);
-		Step();
-		Assert.Equal(Monster_States_Cerberus.Attack, dogs[0.5f].monster_States);
-		Assert.Equal(Monster_States_Cerberus.Chasing, dogs[1.2f].monster_States);
-		Assert.Equal(Monster_States_Cerberus.Jump_Attack, dogs[2f].monster_States);
-		Assert.Equal(Monster_States_Cerberus.Chasing, dogs[3f].monster_States);
+		var dogs = Attack_Animals_BarghestTests.Reaches(typeof(Attack_Animals_Cerberus));
 		// The bite lands first, at half its clip.
 		RunUntil(() => player.GetComponent<Characters_Status>().hp < 100);
 		Assert.Equal(90, player.GetComponent<Characters_Status>().hp);
-		Assert.True(dogs[0.5f].GetComponent<Animation>().IsPlaying("attackAnimation" + dogs[0.5f].attack_type));
+		Assert.True(Playing("attackAnimation" + Field(dogs[0.5f], "attack_type"), dogs[0.5f].gameObject));
 	}
 
 	[Fact]
-	public void A_charge_waits_for_its_time_and_makes_one_pass_per_player_before_the_flame()
+	public void A_charge_waits_for_its_time_and_makes_one_pass_per_player_before_the_flame() => Charges(typeof(Attack_Animals_Cerberus), 4, "Chasing", "Flame");
+
+	/// <summary>
+	/// With a second player, the monster of the type is ready to charge only once the time has passed,
+	/// after the state first, then charges once per player before the state last.
+	/// </summary>
+	internal static void Charges(Type type, float time, string first, string last)
 	{
 		Scene.Build();
 		var second = new GameObject("Player 2") { tag = "Player" };
 		second.AddComponent<Characters_Status>();
 		second.transform.position = new Vector3(6, 0, 0);
-		var dog = Scene.Monster(typeof(Attack_Animals_Cerberus), new Vector3(0, 0, 12)).GetComponent<Attack_Animals_Cerberus>();
-		dog.running_attack_time = 4;
-		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Chasing);
-		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Running_Attack_Ready);
-		Assert.True(Time.time >= 4);
+		Component beast = Scene.Monster(type, new Vector3(0, 0, 12)).GetComponent(type);
+		type.GetField("running_attack_time").SetValue(beast, time);
+		RunUntil(() => State(beast) == first);
+		RunUntil(() => State(beast) == "Running_Attack_Ready");
+		Assert.True(Time.time >= time);
 		int passes = 0;
-		var was = dog.monster_States;
+		string was = State(beast);
 		RunUntil(() =>
 		{
-			if (dog.monster_States == Monster_States_Cerberus.Running_Attack && was != dog.monster_States)
+			if (State(beast) == "Running_Attack" && was != State(beast))
 				passes++;
-			was = dog.monster_States;
-			return was == Monster_States_Cerberus.Flame;
+			was = State(beast);
+			return was == last;
 		});
 		Assert.Equal(2, passes);
 	}

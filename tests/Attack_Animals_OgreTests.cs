@@ -56,53 +56,8 @@ public class Attack_Animals_OgreTests : Host
 	}
 
 	[Fact]
-	public void Only_a_single_swing_is_followed_by_the_stomp()
-	{
-		Scene.Build();
-		var ogre = Scene.Monster(typeof(Attack_Animals_Ogre), new Vector3(0, 0, 12)).GetComponent<Attack_Animals_Ogre>();
-		var was = ogre.monster_States;
-		int swings = 0, type = -1;
-		var seen = new System.Collections.Generic.HashSet<int>();
-		for (float t = 0; t < 60; t += Engine.step)
-		{
-			Step();
-			var now = ogre.monster_States;
-			if (now == Monster_States_Ogre.Attack && (was != now || ogre.attack_type != type))
-				swings++;
-			if (was == Monster_States_Ogre.Attack && now != was)
-			{
-				Assert.Equal(swings == 1 ? Monster_States_Ogre.Stomp_Attack_Ready : Monster_States_Ogre.Idle, now);
-				seen.Add(swings);
-				swings = 0;
-			}
-			type = ogre.attack_type;
-			was = now;
-		}
-		Assert.Contains(1, seen);
-		Assert.True(seen.Count > 1);
-	}
+	public void Only_a_single_swing_is_followed_by_the_stomp() => Attack_Animals_SkeletonTests.SingleSwingStomps(typeof(Attack_Animals_Ogre));
 
 	[Fact]
-	public void A_charge_waits_for_its_time_and_makes_one_pass_per_player()
-	{
-		Scene.Build();
-		var second = new GameObject("Player 2") { tag = "Player" };
-		second.AddComponent<Characters_Status>();
-		second.transform.position = new Vector3(6, 0, 0);
-		var ogre = Scene.Monster(typeof(Attack_Animals_Ogre), new Vector3(0, 0, 12)).GetComponent<Attack_Animals_Ogre>();
-		ogre.running_attack_time = 8;
-		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Attack);
-		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Running_Attack_Ready);
-		Assert.True(Time.time >= 8);
-		int passes = 0;
-		var was = ogre.monster_States;
-		RunUntil(() =>
-		{
-			if (ogre.monster_States == Monster_States_Ogre.Running_Attack && was != ogre.monster_States)
-				passes++;
-			was = ogre.monster_States;
-			return was == Monster_States_Ogre.Idle;
-		});
-		Assert.Equal(2, passes);
-	}
+	public void A_charge_waits_for_its_time_and_makes_one_pass_per_player() => Attack_Animals_CerberusTests.Charges(typeof(Attack_Animals_Ogre), 8, "Attack", "Idle");
 }

@@ -1,32 +1,42 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class Attack_Animals_SkeletonTests : Host
 {
 	[Fact]
-	public void Master_chases_hits_stomps_and_dies_while_the_client_copy_mirrors_it()
+	public void Master_chases_hits_stomps_and_dies_while_the_client_copy_mirrors_it() => Fight(typeof(Attack_Animals_Skeleton), "sound_clip3");
+
+	[Fact]
+	public void Only_a_single_swing_is_followed_by_the_stomp() => SingleSwingStomps(typeof(Attack_Animals_Skeleton));
+
+	/// <summary>
+	/// The fight of a monster that chases, swings, stomps after a single swing and dies, mirrored by its
+	/// client copy, which dies with deathSound (the Skeleton and the Tree Ent; states read by name).
+	/// </summary>
+	internal static void Fight(Type type, string deathSound)
 	{
 		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Skeleton), new Vector3(0, 0, 12));
-		var skeleton = monster.GetComponent<Attack_Animals_Skeleton>();
-		GameObject copy = ClientCopy(monster, typeof(Attack_Animals_Skeleton));
-		var copied = copy.GetComponent<Attack_Animals_Skeleton>();
-		var animation = monster.GetComponent<Animation>();
+		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
+		Component beast = monster.GetComponent(type);
+		GameObject copy = ClientCopy(monster, type);
+		Component copied = copy.GetComponent(type);
 		var status = player.GetComponent<Characters_Status>();
 
-		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Chasing);
-		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Attack);
+		RunUntil(() => State(beast) == "Chasing");
+		RunUntil(() => State(beast) == "Attack");
 		Step();
-		Assert.True(Playing("attackAnimation" + skeleton.attack_type, monster, copy));
-		Assert.Equal(Monster_States_Skeleton.Attack, copied.monster_States);
+		Assert.True(Playing("attackAnimation" + Field(beast, "attack_type"), monster, copy));
+		Assert.Equal("Attack", State(copied));
 		RunUntil(() => status.hp < 100);
 		Assert.Equal(90, status.hp);
 		Assert.True((monster.transform.position - new Vector3(0, 0, 12)).magnitude > 1);
-		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Stomp_Attack_Ready);
+		RunUntil(() => State(beast) == "Stomp_Attack_Ready");
 		Step();
 		Assert.True(Playing("stomp_Attack_ReadyAnimation", monster, copy));
 		Assert.Equal("sound_clip1", Sound(copy));
-		RunUntil(() => skeleton.monster_States == Monster_States_Skeleton.Stomp_Attack);
+		RunUntil(() => State(beast) == "Stomp_Attack");
 		float hp = status.hp;
 		Run(0.6f);
 		Assert.True(Playing("stomp_AttackAnimation", monster, copy));
@@ -35,36 +45,37 @@ public class Attack_Animals_SkeletonTests : Host
 
 		// Each hit is capped at 27.
 		HitToDeath(monster, copied, 100, 100);
-		Assert.Equal(Monster_States_Skeleton.Death, skeleton.monster_States);
-		Assert.Equal(0, skeleton.health);
+		Assert.Equal("Death", State(beast));
+		Assert.Equal(0, Scene.Health(beast));
 		Step();
-		Assert.Equal(Monster_States_Skeleton.Death, copied.monster_States);
+		Assert.Equal("Death", State(copied));
 		Assert.True(Playing("deathAnimation", monster, copy));
-		Assert.Equal("sound_clip3", Sound(copy));
+		Assert.Equal(deathSound, Sound(copy));
 		NoErrors();
 	}
 
-	[Fact]
-	public void Only_a_single_swing_is_followed_by_the_stomp()
+	/// <summary>Over a minute of fighting, the stomp follows a single swing and rest a longer combo; both happen.</summary>
+	internal static void SingleSwingStomps(Type type)
 	{
 		Scene.Build();
-		var skeleton = Scene.Monster(typeof(Attack_Animals_Skeleton), new Vector3(0, 0, 12)).GetComponent<Attack_Animals_Skeleton>();
-		var was = skeleton.monster_States;
-		int swings = 0, type = -1;
-		var seen = new System.Collections.Generic.HashSet<int>();
+		Component beast = Scene.Monster(type, new Vector3(0, 0, 12)).GetComponent(type);
+		string was = State(beast);
+		int swings = 0, last = -1;
+		var seen = new HashSet<int>();
 		for (float t = 0; t < 60; t += Engine.step)
 		{
 			Step();
-			var now = skeleton.monster_States;
-			if (now == Monster_States_Skeleton.Attack && (was != now || skeleton.attack_type != type))
+			string now = State(beast);
+			int attack = (int)Field(beast, "attack_type");
+			if (now == "Attack" && (was != now || attack != last))
 				swings++;
-			if (was == Monster_States_Skeleton.Attack && now != was)
+			if (was == "Attack" && now != was)
 			{
-				Assert.Equal(swings == 1 ? Monster_States_Skeleton.Stomp_Attack_Ready : Monster_States_Skeleton.Idle, now);
+				Assert.Equal(swings == 1 ? "Stomp_Attack_Ready" : "Idle", now);
 				seen.Add(swings);
 				swings = 0;
 			}
-			type = skeleton.attack_type;
+			last = attack;
 			was = now;
 		}
 		Assert.Contains(1, seen);

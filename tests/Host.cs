@@ -63,6 +63,12 @@ public abstract class Host
 	/// <summary>A recorder on the current client's camera shake object.</summary>
 	protected static Heard CameraShake() => GameObject.FindWithTag("CameraShake").AddComponent<Heard>();
 
+	/// <summary>The script's state by name, for tests shared by monsters with like states.</summary>
+	protected static string State(Component script) => Scene.State(script).ToString();
+
+	/// <summary>A public field of the script, for tests shared by monsters of different types.</summary>
+	protected static object Field(Component script, string name) => script.GetType().GetField(name).GetValue(script);
+
 	/// <summary>The clip the object's AudioSource holds.</summary>
 	protected static string Sound(Component c) => c.GetComponent<AudioSource>().clip?.name;
 	protected static string Sound(GameObject go) => go.GetComponent<AudioSource>().clip?.name;
