@@ -16,40 +16,9 @@ public class Attack_Animals_GorillaTests : Host
 		ape.monster_States = king.monster_States = S.Ready;
 		ape.eat_time = 10;
 		var copied = ClientCopy(monster, typeof(Attack_Animals_Gorilla)).GetComponent<Attack_Animals_Gorilla>();
-		var status = player.GetComponent<Characters_Status>();
 
-		Run(1);
-		Assert.Equal("readyAnimation", monster.GetComponent<Animation>().clip.name);
-		Assert.Equal(new Vector3(0, 0, 12), monster.transform.position);
-		new GameObject("range").AddComponent<Gorilla_Range>().OnTriggerEnter(player.GetComponent<Collider>());
-		Assert.Equal(S.Idle, ape.monster_States);
-		Assert.Equal(S.Idle, king.monster_States);
-
-		RunUntil(() => ape.monster_States == S.Chasing);
-		RunUntil(() => Playing("attackAnimation0", monster));
-		Step();
-		Assert.Equal(S.Attack, copied.monster_States);
-		Assert.Equal("sound_clip5", Sound(copied));
-		RunUntil(() => status.hp < 100);
-		Assert.Equal(90, status.hp);
-		Assert.True((copied.transform.position - monster.transform.position).magnitude < 0.5f);
-		Assert.True((copied.transform.forward - monster.transform.forward).magnitude < 0.1f);
-
-		// A player's body lying near by: hungry and idle, the ape walks to it, holds it by its catch point and eats it.
-		var body = new GameObject("body");
-		body.AddComponent<Ragdoll_Player>();
-		var point = new GameObject("spine") { transform = { parent = body.transform } };
-		point.AddComponent<CatchPoint>();
-		var held = point.AddComponent<Rigidbody>();
-		body.transform.position = monster.transform.position + new Vector3(4, 0, 0);
-		RunUntil(() => ape.monster_States == S.Eating, 30);
-		Assert.Same(held, hinge.connectedBody);
-		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), point.layer);
-		Step();
-		Assert.Equal("eatingAnimation", monster.GetComponent<Animation>().clip.name);
-		Assert.True(ape.BloodEffect2.activeSelf);
-		Assert.Equal(S.Eating, copied.monster_States);
-		Assert.True(copied.GetComponent<AudioSource>().loop);
+		WakesAndHits(player, copied, ape, king);
+		Eats(ape, copied, hinge);
 
 		// Hits are capped at 27; while it eats none kills it.
 		ape.Damage(50);
@@ -75,5 +44,49 @@ public class Attack_Animals_GorillaTests : Host
 		Run(2.5f);
 		Assert.Equal("sound_clip0", Sound(copied));
 		NoErrors();
+	}
+
+	/// <summary>
+	/// Readied apes stay put until the range meets the player, then all wake; the first chases and hits
+	/// the player, its copy mirroring the swing.
+	/// </summary>
+	internal static void WakesAndHits(GameObject player, Component copied, params Component[] apes)
+	{
+		GameObject monster = apes[0].gameObject;
+		var status = player.GetComponent<Characters_Status>();
+		Run(1);
+		Assert.Equal("readyAnimation", monster.GetComponent<Animation>().clip.name);
+		Assert.Equal(new Vector3(0, 0, 12), monster.transform.position);
+		new GameObject("range").AddComponent<Gorilla_Range>().OnTriggerEnter(player.GetComponent<Collider>());
+		Assert.All(apes, ape => Assert.Equal(S.Idle, Scene.State(ape)));
+
+		RunUntil(() => S.Chasing.Equals(Scene.State(apes[0])));
+		RunUntil(() => Playing("attackAnimation0", monster));
+		Step();
+		Assert.Equal(S.Attack, Scene.State(copied));
+		Assert.Equal("sound_clip5", Sound(copied));
+		RunUntil(() => status.hp < 100);
+		Assert.Equal(90, status.hp);
+		Mirrors(copied.gameObject, monster);
+	}
+
+	/// <summary>A player's body lying near by: hungry and idle, the ape walks to it, holds it by its catch point in its hand and eats it, and so does its copy.</summary>
+	internal static void Eats(Component ape, Component copied, HingeJoint hand)
+	{
+		GameObject monster = ape.gameObject;
+		var body = new GameObject("body");
+		body.AddComponent<Ragdoll_Player>();
+		var point = new GameObject("spine") { transform = { parent = body.transform } };
+		point.AddComponent<CatchPoint>();
+		var held = point.AddComponent<Rigidbody>();
+		body.transform.position = monster.transform.position + new Vector3(4, 0, 0);
+		RunUntil(() => S.Eating.Equals(Scene.State(ape)), 30);
+		Assert.Same(held, hand.connectedBody);
+		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), point.layer);
+		Step();
+		Assert.Equal("eatingAnimation", monster.GetComponent<Animation>().clip.name);
+		Assert.True(((GameObject)Field(ape, "BloodEffect2")).activeSelf);
+		Assert.Equal(S.Eating, Scene.State(copied));
+		Assert.True(copied.GetComponent<AudioSource>().loop);
 	}
 }
