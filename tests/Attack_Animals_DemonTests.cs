@@ -67,7 +67,7 @@ public class Attack_Animals_DemonTests : Host
 		// A chase after running_attack_time turns into a charge at the player, once per player.
 		RunUntil(() => demon.monster_States == Monster_States_Demon.Running_Attack);
 		Step();
-		Assert.True(Equals(true, shakes.Last("Set_Shake")) && Equals(true, copyShakes.Last("Set_Shake")));
+		Assert.All(new[] { shakes, copyShakes }, s => Assert.Equal(true, s.Last("Set_Shake")));
 		Assert.True(copySound.loop && copySound.clip.name == "sound_clip0");
 		Assert.True(copyAnimation.IsPlaying("running_AttackAnimation"));
 		hp = status.hp;
@@ -75,7 +75,7 @@ public class Attack_Animals_DemonTests : Host
 		Assert.True(status.hp < hp);
 		Assert.True((monster.transform.position - player.transform.position).magnitude <= demon.attack_Distance);
 		Step();
-		Assert.True(Equals(false, shakes.Last("Set_Shake")) && Equals(false, copyShakes.Last("Set_Shake")));
+		Assert.All(new[] { shakes, copyShakes }, s => Assert.Equal(false, s.Last("Set_Shake")));
 
 		monster.SendMessage("Damage", 27);
 		monster.SendMessage("Damage", 27);
