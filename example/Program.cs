@@ -36,7 +36,9 @@ public static class Program
 			monster.tag = "Fantasy_AttackAnimal";
 			hell.Create_Hellhound_Boss();
 		}
-		Console.WriteLine(name + (Type.GetType(name + "_Remote, Game") != null ? " with its Remote" : "") + ", the player 12 units away");
+		// The player starts out of sight, so that the monster wanders first, and comes near at 8 s.
+		player.transform.position = new Vector3(0, 0, -30);
+		Console.WriteLine(name + (Type.GetType(name + "_Remote, Game") != null ? " with its Remote" : "") + ", the player 42 units away, 12 from 8 s on");
 
 		// The pet wolf is not hit: after 10 seconds its player attacks a prey, which the wolf joins.
 		Characters_Status prey = null;
@@ -50,13 +52,15 @@ public static class Program
 		string last = "";
 		for (int frame = 0; frame < 50 * 60; frame++)
 		{
+			if (frame == 50 * 8)
+				player.transform.position = Vector3.zero;
 			if (prey && frame == 50 * 10)
 			{
 				player.GetComponent<ThirdPersonController>()._characterState = CharacterState.Attack;
 				player.GetComponent<ThirdPersonController>().attackAnimal = prey.gameObject;
 			}
-			// After 20 seconds the player strikes back once a second until the monster is dead.
-			if (!prey && frame >= 50 * 20 && frame % 50 == 0 && status && Scene.Health(status) > 0)
+			// After 30 seconds the player strikes back once a second until the monster is dead.
+			if (!prey && frame >= 50 * 30 && frame % 50 == 0 && status && Scene.Health(status) > 0)
 				monster.SendMessage("Damage", 25);
 			Engine.Step();
 			PhotonNetwork.Serialize();
