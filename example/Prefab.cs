@@ -13,7 +13,7 @@ public static class Prefab
 	public static float clipLength = 1;
 
 	static readonly string[] folders = { "Animals/", "Particles/", "Raid Monsters/" };
-	static readonly string[] sceneLinks = { "hunter", "catch_animal", "attackAnimal", "target", "player" };
+	static readonly string[] sceneLinks = { "hunter", "catch_animal", "attackAnimal" };
 
 	public static GameObject Fill(GameObject go)
 	{

@@ -108,26 +108,23 @@ namespace UnityEngine
 
 		static void Call(Component c, string name)
 		{
-			if (c.destroyed || Find(c.GetType(), name, null) == null)
-				return;
-			Invoke(c, Find(c.GetType(), name, null), null);
+			MethodInfo m = Find(c.GetType(), name, null);
+			if (m != null && !c.destroyed)
+				Invoke(c, m, null);
 		}
 
-		static object Invoke(Component c, MethodInfo m, object[] args)
+		static void Invoke(Component c, MethodInfo m, object[] args)
 		{
 			int was = client;
 			client = c.gameObject.client;
 			try
 			{
-				object result = m.Invoke(c, args);
-				if (result is IEnumerator routine && c is MonoBehaviour mb)
+				if (m.Invoke(c, args) is IEnumerator routine && c is MonoBehaviour mb)
 					StartCoroutine(mb, routine);
-				return result;
 			}
 			catch (TargetInvocationException e)
 			{
 				Debug.LogException(e.InnerException);
-				return null;
 			}
 			finally
 			{
