@@ -155,10 +155,11 @@ public class Attack_Animals_Mammoth_Remote : MonoBehaviour {
 			 	StartCoroutine(attack_Animals.Death());
 			else if(attack_Animals.monster_States == Monster_States_Mammoth.WakeUp)
 			{
-				// effect_Sound_Flag is never set in WakeUp, so the wake sound restarts with every
-				// packet in that state.
 				if(effect_Sound_Flag == false )
+				{
+					effect_Sound_Flag = true;
 			        effect_Sound.Effect_Sound_Play(3, false);
+				}
 			}else if(attack_Animals.monster_States == Monster_States_Mammoth.Idle)
 			{
 			}else if(attack_Animals.monster_States == Monster_States_Mammoth.Attack && effect_Sound_Flag == false )

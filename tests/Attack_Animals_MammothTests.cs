@@ -33,6 +33,10 @@ public class Attack_Animals_MammothTests : Host
 		Assert.Equal(Monster_States_Mammoth.WakeUp, copied.monster_States);
 		Assert.True(animation.IsPlaying("wakeAnimation"));
 		Assert.Equal("sound_clip3", Sound(copy));
+		// The copy starts the one-second wake sound once, so it has played through while still awake.
+		Run(1.5f);
+		Assert.Equal(Monster_States_Mammoth.WakeUp, copied.monster_States);
+		Assert.False(copy.GetComponent<AudioSource>().isPlaying);
 		// The wake clip's end event.
 		monster.SendMessage("Set_Idle");
 
