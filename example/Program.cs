@@ -15,9 +15,9 @@ public static class Program
 	{
 		string name = args.Length > 0 ? args[0] : "Attack_Animals";
 		Type type = Type.GetType(name + ", Game");
-		if (type == null)
+		if (type == null || type.GetField("health") == null && type.GetField("hp") == null)
 		{
-			Console.Error.WriteLine("No script named " + name);
+			Console.Error.WriteLine("No monster script named " + name);
 			Environment.Exit(1);
 		}
 		Engine.Reset(1);
@@ -28,13 +28,12 @@ public static class Program
 		// the Hell_Controller's waves call them.
 		if (type == typeof(Attack_Animals_Bullhound))
 			monster.GetComponent<Attack_Animals_Bullhound>().status = 0;
-		var hell = new GameObject("Hell_Controller").AddComponent<Hell_Controller>();
 		if (type == typeof(Attack_Animals_Hellhound))
-			hell.Create_Hellhound();
+			new GameObject("Hell_Controller").AddComponent<Hell_Controller>().Create_Hellhound();
 		if (type == typeof(Attack_Animals_Hellhound_Boss))
 		{
 			monster.tag = "Fantasy_AttackAnimal";
-			hell.Create_Hellhound_Boss();
+			new GameObject("Hell_Controller").AddComponent<Hell_Controller>().Create_Hellhound_Boss();
 		}
 		// The player starts out of sight, so that the monster wanders first, and comes near at 8 s.
 		player.transform.position = new Vector3(0, 0, -30);
