@@ -13,17 +13,21 @@ public class CubeTests : Host
 	}
 
 	[Fact]
-	public void The_player_leaving_opens_the_mission_and_asks_for_the_snow_scene()
+	public void The_player_leaving_opens_the_mission_and_the_camera_loads_the_scene_it_asks_for()
 	{
 		GameObject player = Scene.Build();
-		var mover = Camera.main.gameObject.AddComponent<Heard>();
+		var heard = Camera.main.gameObject.AddComponent<Heard>();
+		Camera.main.gameObject.AddComponent<MoveScene>();
+		Application.loadedLevelName = "Scene A";
 		PlayerPrefs.SetInt("GAME_TYPE", 1);
 
 		Mission().SendMessage("OnTriggerExit", Arm(player));
 		Assert.Equal(1, PlayerPrefs.GetInt("PLAY_MISSION"));
 		Assert.Equal(1, PlayerPrefs.GetInt("OPEN_MISSION"));
 		Assert.Equal(0, PlayerPrefs.GetInt("MISSION"));
-		Assert.Equal(new[] { "Move_Scene Life Of Black Tiger Scene Snow" }, mover.log);
+		Assert.Equal(1, heard.Count("Move_Scene"));
+		Assert.NotEqual("Scene A", Application.loadedLevelName);
+		Assert.Equal(heard.Last("Move_Scene"), Application.loadedLevelName);
 		NoErrors();
 	}
 

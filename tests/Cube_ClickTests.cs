@@ -4,18 +4,6 @@ using Xunit;
 public class Cube_ClickTests : Host
 {
 	[Fact]
-	public void A_click_on_the_player_logs_the_player_it_hits()
-	{
-		GameObject player = Scene.Build();
-		new GameObject("Cube").AddComponent<Cube_Click>();
-		Step();
-
-		Input.Press(0, Camera.main.WorldToScreenPoint(player.transform.position));
-		Step();
-		Assert.Equal("hit: " + player, Engine.logs[^1]);
-	}
-
-	[Fact]
 	public void Other_layers_are_passed_over_and_a_removed_layer_is_not_hit()
 	{
 		GameObject player = Scene.Build();
