@@ -20,7 +20,6 @@ namespace UnityEngine
 		internal AnimationClip clip;
 		internal bool playing;
 
-		public string name => clip.name;
 		public float length => clip.length;
 		public float time;
 		public float speed = 1;

@@ -201,19 +201,17 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public string tag => gameObject.tag;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponentInChildren(Type type) => gameObject.GetComponentInChildren(type);
-		public Component[] GetComponentsInChildren(Type type) => gameObject.GetComponentsInChildren(type);
 
 		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => gameObject.BroadcastMessage(methodName, options);
 
 		/// <summary>Fields that point into the copied hierarchy are pointed at the copies.</summary>
 		internal virtual void Repoint(Dictionary<Object, Object> map)

@@ -123,7 +123,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 	}
 
@@ -168,7 +167,7 @@ namespace UnityEngine
 				.OrderBy(h => h.distance).ToList();
 			if (hits.Count == 0)
 				return false;
-			hitInfo = new RaycastHit { collider = hits[0].collider, distance = hits[0].distance, point = ray.GetPoint(hits[0].distance) };
+			hitInfo = new RaycastHit { collider = hits[0].collider, point = ray.GetPoint(hits[0].distance) };
 			return true;
 		}
 	}
