@@ -4,7 +4,7 @@ using Xunit;
 public class Cube_ClickTests : Host
 {
 	[Fact]
-	public void Other_layers_are_passed_over_and_a_removed_layer_is_not_hit()
+	public void A_click_logs_the_player_it_hits_past_other_layers_and_a_removed_layer_is_not_hit()
 	{
 		GameObject player = Scene.Build();
 		var wall = new GameObject("Wall") { layer = LayerMask.NameToLayer("Animal") };
