@@ -303,10 +303,10 @@ public class Attack_Animals_Troll : MonoBehaviour
 
             effect_Sound.Effect_Sound_Play(Random.Range(1, 6), false);
 
-            // The full angle is taken as positive and applied at once. RotateTowardsPosition has
-            // already turned up to 360 * deltaTime of it.
-            float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-            _transform.Rotate(0, angle, 0);
+            // RotateTowardsPosition turns up to 360 * deltaTime toward the target; the rest of the
+            // signed angle is applied at once.
+            RotateTowardsPosition(target.position, 360);
+            _transform.Rotate(0, Angle(), 0);
 
             // Only clips 0 and 2 shake the camera and play the impact sound.
             if(attack_type == 0 || attack_type == 2)
@@ -432,7 +432,7 @@ public class Attack_Animals_Troll : MonoBehaviour
             attack_type = attack_min;
             check_time = 0;
 
-            _transform.Rotate(0, angle, 0);
+            _transform.Rotate(0, Angle(), 0);
         }  
     }
 

@@ -83,6 +83,19 @@ public abstract class Host
 		Assert.True((copy.transform.forward - master.transform.forward).magnitude < 0.1f);
 	}
 
+	/// <summary>The signed yaw, in degrees, from the object's facing to the point: negative on its left.</summary>
+	protected static float Yaw(GameObject go, Vector3 point)
+	{
+		Vector3 relative = go.transform.InverseTransformPoint(point);
+		return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
+	}
+
+	/// <summary>Puts the object at the distance from the monster, on its left, 37 degrees off its facing.</summary>
+	protected static void OnItsLeft(GameObject go, GameObject monster, float distance)
+	{
+		go.transform.position = monster.transform.position + monster.transform.TransformDirection(new Vector3(-0.6f, 0, 0.8f) * distance);
+	}
+
 	/// <summary>A hit of damage, capped at 27, leaves the monster and its copy 73 and the copy bleeds; three of next follow.</summary>
 	protected static void HitToDeath(GameObject monster, Component copied, float damage, float next)
 	{
