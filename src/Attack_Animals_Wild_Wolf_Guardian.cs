@@ -348,12 +348,14 @@ public class Attack_Animals_Wild_Wolf_Guardian : MonoBehaviour
 			if(player.gameObject.name == this.gameObject.name) continue;
 
 			Vector3 distance = _transform.position - player.gameObject.transform.position;
+			Vector3 localPlayer = _transform.InverseTransformPoint(player.transform.position);
+			float angle = Mathf.Atan2(localPlayer.x, localPlayer.z) * Mathf.Rad2Deg;
 			Debug.Log("distance============== " + distance.magnitude);
 			Debug.Log(" Mathf.Abs( Angle() )============== " + Mathf.Abs( Angle() ) );
 
 			// A player is hit only within attack_Distance and within attack_range degrees. Damage
 			// is sent through the Send_Damage message on this object.
-			if( distance.magnitude <= attack_Distance && Mathf.Abs( Angle() ) <= attack_range)
+			if( distance.magnitude <= attack_Distance && Mathf.Abs( angle ) <= attack_range)
 			{
 				this.gameObject.SendMessage("Send_Damage", player.gameObject);
 			}

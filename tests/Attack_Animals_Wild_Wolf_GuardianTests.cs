@@ -12,6 +12,21 @@ public class Attack_Animals_Wild_Wolf_GuardianTests : Host
 		Assert.Contains("3:sound_clip1", heard);
 	}
 
+	[Fact]
+	public void A_bite_spares_a_player_behind_the_wolf()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Wild_Wolf_Guardian), new Vector3(0, 0, 12));
+		var wolf = monster.GetComponent<Attack_Animals_Wild_Wolf_Guardian>();
+		RunUntil(() => wolf.status == 3);
+		var behind = new GameObject("Player 2") { tag = "Player" };
+		var spared = behind.AddComponent<Characters_Status>();
+		Prefab.Fill(behind).transform.position = monster.transform.position - monster.transform.forward * 0.5f;
+		Player_Info.users_info.Add(behind);
+		RunUntil(() => player.GetComponent<Characters_Status>().hp < 100);
+		Assert.Equal(100, spared.hp);
+	}
+
 	/// <summary>
 	/// A guardian wolf's fight on the master, with its client copy reading the stream: it chases and
 	/// bites the player, jumps at a player 30 or more away, takes capped hits, dies, dissolves and is
