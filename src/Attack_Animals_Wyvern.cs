@@ -215,8 +215,9 @@ public class Attack_Animals_Wyvern : MonoBehaviour {
 	public virtual void Fire_Air_Ball(Vector3 target){
 		if(target == Vector3.zero)return;
 		
-		float angle = Mathf.Abs(RotateTowardsPosition(target,360));
-		_transform.Rotate(0,angle,0);
+		RotateTowardsPosition(target,360);
+		Vector3 relative = _transform.InverseTransformPoint(target);
+		_transform.Rotate(0,Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg,0);
 		
 		// The prefab is spawned on every client through Photon, but Set_Target is sent only to the
 		// local instance.
@@ -246,8 +247,8 @@ public class Attack_Animals_Wyvern : MonoBehaviour {
 			return;
 		}else if(!attack_flag){
 			Set_Animation(attackAnimation[attack_type],1);
-			float angle = Mathf.Abs(RotateTowardsPosition(target.position,360));
-			_transform.Rotate(0,angle,0);
+			RotateTowardsPosition(target.position,360);
+			_transform.Rotate(0,Angle(),0);
 			attack_flag = true;
 			// Attack types 4 and above play no sound.
 			if(attack_type == 1 || attack_type == 2)effect_Sound.Effect_Sound_Play(3,false);
@@ -405,7 +406,7 @@ public class Attack_Animals_Wyvern : MonoBehaviour {
      			monster_States = Monster_States_Wyvern.Attack;
      			check_time = 0;
      			
-     			_transform.Rotate(0,angle,0);
+     			_transform.Rotate(0,Angle(),0);
      			
      			attack_type = Random.Range(0,attackAnimation.Length);
      		}
