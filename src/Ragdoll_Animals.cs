@@ -335,8 +335,9 @@ public class Ragdoll_Animals : MonoBehaviour{
 		foreach(Rigidbody _Rigidbody in gameObject.GetComponentsInChildren(typeof(Rigidbody))){
 			_Rigidbody.drag = 0.01f;
 			_Rigidbody.angularDrag = 0.05f;
-			// Sets max angular velocity on every body at start.
-			_Rigidbody.maxAngularVelocity = 0;
+			// Sets max angular velocity on every body at start: Unity's default 7 rad/s, so the
+			// parts can turn.
+			_Rigidbody.maxAngularVelocity = 7;
 		}
 	}
 	[PunRPC]

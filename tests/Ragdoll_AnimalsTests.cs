@@ -22,6 +22,7 @@ public class Ragdoll_AnimalsTests : Host
 		Ragdoll_Animals body = Body(0), copy = Body(1);
 		copy.GetComponent<PhotonView>().viewID = body.GetComponent<PhotonView>().viewID;
 		Run(1);
+		Assert.True(body.GetComponent<Rigidbody>().maxAngularVelocity > 0);
 		Assert.Equal(body.check_time, copy.check_time);
 		Assert.True(copy.GetComponent<AudioSource>().isPlaying);
 
