@@ -50,6 +50,7 @@ public class Attack_Animals_Mountain_Wolf_Guardian_Remote : MonoBehaviour
 	{
 		if (!_PhotonView.isMine)
 		{
+			if (!first_flag) return;
 			// Non-owners ease toward the last received pose rather than jumping each packet.
 			transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 			transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);

@@ -53,6 +53,7 @@ public class Attack_Animals_Snow_Wolf_Guardian_Remote : MonoBehaviour
 	{
 		if(!_PhotonView.isMine)
 		{
+			if(!first_flag) return;
 			transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 			transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
 		}

@@ -42,6 +42,7 @@ public class Attack_Animals_Wild_Wolf_Guardian_Remote : MonoBehaviour
 	{
 		if(!_PhotonView.isMine)
 		{
+			if(!first_flag) return;
 			// Position closes a fraction deltaTime × 5 of the gap each frame, and rotation
 			// deltaTime × 10.
 			transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
