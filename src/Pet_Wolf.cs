@@ -104,7 +104,6 @@ public class Pet_Wolf : MonoBehaviour {
 			run_speed_temp = run_speed;
 			
 			fire_flag = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("PET_FIRE_FLAG");
-			fire_flag = 1;
 			Set_Init_Data ();
 		}
 		
