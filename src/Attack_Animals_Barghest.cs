@@ -141,8 +141,8 @@ public class Attack_Animals_Barghest : MonoBehaviour
 			Set_Animation(jump_AttackAnimation, 1);
 
 			if(target != null){
-				float angle = RotateTowardsPosition(target.position, 360);
-				_transform.Rotate(0, Mathf.Abs(angle), 0);
+				RotateTowardsPosition(target.position, 360);
+				_transform.Rotate(0, Angle(), 0);
 			}
 			GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 800);
 			// The integer Range gives 2 to 6. Sounds 0 and 1 are for idling and 7 is for death.
@@ -174,8 +174,8 @@ public class Attack_Animals_Barghest : MonoBehaviour
 			sound_attack = UnityEngine.Random.Range(2, 7);	
 			effect_Sound.Effect_Sound_Play(sound_attack, false);
 
-			float angle = RotateTowardsPosition(target.position, 360);
-			_transform.Rotate(0, Mathf.Abs(angle), 0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate(0, Angle(), 0);
 		}else if(!GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name)){
 			Attack_End(Monster_States_Barghest.Idle);				
 		}else if(!attack_Check_flag && GetComponent<Animation>()[attackAnimation[attack_type].name].time >= GetComponent<Animation>()[attackAnimation[attack_type].name].length/2){
@@ -248,13 +248,13 @@ public class Attack_Animals_Barghest : MonoBehaviour
 			if(distance.magnitude <= attack_Distance){
 				monster_States = Monster_States_Barghest.Attack;			
 				check_time = 0;
-				_transform.Rotate(0, Mathf.Abs(angle), 0);		
+				_transform.Rotate(0, Angle(), 0);		
 				attack_type = UnityEngine.Random.Range(0, attackAnimation.Length);
 
 			}else if(distance.magnitude <= attack_Distance*3 && distance.magnitude >= attack_Distance*2){
 				monster_States = Monster_States_Barghest.Jump_Attack;			
 				check_time = 0;
-				_transform.Rotate(0, Mathf.Abs(angle), 0);		
+				_transform.Rotate(0, Angle(), 0);		
 			}
 				
 

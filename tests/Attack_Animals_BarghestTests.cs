@@ -58,6 +58,26 @@ public class Attack_Animals_BarghestTests : Host
 		Reaches(typeof(Attack_Animals_Barghest));
 	}
 
+	[Fact]
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Barghest), new Vector3(0, 0, 12));
+		var beast = monster.GetComponent<Attack_Animals_Barghest>();
+		foreach (var (distance, state) in new[] { (0.6f, Monster_States_Barghest.Attack), (2f, Monster_States_Barghest.Jump_Attack) })
+		{
+			RunUntil(() => beast.monster_States == Monster_States_Barghest.Chasing);
+			OnItsLeft(player, monster, distance);
+			Step();
+			Assert.Equal(state, beast.monster_States);
+			Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+
+			OnItsLeft(player, monster, distance);
+			Step();
+			Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+		}
+	}
+
 	/// <summary>
 	/// Monsters of the type facing the player at the origin from 0.5, 1.2, 2 and 3 away all spot it at once:
 	/// within reach they bite, from two to three reaches they leap, and they run between. Returns them by distance.
