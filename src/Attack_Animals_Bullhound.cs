@@ -282,8 +282,8 @@ public class Attack_Animals_Bullhound : MonoBehaviour
 		{
 			if(!attack_flag)
 			{
-				float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-				_transform.Rotate(0, angle, 0);
+				RotateTowardsPosition(target.position, 360);
+				_transform.Rotate(0, Angle(), 0);
 				Set_Animation(attackAnimation[attack_type],attackAnimation_Speed[attack_type]);
 				attack_flag=true;
 				effect_Sound.Effect_Sound_Play_isPlaying(1,false);

@@ -66,6 +66,23 @@ public class Attack_Animals_BullhoundTests : Host
 	}
 
 	[Fact]
+	public void Faces_a_target_on_its_left_as_a_butt_begins()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Bullhound), new Vector3(0, 0, 12));
+		var hound = monster.GetComponent<Attack_Animals_Bullhound>();
+		hound.status = 0;
+		RunUntil(() => hound.status == 7);
+		OnItsLeft(player, monster, 0.6f);
+		Step();
+		Assert.Equal(8, hound.status);
+
+		OnItsLeft(player, monster, 0.6f);
+		Step();
+		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+	}
+
+	[Fact]
 	public void In_standby_it_takes_no_damage_and_once_woken_lands_as_soon_as_the_ground_is_under_it()
 	{
 		Scene.Build();
