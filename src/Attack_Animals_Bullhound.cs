@@ -132,10 +132,10 @@ public class Attack_Animals_Bullhound : MonoBehaviour
 		}
 		else if(status==3)
 		{
-			// Because the landing clip plays at speed 0.5, this waits length*0.5 of check_time
+			// Because the landing clip plays at speed 0.5, this waits length/0.5 of check_time
 			// before moving to status 4; the branch below restarts the clip and the timer if it
 			// stops early.
-			if(check_time>=GetComponent<Animation>()[jumpAnimation[2].name].length*GetComponent<Animation>()[jumpAnimation[2].name].speed)
+			if(check_time>=GetComponent<Animation>()[jumpAnimation[2].name].length/GetComponent<Animation>()[jumpAnimation[2].name].speed)
 			{
 				check_time=0;
 				status=4;
