@@ -307,9 +307,8 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 
 			if (target != null)
 			{
-				float angle;
-				angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-				_transform.Rotate(0, angle, 0);
+				RotateTowardsPosition(target.position, 360);
+				_transform.Rotate(0, Angle(), 0);
 			}
 
 
@@ -358,9 +357,8 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 
 			effect_Sound.Effect_Sound_Play(0, false);
 
-			float angle;
-			angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			_transform.Rotate(0, angle, 0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate(0, Angle(), 0);
 
 
 		}
@@ -525,7 +523,7 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 				monster_States = Monster_States_Cerberus.Attack;
 				check_time = 0;
 
-				_transform.Rotate(0, angle, 0);
+				_transform.Rotate(0, Angle(), 0);
 				attack_type = Random.Range(0, attackAnimation.Length);
 			}
 			else if (distance.magnitude <= attack_Distance * 3 && distance.magnitude >= attack_Distance * 2)
@@ -533,7 +531,7 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 				monster_States = Monster_States_Cerberus.Jump_Attack;
 				check_time = 0;
 
-				_transform.Rotate(0, angle, 0);
+				_transform.Rotate(0, Angle(), 0);
 				
 			}
 

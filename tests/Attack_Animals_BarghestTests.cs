@@ -59,23 +59,30 @@ public class Attack_Animals_BarghestTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins()
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins() => FacesOnItsLeft(typeof(Attack_Animals_Barghest));
+
+	/// <summary>
+	/// The chasing monster of the type faces the player put on its left within reach as it bites, and again on
+	/// the bite's first frame; then the same for a leap from two reaches. Returns it on the leap's first frame.
+	/// </summary>
+	internal static Component FacesOnItsLeft(Type type)
 	{
 		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Barghest), new Vector3(0, 0, 12));
-		var beast = monster.GetComponent<Attack_Animals_Barghest>();
-		foreach (var (distance, state) in new[] { (0.6f, Monster_States_Barghest.Attack), (2f, Monster_States_Barghest.Jump_Attack) })
+		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
+		Component beast = monster.GetComponent(type);
+		foreach (var (distance, state) in new[] { (0.6f, "Attack"), (2f, "Jump_Attack") })
 		{
-			RunUntil(() => beast.monster_States == Monster_States_Barghest.Chasing);
+			RunUntil(() => State(beast) == "Chasing");
 			OnItsLeft(player, monster, distance);
 			Step();
-			Assert.Equal(state, beast.monster_States);
+			Assert.Equal(state, State(beast));
 			Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
 
 			OnItsLeft(player, monster, distance);
 			Step();
 			Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
 		}
+		return beast;
 	}
 
 	/// <summary>

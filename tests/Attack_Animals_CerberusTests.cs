@@ -73,6 +73,9 @@ public class Attack_Animals_CerberusTests : Host
 	}
 
 	[Fact]
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins() => Attack_Animals_BarghestTests.FacesOnItsLeft(typeof(Attack_Animals_Cerberus));
+
+	[Fact]
 	public void A_charge_waits_for_its_time_and_makes_one_pass_per_player_before_the_flame() => Charges(typeof(Attack_Animals_Cerberus), 4, "Chasing", "Flame");
 
 	/// <summary>
