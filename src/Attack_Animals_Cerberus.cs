@@ -602,7 +602,8 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 
 		monster_States = _status;
 		check_time = 0;
-		target = null;
+		if (_status != Monster_States_Cerberus.Chasing)
+			target = null;
 		attack_flag = false;
 		attack_type = 0;
 		attack_Check_flag = false;

@@ -73,7 +73,15 @@ public class Attack_Animals_CerberusTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins() => Attack_Animals_BarghestTests.FacesOnItsLeft(typeof(Attack_Animals_Cerberus));
+	public void Faces_a_target_on_its_left_as_a_bite_or_a_leap_begins_and_chases_on_after_the_leap()
+	{
+		var dog = (Attack_Animals_Cerberus)Attack_Animals_BarghestTests.FacesOnItsLeft(typeof(Attack_Animals_Cerberus));
+		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Jump_Attack_End);
+		GameObject.FindWithTag("Player").transform.position = new Vector3(0, 0, 30);
+		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Chasing);
+		Step();
+		Assert.Equal(Monster_States_Cerberus.Chasing, dog.monster_States);
+	}
 
 	[Fact]
 	public void A_charge_waits_for_its_time_and_makes_one_pass_per_player_before_the_flame() => Charges(typeof(Attack_Animals_Cerberus), 4, "Chasing", "Flame");
