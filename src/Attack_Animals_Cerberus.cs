@@ -217,9 +217,8 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 			running_attack_count = Player_Info.users_info.Count;
 			running_attack_count_temp = 0;
 
-			// The boss passes through the four player layers while it charges. Only Attack_End
-			// with Idle turns these collisions back on, so every path out of the charge has to
-			// reach Idle at some point (Flame then End_Flame then Walking does not do it).
+			// The boss passes through the four player layers while it charges. Attack_End with
+			// Idle or Flame, where every charge sequence ends, turns these collisions back on.
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player"), true);
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_1"), true);
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_2"), true);
@@ -615,19 +614,19 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 
 		effect_Sound.Effect_Sound_Stop();
 
-		// Clearing the flag here lets the next charge sequence count players again and turn the
-		// layer collisions off again.
+		// A charge sequence ends here: the layer collisions come back on, and clearing the flag
+		// lets the next sequence count players again and turn the collisions off again.
 		if(monster_States == Monster_States_Cerberus.Idle || monster_States == Monster_States_Cerberus.Flame)
-			running_attack_ready_flag = false;
-
-		if (monster_States == Monster_States_Cerberus.Idle)
 		{
+			running_attack_ready_flag = false;
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player"), false);
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_1"), false);
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_2"), false);
 			Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_3"), false);
+		}
 
-
+		if (monster_States == Monster_States_Cerberus.Idle)
+		{
 			if (idleAnimation_type == 0)
 				effect_Sound.Effect_Sound_Play(3, false);
 			else
