@@ -234,10 +234,10 @@ public class Attack_Animals_Chimera : MonoBehaviour
 				GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
 				Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 				effect_Sound.Effect_Sound_Play(attack_type + 1, false);
-				// The absolute angle is added on top of the clamped turn, so the attack always
-				// turns clockwise by the full angle.
-				float rotDegrees = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
-				_transform.Rotate(0f, rotDegrees, 0f);
+				// RotateTowardsPosition turns up to 360 * deltaTime toward the target; the rest of
+				// the signed angle is applied at once.
+				RotateTowardsPosition(target.position, 360f);
+				_transform.Rotate(0f, Angle(), 0f);
 			}
 			else if (GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name) == false)
 			{
@@ -336,7 +336,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 				attack_cur = 0;
 				attack_type = attack_min;
 				check_time = 0;
-				_transform.Rotate(0f, rotDegrees, 0f);
+				_transform.Rotate(0f, Angle(), 0f);
 			}
 		}
 	}
