@@ -163,7 +163,7 @@ public class Attack_Animals_Chimera_Remote : MonoBehaviour
 				
 				if (!effect_Sound_Flag) {
 					effect_Sound_Flag = true;
-					effect_Sound.Effect_Sound_Play (attack_type + 1, false);
+					effect_Sound.Effect_Sound_Play (attack_Animals.attack_type + 1, false);
 					// The flag clears after the attack clip length, so the next hit of a combo
 					// plays its sound again.
 					StartCoroutine (sound_delay (GetComponent<Animation> () [attack_Animals.attackAnimation [attack_Animals.attack_type].name].length));
