@@ -274,8 +274,8 @@ public class Attack_Animals_Cyclop : MonoBehaviour
 			// The integer Random.Range gives sound 1 to 5.
 			effect_Sound.Effect_Sound_Play (Random.Range (1, 6), false);
 			
-			float angle = Mathf.Abs (RotateTowardsPosition (target.position, 360));
-			_transform.Rotate (0, angle, 0);
+			RotateTowardsPosition (target.position, 360);
+			_transform.Rotate (0, Angle (), 0);
 			
 			// Hit type 2 shakes the camera and plays sound 0 after 0.8 seconds. attack_flag is
 			// already set, so later frames do not repeat this.
@@ -392,7 +392,7 @@ public class Attack_Animals_Cyclop : MonoBehaviour
 				attack_type = attack_min;
 				check_time = 0;
 				
-				_transform.Rotate (0, angle, 0);
+				_transform.Rotate (0, Angle (), 0);
 			}
 		}
 	}
