@@ -426,9 +426,8 @@ public class Attack_Animals_Demon : MonoBehaviour
 				Set_Animation(attackAnimation[attack_type],1);
 				// The sound index follows the attack type, starting at 2.
 				effect_Sound.Effect_Sound_Play(attack_type + 2, false);
-				float angle;
-				angle = Mathf.Abs(RotateTowardsPosition (target.position, 360));
-				_transform.Rotate (0, angle, 0);
+				RotateTowardsPosition (target.position, 360);
+				_transform.Rotate (0, Angle(), 0);
 			}
 			else if(!this.GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name))
 			{
