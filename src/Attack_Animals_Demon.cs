@@ -401,7 +401,10 @@ public class Attack_Animals_Demon : MonoBehaviour
 			Set_Animation(idleflameAnimation,1);
 			if (check_time > 0.1f)
 			{
+				// Attack_End clears the target; the chase goes on after the one it pounced on.
+				Transform _target = target;
 				Attack_End (Monster_States_Demon.Chasing);
+				target = _target;
 			}
 		}
 
