@@ -246,10 +246,10 @@ public class Attack_Animals_Dragonide : MonoBehaviour
             GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
             Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
             
-            // This turns the monster by the full angle to the target on top of the per-frame turn
-            // limit.
-            float _rotate = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-            _transform.Rotate(0, _rotate, 0);
+            // RotateTowardsPosition turns up to 360 * deltaTime toward the target; the rest of the
+            // signed angle is applied at once.
+            RotateTowardsPosition(target.position, 360);
+            _transform.Rotate(0, Angle(), 0);
             
             if(attack_type == 0)
             {
@@ -391,7 +391,7 @@ public class Attack_Animals_Dragonide : MonoBehaviour
                 monster_States = Monster_States_Dragonide.Attack;
                 check_time = 0;
                 
-                _transform.Rotate(0, _rotate, 0);
+                _transform.Rotate(0, Angle(), 0);
                 
                 // The int Random.Range excludes the upper bound, so any attack clip can be picked;
                 // attackAnimation_speed must have at least as many entries.
