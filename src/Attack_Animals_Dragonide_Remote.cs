@@ -80,8 +80,7 @@ public class Attack_Animals_Dragonide_Remote : MonoBehaviour
 		bool b = true;
 		if (!PhotonNetwork.isMasterClient)
 		{
-			if (first_flag == b)
-			if (!(isMaster))
+			if (first_flag == b && !(isMaster))
 			{
 				// Eases toward the synced pose; at 60 fps about 8% of the remaining distance per
 				// frame.
