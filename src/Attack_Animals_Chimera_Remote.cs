@@ -69,7 +69,7 @@ public class Attack_Animals_Chimera_Remote : MonoBehaviour
 		// The master client can change while the object exists. Each frame checks the role again
 		// and switches between Set_Server and Set_Client to match.
 		if (!PhotonNetwork.isMasterClient) {
-			if (first_flag == b)
+			if (first_flag == b || isMaster == b)
 				if (!isMaster) {
 					// Each frame closes a share of the gap equal to deltaTime*5. At 60 fps that is
 					// about 8% of the distance to the last received pose.

@@ -56,8 +56,7 @@ public class Attack_Animals_Cyclop_Remote : MonoBehaviour {
 		// host and client setup.
 		if(!PhotonNetwork.isMasterClient)
 		{
-			if(first_flag==stopgame)
-			if(!isMaster)
+			if(first_flag==stopgame && !isMaster)
 			{
 				// Non-hosts ease toward the last received pose; at 60 fps position covers about 8%
 				// of the gap per frame and rotation about 17%.

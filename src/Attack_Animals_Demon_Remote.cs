@@ -86,7 +86,7 @@ public class Attack_Animals_Demon_Remote : MonoBehaviour
             // Clients do not lerp until the first packet has arrived, because before that
             // correctPlayerPos is still Vector3.zero and the monster would slide toward the world
             // origin.
-            if(first_flag == bool_true)
+            if(first_flag == bool_true || isMaster == bool_true)
             {
                 if(isMaster == false)
                 {
