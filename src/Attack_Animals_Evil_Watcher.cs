@@ -181,8 +181,8 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 			effect_Sound.Effect_Sound_Play(attack_type, false);
 
-			float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			_transform.Rotate(0, angle, 0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate(0, Angle(), 0);
 		}
 		else
 		{
@@ -282,7 +282,7 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 			attack_cur = 0;
 			attack_type = attack_min;
 			check_time = 0;
-			_transform.Rotate(0, angle, 0);
+			_transform.Rotate(0, Angle(), 0);
 		}
 	}
 
