@@ -388,10 +388,8 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 	 		effect_Sound.Effect_Sound_Play(5 ,false);
 			
 			//몬스터가 의도치 않게 타깃을 돌아서 따라 가는 것에 대한 보정
-			float Angle1 =Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			// Abs drops the turn direction, so this extra rotation is always clockwise by the full
-			// angle.
-			_transform.Rotate (0,Angle1,0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate (0,Angle(),0);
 		}
 		else if(GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name )==false)
 		{		
@@ -530,9 +528,7 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 
 				check_time = 0;			
 				
-				// Angle here is the absolute value from RotateTowardsPosition, so this turn is
-				// always clockwise.
-				transform.Rotate (0,Angle,0);
+				transform.Rotate (0,this.Angle(),0);
 				
 				attack_type = 0;
 			}

@@ -293,8 +293,8 @@ using System;
         		Set_Animation(attackAnimation[attack_type] , 1);
   				attack_flag = true;
   				effect_Sound.Effect_Sound_Play(5,false);
-				float angle = Mathf.Abs (RotateTowardsPosition(target.position, 360));
-        		_transform.Rotate(0, angle, 0);
+				RotateTowardsPosition(target.position, 360);
+        		_transform.Rotate(0, Angle(), 0);
 	  			yield return new WaitForSeconds(1.3F);  
 	  			// The state may change during the 1.3 second wait (death, or Attack_End from
 	  			// another instance), so the shake and hit sound are skipped then.
@@ -401,9 +401,7 @@ using System;
         			monster_States = Monster_States_Gorilla.Attack;
 					check_time = 0;
 
-					// angle is the absolute value, so this extra turn is always clockwise,
-					// whatever side the target is on.
-					_transform.Rotate(0, angle, 0);
+					_transform.Rotate(0, Angle(), 0);
 					attack_type = 0;
         		}
 			}  
