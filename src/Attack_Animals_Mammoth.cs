@@ -231,11 +231,11 @@ public class Attack_Animals_Mammoth : MonoBehaviour {
 			else
 				effect_Sound.Effect_Sound_Play(1, false);
 			
-			// Rotate also turns the body by the returned angle, so the mammoth snaps toward the
-			// target on top of the clamped turn.
-			float angle = Mathf.Abs( RotateTowardsPosition( target.position, 360) );
+			// RotateTowardsPosition turns up to 360 * deltaTime toward the target; the rest of the
+			// signed angle is applied at once.
+			RotateTowardsPosition( target.position, 360);
 			
-			_transform.Rotate(0, angle ,0);
+			_transform.Rotate(0, Angle(target) ,0);
 			
 			// 1.3 s lines up the impact shake and sound with the attack swing; if the state
 			// changed in the meantime, both are skipped.
@@ -355,7 +355,7 @@ public class Attack_Animals_Mammoth : MonoBehaviour {
 				monster_States = Monster_States_Mammoth.Attack;
 				check_time = 0;
 				
-				_transform.Rotate(0, angle ,0);
+				_transform.Rotate(0, Angle(target) ,0);
 				// Int Range excludes the maximum, so any attack clip index is valid;
 				// attackAnimation must not be empty.
 				attack_type = Random.Range(0, attackAnimation.Length);
