@@ -213,8 +213,8 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 			effect_Sound.Effect_Sound_Play(Random.Range(4,7),false);
 			
 			// 타겟 잡기 
-			float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			_transform.Rotate(0,angle,0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate(0,Angle(),0);
 			
 		} else {
 			if(GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name) == false) {
@@ -343,7 +343,7 @@ public class Attack_Animals_Mummy : MonoBehaviour {
                 attack_type = attack_min;
 
                 check_time = 0;
-            	_transform.Rotate(0,angle,0);
+            	_transform.Rotate(0,Angle(),0);
             
 			}
 		}
