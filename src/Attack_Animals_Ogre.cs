@@ -393,8 +393,8 @@ public class Attack_Animals_Ogre : MonoBehaviour
 			attack_flag = true;
 			((AnimationState)GetComponent<Animation>()[attackAnimation[attack_type].name]).wrapMode = WrapMode.ClampForever;
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
-			float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
-			_transform.Rotate(0f, angle, 0f);
+			RotateTowardsPosition(target.position, 360f);
+			_transform.Rotate(0f, Angle(), 0f);
 			// These two attack indices are the ground-hitting ones that shake the camera after 0.6
 			// seconds.
 			if (attack_type == 2 || attack_type == 5)
@@ -501,7 +501,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 			attack_cur = 0;
 			attack_type = attack_min;
 			check_time = 0f;
-			_transform.Rotate(0f, f, 0f);
+			_transform.Rotate(0f, Angle(), 0f);
 		}
 	}
 
