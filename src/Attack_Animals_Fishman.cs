@@ -415,13 +415,12 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	GetComponent<Rigidbody>().velocity = new Vector3(0, downY, 0);
 	GetComponent<Rigidbody>().MovePosition(_transform.position + deltaPosition * run_speed * Time.deltaTime);
 	var distance = _transform.position - target.position;
-	// Reaching attack_Distance switches to Attack and snaps the body to face the target by the
-	// full angle.
+	// Reaching attack_Distance switches to Attack and snaps the body to face the target.
 	if (!(attack_Distance < distance.magnitude))
 	{
 	monster_States = Monster_States.Attack;
 	check_time = 0;
-	_transform.Rotate(0, angle, 0);
+	_transform.Rotate(0, Angle(), 0);
 	if (monster_pattern == 0)
 	{
 	// Random.Range with int bounds excludes the upper one, so land attacks pick from every clip
