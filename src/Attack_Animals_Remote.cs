@@ -131,6 +131,9 @@ public class Attack_Animals_Remote : MonoBehaviour
 
 			health = tempHealth;
 			attack_Animals.health = health;
+
+			float scale = (float)stream.ReceiveNext ();
+			transform.localScale = new Vector3 (scale, scale, scale);
 			
 			// First packet snaps instead of lerping.
 			if (!first_flag)
