@@ -214,10 +214,10 @@ public class Attack_Animals_Skeleton : MonoBehaviour{
 			GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
 			
 			Set_Animation(attackAnimation[attack_type],attackAnimation_speed[attack_type]);
-			// The turn is limited to 360 degrees per second, and then the absolute angle is added
-			// on top. This always turns right, whichever side the target is on.
-			float ang = Mathf.Abs(RotateTowardsPosition(target.position,360));
-			_transform.Rotate(0,ang,0);
+			// The turn is limited to 360 degrees per second, and then the rest of the signed angle
+			// is added on top.
+			RotateTowardsPosition(target.position,360);
+			_transform.Rotate(0,Angle(),0);
 
 			effect_Sound.Effect_Sound_Play(0);
 		}else if(!GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name))
@@ -297,7 +297,7 @@ public class Attack_Animals_Skeleton : MonoBehaviour{
 				attack_type = attack_min;
 				check_time = 0;
 				
-				_transform.Rotate(0,ang,0);
+				_transform.Rotate(0,Angle(),0);
 			}
 		}
 	}
