@@ -254,8 +254,8 @@ public class Attack_Animals_Tree_Ent : MonoBehaviour
 
             Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 
-            float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-            _transform.Rotate(0, angle, 0);
+            RotateTowardsPosition(target.position, 360);
+            _transform.Rotate(0, Angle(), 0);
             // Attack type 2 is the heavy hit, with the same delayed shake as the stomp. The other
             // types play a random sound 2..6.
             if (attack_type == 2)
@@ -370,7 +370,7 @@ public class Attack_Animals_Tree_Ent : MonoBehaviour
                 attack_cur = 0;
                 attack_type = attack_min;
                 check_time = 0;
-                _transform.Rotate(0, angle, 0);
+                _transform.Rotate(0, Angle(), 0);
             }
         }
     }
