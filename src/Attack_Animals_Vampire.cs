@@ -475,10 +475,8 @@ public class Attack_Animals_Vampire : MonoBehaviour
 			
 			
 			// 플레이어 쳐다 보기
-			float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360)) ;
-			// Adds the full absolute angle, so a target on the left gets turned away from instead
-			// of towards.
-			_transform.Rotate(0, angle, 0) ;
+			RotateTowardsPosition(target.position, 360) ;
+			_transform.Rotate(0, Angle(), 0) ;
 
 			
 			// 사운드
@@ -646,7 +644,7 @@ public class Attack_Animals_Vampire : MonoBehaviour
 				check_time = 0 ;
 				
 				// 딜 준비 자세 잡기
-				_transform.Rotate(0, angle, 0) ;
+				_transform.Rotate(0, Angle(), 0) ;
 			} 
 		}
     }
