@@ -563,8 +563,11 @@ public class Attack_Animals_Vampire : MonoBehaviour
 		transparent_flag = false ;
 		change_shader.Set_Shader(0) ;
 	
-		// The layer changes after the collision ignores were set on the old layer, so those
-		// settings are not carried over to the new layer.
+		// A charge's collision ignores are undone on the old layer before the layer changes.
+		Physics.IgnoreLayerCollision (gameObject.layer, LayerMask.NameToLayer ("Player"), false);
+		Physics.IgnoreLayerCollision (gameObject.layer, LayerMask.NameToLayer ("Player_1"), false);
+		Physics.IgnoreLayerCollision (gameObject.layer, LayerMask.NameToLayer ("Player_2"), false);
+		Physics.IgnoreLayerCollision (gameObject.layer, LayerMask.NameToLayer ("Player_3"), false);
 		gameObject.layer			= LayerMask.NameToLayer("Ragdoll_No_Eat") ;
 		gameObject.tag				= "Ragdoll" ;
 		

@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -94,4 +96,20 @@ public class Attack_Animals_VampireTests : Host
 		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
 	}
 
+	[Fact]
+	public void Killed_in_its_charge_it_lets_players_collide_with_its_layer_again()
+	{
+		Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Vampire), new Vector3(0, 0, 12));
+		var vampire = monster.GetComponent<Attack_Animals_Vampire>();
+		vampire.running_attack_time = 0;
+		RunUntil(() => vampire.monster_States == Monster_States_Vampire.Running_Attack);
+		// The layer pairs whose collisions the stand-in ignores.
+		var ignored = (IEnumerable)typeof(Physics).GetField("ignored", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.NotEmpty(ignored);
+		for (int hit = 0; hit < 4; hit++)
+			monster.SendMessage("Damage", 50);
+		Assert.Equal(Monster_States_Vampire.Death, vampire.monster_States);
+		Assert.Empty(ignored);
+	}
 }
