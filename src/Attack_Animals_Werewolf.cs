@@ -322,8 +322,8 @@ public class Attack_Animals_Werewolf : MonoBehaviour
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 			effect_Sound.Effect_Sound_Play(Random.Range(2, 7), false);
 			
-			float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			_transform.Rotate (0, angle, 0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate (0, Angle(), 0);
 		}
 		else if(!GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name)) //Animation이 끝났으므로.
 		{
@@ -454,7 +454,7 @@ public class Attack_Animals_Werewolf : MonoBehaviour
             attack_type = attack_min;
             
             check_time = 0;
-			_transform.Rotate (0, angle, 0);
+			_transform.Rotate (0, Angle(), 0);
         }
         else if (distance.magnitude >= 30)
         {
