@@ -280,6 +280,10 @@ public class Attack_Animals_Werewolf : MonoBehaviour
     	if(straight_attack_check_time >= straight_attack_delay_time)
 		{
 			straight_attack_check_time = 0;
+    		Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player"), false);
+    		Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_1"), false);
+    		Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_2"), false);
+    		Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_3"), false);
     		Attack_End(Monster_States_Werewolf.Walking);
 		}
     }
@@ -517,9 +521,9 @@ public class Attack_Animals_Werewolf : MonoBehaviour
     	attack_cur = 0;
     	
     	// IgnoreLayerCollision applies to the whole layer pair, not just this object. During the
-    	// charge and the leap the boss passes through all four player layers. Only a switch to
-    	// Idle turns collisions back on. Walking, Protection and Jump_Attack_End leave the setting
-    	// as it was.
+    	// charge and the leap the boss passes through all four player layers. A switch to Idle
+    	// turns collisions back on, as does the charge's end. Walking, Protection and
+    	// Jump_Attack_End leave the setting as it was.
     	if(monster_States == Monster_States_Werewolf.Straight_Attack || monster_States == Monster_States_Werewolf.Jump_Attack)
     	{
     		Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player"), true);
