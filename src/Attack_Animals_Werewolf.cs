@@ -400,6 +400,11 @@ public class Attack_Animals_Werewolf : MonoBehaviour
     public virtual void Death()
     {
     	Debug.Log("Death======================");
+    	// The collision ignores of a charge or leap are undone on the old layer before it changes.
+    	Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player"), false);
+    	Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_1"), false);
+    	Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_2"), false);
+    	Physics.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Player_3"), false);
     	gameObject.layer = LayerMask.NameToLayer("Ragdoll_No_Eat");
 		gameObject.tag = "Ragdoll";
 		
@@ -522,7 +527,7 @@ public class Attack_Animals_Werewolf : MonoBehaviour
     	
     	// IgnoreLayerCollision applies to the whole layer pair, not just this object. During the
     	// charge and the leap the boss passes through all four player layers. A switch to Idle
-    	// turns collisions back on, as does the charge's end. Walking, Protection and
+    	// turns collisions back on, as do the charge's end and death. Walking, Protection and
     	// Jump_Attack_End leave the setting as it was.
     	if(monster_States == Monster_States_Werewolf.Straight_Attack || monster_States == Monster_States_Werewolf.Jump_Attack)
     	{
