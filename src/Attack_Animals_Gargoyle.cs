@@ -517,11 +517,10 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 			attack_flag = true;
 			effect_Sound.Effect_Sound_Play(1,false);
 			
-			float tempAngle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+			RotateTowardsPosition(target.position, 360);
 			
 			// This snaps the rest of the turn in one step, so the swing starts facing the target.
-			// The Abs means the turn is always to the same side.
-			_transform.Rotate(0,tempAngle,0);
+			_transform.Rotate(0,Angle(),0);
 			
 		} else  if(!GetComponent<Animation>().IsPlaying(attackAnimation[attack_type].name ) ){
 				
@@ -720,7 +719,7 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 			check_time = 0;
 
 			//     look at the enemy
-			_transform.Rotate(0 , tempAngle , 0);
+			_transform.Rotate(0 , Angle() , 0);
 			
 			
 			// Index 0 is the ground attack, so flying attacks pick only from index 1 upward.
@@ -764,7 +763,7 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 			check_time = 0;
 
 			//     look at the enemy
-			_transform.Rotate(0 , tempAngle , 0);
+			_transform.Rotate(0 , Angle() , 0);
 			
 			
 			attack_type = 0;
