@@ -201,8 +201,10 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 				
 				target = Check_Ragdoll();
 				 
-				 if(target != null)
+				 if(target != null){
 					monster_States = Monster_States_Gargoyle.Eat_Chasing;
+					gameObject.GetComponent<Rigidbody>().isKinematic = false;
+				 }
 				
 			}
 			 

@@ -61,6 +61,7 @@ public class Attack_Animals_GargoyleTests : Host
 		GameObject body = Body(monster.transform.position + new Vector3(0, 0, -6));
 		var eaten = body.AddComponent<Heard>();
 		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Eat_Chasing);
+		Assert.False(monster.GetComponent<Rigidbody>().isKinematic);
 		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Eating);
 		Assert.Equal(body.GetComponentInChildren(typeof(CatchPoint)).GetComponent<Rigidbody>(), hinge.connectedBody);
 		Assert.Equal(LayerMask.NameToLayer("Ragdoll_No_Eat"), body.layer);
