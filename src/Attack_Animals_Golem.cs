@@ -380,9 +380,8 @@ public class Attack_Animals_Golem : MonoBehaviour
 			GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 			
-			float angle = 0;
-			angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-			_transform.Rotate(0, angle, 0);
+			RotateTowardsPosition(target.position, 360);
+			_transform.Rotate(0, Angle(), 0);
 			 
 			if(attack_type == 3)
 			{
@@ -538,7 +537,7 @@ public class Attack_Animals_Golem : MonoBehaviour
 				attack_type = attack_min;
 				check_time = 0;
 			
-				_transform.Rotate(0, angle, 0);
+				_transform.Rotate(0, Angle(), 0);
 			}
 	}
 	
