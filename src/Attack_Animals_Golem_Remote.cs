@@ -184,7 +184,8 @@ public class Attack_Animals_Golem_Remote : MonoBehaviour
 					// instead of a swing sound.
 					if(attack_Animals.attack_type == 3){
 						StartCoroutine(Start_Shake(1));
-						
+						StartCoroutine(sound_delay
+						(GetComponent<Animation>()[attack_Animals.attackAnimation[attack_Animals.attack_type].name].length));
 					}else{
 						// Random.Range with ints excludes the upper bound, so clips 2 to 6 are
 						// picked.
