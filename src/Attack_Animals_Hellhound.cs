@@ -279,8 +279,8 @@ public class Attack_Animals_Hellhound : MonoBehaviour
                     effect_Sound.Effect_Sound_Play(0, false);
 
                     //공격당시 Target을 향해 회전하는 부분들 추가
-                    float movement = Mathf.Abs(RotateTowardsPosition(target.position, 360.0f));
-                    _transform.Rotate(0, movement, 0);
+                    RotateTowardsPosition(target.position, 360.0f);
+                    _transform.Rotate(0, Angle(), 0);
                 }
             }
 

@@ -59,4 +59,20 @@ public class Attack_Animals_HellhoundTests : Host
 		Assert.True(copy == null);
 		NoErrors();
 	}
+
+	[Fact]
+	public void Faces_a_target_on_its_left_as_a_swing_begins()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Scene.Monster(typeof(Attack_Animals_Hellhound), new Vector3(0, 0, 12));
+		var hound = monster.GetComponent<Attack_Animals_Hellhound>();
+		new GameObject("Hell_Controller").AddComponent<Hell_Controller>().Create_Hellhound();
+		RunUntil(() => hound.status == 3);
+
+		hound.attack_time = 0;
+		OnItsLeft(player, monster, 0.6f);
+		Step();
+		Assert.True(Playing(hound.attackAnimation.name, monster));
+		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+	}
 }
