@@ -280,10 +280,8 @@ public virtual void Attack_Head_Butting()
         this.Attack_End(5);
     }
     else if (!this.attack_flag) {
-        float m_Angle = Mathf.Abs(this.RotateTowardsPosition(this.target.position, 360f));
-        // Rotates by the absolute angle, so a target on the left is turned away from rather than
-        // toward.
-        this._transform.Rotate(0, m_Angle, 0);
+        this.RotateTowardsPosition(this.target.position, 360f);
+        this._transform.Rotate(0, this.Angle(), 0);
         // attackAnimation_Speed must have at least as many entries as attackAnimation, because it
         // shares the same index.
         this.Set_Animation(this.attackAnimation[this.attack_type], this.attackAnimation_Speed[this.attack_type]);

@@ -114,4 +114,19 @@ public class Attack_Animals_Hellhound_BossTests : Host
 		Assert.Equal(3, off.status);
 		NoErrors();
 	}
+
+	[Fact]
+	public void Faces_a_target_on_its_left_as_a_butt_begins()
+	{
+		GameObject player = Scene.Build();
+		GameObject monster = Boss(new Vector3(0, 0, 12));
+		var boss = monster.GetComponent<Attack_Animals_Hellhound_Boss>();
+		new GameObject("Hell_Controller").AddComponent<Hell_Controller>().Create_Hellhound_Boss();
+		RunUntil(() => boss.status == 8);
+
+		OnItsLeft(player, monster, 0.6f);
+		Step();
+		Assert.True(Playing("attackAnimation" + boss.attack_type, monster));
+		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+	}
 }
