@@ -168,9 +168,8 @@ public virtual IEnumerator  Check_State()
         }
     }
     else if (this.status == 3) {
-        // Length times speed: the landing clip is set to 0.5 speed, and this product is the limit
-        // that check_time is compared against.
-        if (!(this.check_time < this.GetComponent<Animation>()[this.jumpAnimation[2].name].length * this.GetComponent<Animation>()[this.jumpAnimation[2].name].speed)) {
+        // Length divided by speed: at 0.5 speed the landing clip lasts twice its length.
+        if (!(this.check_time < this.GetComponent<Animation>()[this.jumpAnimation[2].name].length / this.GetComponent<Animation>()[this.jumpAnimation[2].name].speed)) {
             this.check_time = 0;
             this.status = 4;
         }
