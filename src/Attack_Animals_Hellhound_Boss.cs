@@ -57,6 +57,7 @@ public Attack_Animals_Hellhound_Boss()
 public virtual void Start()
 {
     this._transform = ((Component)this).transform;
+    this.init_position = this._transform.position + Vector3.up;
     this.change_shader = (Change_Shader)this.gameObject.GetComponentInChildren(typeof(Change_Shader));
     // With health_Max above zero this reduces to 10000 / 360, about 27.8, whatever health_Max is;
     // for example 100 / (36000 / 10000) = 100 / 3.6. A single hit therefore never removes more
