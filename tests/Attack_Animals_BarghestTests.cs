@@ -59,29 +59,18 @@ public class Attack_Animals_BarghestTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins() => FacesOnItsLeft(typeof(Attack_Animals_Barghest));
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_or_the_leap_begins() => FacesOnItsLeftToBiteAndLeap(typeof(Attack_Animals_Barghest));
 
 	/// <summary>
-	/// The chasing monster of the type faces the player put on its left within reach as it bites, and again on
-	/// the bite's first frame; then the same for a leap from two reaches. Returns it on the leap's first frame.
+	/// The chasing monster of the type faces the player put on its left as it bites within reach, then as it
+	/// leaps from two reaches. Returns it on the leap's first frame.
 	/// </summary>
-	internal static Component FacesOnItsLeft(Type type)
+	internal static Component FacesOnItsLeftToBiteAndLeap(Type type)
 	{
 		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
-		Component beast = monster.GetComponent(type);
-		foreach (var (distance, state) in new[] { (0.6f, "Attack"), (2f, "Jump_Attack") })
-		{
-			RunUntil(() => State(beast) == "Chasing");
-			OnItsLeft(player, monster, distance);
-			Step();
-			Assert.Equal(state, State(beast));
-			Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-			OnItsLeft(player, monster, distance);
-			Step();
-			Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-		}
+		Component beast = Scene.Monster(type, new Vector3(0, 0, 12)).GetComponent(type);
+		FacesOnItsLeft(beast, player);
+		FacesOnItsLeft(beast, player, 2, "Jump_Attack");
 		return beast;
 	}
 

@@ -75,7 +75,7 @@ public class Attack_Animals_CerberusTests : Host
 	[Fact]
 	public void Faces_a_target_on_its_left_as_a_bite_or_a_leap_begins_and_chases_on_after_the_leap()
 	{
-		var dog = (Attack_Animals_Cerberus)Attack_Animals_BarghestTests.FacesOnItsLeft(typeof(Attack_Animals_Cerberus));
+		var dog = (Attack_Animals_Cerberus)Attack_Animals_BarghestTests.FacesOnItsLeftToBiteAndLeap(typeof(Attack_Animals_Cerberus));
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Jump_Attack_End);
 		GameObject.FindWithTag("Player").transform.position = new Vector3(0, 0, 30);
 		RunUntil(() => dog.monster_States == Monster_States_Cerberus.Chasing);

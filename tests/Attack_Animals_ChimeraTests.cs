@@ -48,20 +48,5 @@ public class Attack_Animals_ChimeraTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Chimera), new Vector3(0, 0, 12));
-		var chimera = monster.GetComponent<Attack_Animals_Chimera>();
-		RunUntil(() => chimera.monster_States == Monster_States_Chimera.Chasing);
-
-		OnItsLeft(player, monster, 1);
-		Step();
-		Assert.Equal(Monster_States_Chimera.Attack, chimera.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 1);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_begins() => FacesOnItsLeft(typeof(Attack_Animals_Chimera), 1);
 }

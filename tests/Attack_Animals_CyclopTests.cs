@@ -55,20 +55,5 @@ public class Attack_Animals_CyclopTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_hit_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Cyclop), new Vector3(0, 0, 12));
-		var cyclop = monster.GetComponent<Attack_Animals_Cyclop>();
-		RunUntil(() => cyclop.monster_States == Monster_States_Cyclop.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Cyclop.Attack, cyclop.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_hit_begins() => FacesOnItsLeft(typeof(Attack_Animals_Cyclop));
 }

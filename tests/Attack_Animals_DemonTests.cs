@@ -125,18 +125,5 @@ public class Attack_Animals_DemonTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_bite_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Demon), new Vector3(0, 0, 12));
-		var demon = monster.GetComponent<Attack_Animals_Demon>();
-		RunUntil(() => demon.monster_States == Monster_States_Demon.Chasing);
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Demon.Attack, demon.monster_States);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_begins() => FacesOnItsLeft(typeof(Attack_Animals_Demon));
 }

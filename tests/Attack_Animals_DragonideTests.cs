@@ -60,20 +60,5 @@ public class Attack_Animals_DragonideTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Dragonide), new Vector3(0, 0, 12));
-		var dragonide = monster.GetComponent<Attack_Animals_Dragonide>();
-		RunUntil(() => dragonide.monster_States == Monster_States_Dragonide.Chasing);
-
-		OnItsLeft(player, monster, 1);
-		Step();
-		Assert.Equal(Monster_States_Dragonide.Attack, dragonide.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 1);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_bite_begins() => FacesOnItsLeft(typeof(Attack_Animals_Dragonide), 1);
 }

@@ -56,20 +56,5 @@ public class Attack_Animals_Evil_WatcherTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_strike_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Evil_Watcher), new Vector3(0, 0, 12));
-		var watcher = monster.GetComponent<Attack_Animals_Evil_Watcher>();
-		RunUntil(() => watcher.monster_States == Monster_States_Evil_Watcher.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Evil_Watcher.Attack, watcher.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_strike_begins() => FacesOnItsLeft(typeof(Attack_Animals_Evil_Watcher));
 }

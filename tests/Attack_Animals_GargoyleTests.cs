@@ -112,19 +112,8 @@ public class Attack_Animals_GargoyleTests : Host
 	[Fact]
 	public void Faces_a_target_on_its_left_as_the_chase_ends_as_the_bite_begins_and_as_the_flight_ends()
 	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Gargoyle), new Vector3(0, 0, 12));
-		var gargoyle = monster.GetComponent<Attack_Animals_Gargoyle>();
-		RunUntil(() => gargoyle.monster_States == Monster_States_Gargoyle.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Gargoyle.Attack, gargoyle.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+		var gargoyle = (Attack_Animals_Gargoyle)FacesOnItsLeft(typeof(Attack_Animals_Gargoyle));
+		GameObject monster = gargoyle.gameObject, player = GameObject.FindWithTag("Player");
 
 		// The next chase takes off at once.
 		gargoyle.fly_attack_delay = 0;

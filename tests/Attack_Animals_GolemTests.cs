@@ -155,20 +155,5 @@ public class Attack_Animals_GolemTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_each_swing_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Golem), new Vector3(0, 0, 12));
-		var golem = monster.GetComponent<Attack_Animals_Golem>();
-		RunUntil(() => golem.monster_States == Monster_States_Golem.Chasing);
-
-		OnItsLeft(player, monster, 1);
-		Step();
-		Assert.Equal(Monster_States_Golem.Attack, golem.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 1);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_each_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Golem), 1);
 }

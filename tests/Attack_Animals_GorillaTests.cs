@@ -50,22 +50,7 @@ public class Attack_Animals_GorillaTests : Host
 	[Theory]
 	[InlineData(typeof(Attack_Animals_Gorilla))]
 	[InlineData(typeof(Attack_Animals_Gorilla_KingKong))]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins(Type type)
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
-		var ape = monster.GetComponent(type);
-		RunUntil(() => S.Chasing.Equals(Scene.State(ape)));
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(S.Attack, Scene.State(ape));
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins(Type type) => FacesOnItsLeft(type);
 
 	/// <summary>
 	/// Readied apes stay put until the range meets the player, then all wake; the first chases and hits

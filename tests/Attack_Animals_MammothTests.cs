@@ -65,22 +65,7 @@ public class Attack_Animals_MammothTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_attack_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Mammoth), new Vector3(0, 0, 12));
-		var mammoth = monster.GetComponent<Attack_Animals_Mammoth>();
-		RunUntil(() => mammoth.monster_States == Monster_States_Mammoth.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Mammoth.Attack, mammoth.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_attack_begins() => FacesOnItsLeft(typeof(Attack_Animals_Mammoth));
 
 	[Fact]
 	public void Range_wakes_for_a_player_only_and_then_removes_itself()

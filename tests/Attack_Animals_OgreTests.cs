@@ -56,22 +56,7 @@ public class Attack_Animals_OgreTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Ogre), new Vector3(0, 0, 12));
-		var ogre = monster.GetComponent<Attack_Animals_Ogre>();
-		RunUntil(() => ogre.monster_States == Monster_States_Ogre.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Ogre.Attack, ogre.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Ogre));
 
 	[Fact]
 	public void Only_a_single_swing_is_followed_by_the_stomp() => Attack_Animals_SkeletonTests.SingleSwingStomps(typeof(Attack_Animals_Ogre));

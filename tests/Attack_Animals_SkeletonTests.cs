@@ -14,24 +14,6 @@ public class Attack_Animals_SkeletonTests : Host
 	[Fact]
 	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Skeleton));
 
-	/// <summary>With the player on its left in reach, the monster faces it as the chase ends and as the swing begins.</summary>
-	internal static void FacesOnItsLeft(Type type)
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(type, new Vector3(0, 0, 12));
-		Component beast = monster.GetComponent(type);
-		RunUntil(() => State(beast) == "Chasing");
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal("Attack", State(beast));
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
-
 	/// <summary>
 	/// The fight of a monster that chases, swings, stomps after a single swing and dies, mirrored by its
 	/// client copy, which dies with deathSound (the Skeleton and the Tree Ent; states read by name).

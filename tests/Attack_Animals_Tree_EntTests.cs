@@ -9,5 +9,5 @@ public class Attack_Animals_Tree_EntTests : Host
 	public void Only_a_single_swing_is_followed_by_the_stomp() => Attack_Animals_SkeletonTests.SingleSwingStomps(typeof(Attack_Animals_Tree_Ent));
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins() => Attack_Animals_SkeletonTests.FacesOnItsLeft(typeof(Attack_Animals_Tree_Ent));
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_the_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Tree_Ent));
 }

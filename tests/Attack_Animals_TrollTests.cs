@@ -91,20 +91,5 @@ public class Attack_Animals_TrollTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_each_swing_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Troll), new Vector3(0, 0, 12));
-		var troll = monster.GetComponent<Attack_Animals_Troll>();
-		RunUntil(() => troll.monster_States == Monster_States_Troll.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Troll.Attack, troll.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_each_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Troll));
 }

@@ -79,22 +79,7 @@ public class Attack_Animals_VampireTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_a_swing_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Vampire), new Vector3(0, 0, 12));
-		var vampire = monster.GetComponent<Attack_Animals_Vampire>();
-		RunUntil(() => vampire.monster_States == Monster_States_Vampire.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Vampire.Attack, vampire.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_a_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Vampire));
 
 	[Fact]
 	public void Killed_in_its_charge_it_lets_players_collide_with_its_layer_again()

@@ -64,20 +64,5 @@ public class Attack_Animals_WerewolfTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_a_swing_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Werewolf), new Vector3(0, 0, 12));
-		var werewolf = monster.GetComponent<Attack_Animals_Werewolf>();
-		RunUntil(() => werewolf.monster_States == Monster_States_Werewolf.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Werewolf.Attack, werewolf.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_a_swing_begins() => FacesOnItsLeft(typeof(Attack_Animals_Werewolf));
 }

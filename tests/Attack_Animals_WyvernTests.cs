@@ -65,20 +65,5 @@ public class Attack_Animals_WyvernTests : Host
 	}
 
 	[Fact]
-	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_its_bite_begins()
-	{
-		GameObject player = Scene.Build();
-		GameObject monster = Scene.Monster(typeof(Attack_Animals_Wyvern), new Vector3(0, 0, 12));
-		var wyvern = monster.GetComponent<Attack_Animals_Wyvern>();
-		RunUntil(() => wyvern.monster_States == Monster_States_Wyvern.Chasing);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.Equal(Monster_States_Wyvern.Attack, wyvern.monster_States);
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-
-		OnItsLeft(player, monster, 0.6f);
-		Step();
-		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
-	}
+	public void Faces_a_target_on_its_left_as_the_chase_ends_and_as_its_bite_begins() => FacesOnItsLeft(typeof(Attack_Animals_Wyvern));
 }

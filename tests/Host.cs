@@ -96,6 +96,33 @@ public abstract class Host
 		go.transform.position = monster.transform.position + monster.transform.TransformDirection(new Vector3(-0.6f, 0, 0.8f) * distance);
 	}
 
+	/// <summary>
+	/// The chasing monster goes into the state when the player is put on its left within the distance,
+	/// facing the player, and faces it again on that state's first frame with the player put on its left once more.
+	/// </summary>
+	protected static void FacesOnItsLeft(Component beast, GameObject player, float distance = 0.6f, string state = "Attack")
+	{
+		GameObject monster = beast.gameObject;
+		RunUntil(() => State(beast) == "Chasing");
+		OnItsLeft(player, monster, distance);
+		Step();
+		Assert.Equal(state, State(beast));
+		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+
+		OnItsLeft(player, monster, distance);
+		Step();
+		Assert.InRange(Yaw(monster, player.transform.position), -1, 1);
+	}
+
+	/// <summary>The same for a new monster of the type, 12 units from the player; returns its script.</summary>
+	protected static Component FacesOnItsLeft(Type type, float distance = 0.6f)
+	{
+		GameObject player = Scene.Build();
+		Component beast = Scene.Monster(type, new Vector3(0, 0, 12)).GetComponent(type);
+		FacesOnItsLeft(beast, player, distance);
+		return beast;
+	}
+
 	/// <summary>A hit of damage, capped at 27, leaves the monster and its copy 73 and the copy bleeds; three of next follow.</summary>
 	protected static void HitToDeath(GameObject monster, Component copied, float damage, float next)
 	{
