@@ -401,10 +401,7 @@ public class Attack_Animals_Demon : MonoBehaviour
 			Set_Animation(idleflameAnimation,1);
 			if (check_time > 0.1f)
 			{
-				// Attack_End clears the target; the chase goes on after the one it pounced on.
-				Transform _target = target;
 				Attack_End (Monster_States_Demon.Chasing);
-				target = _target;
 			}
 		}
 
@@ -682,11 +679,12 @@ public class Attack_Animals_Demon : MonoBehaviour
         public virtual void Attack_End(Monster_States_Demon _status)
         {
 
-			// Every state change through here clears the target and the per-attack flags, and
-			// stops the sound and the camera shake.
+			// Every state change through here clears the per-attack flags, and the target but for
+			// the chase that goes on after a pounce, and stops the sound and the camera shake.
 			monster_States      = _status;
 			check_time 					= 0;
-			target 						= null;
+			if (_status != Monster_States_Demon.Chasing)
+				target 					= null;
 			attack_flag       = false;
 			attack_type       = 0;
 			attack_Check_flag = false;
