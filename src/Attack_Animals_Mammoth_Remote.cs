@@ -179,7 +179,12 @@ public class Attack_Animals_Mammoth_Remote : MonoBehaviour {
 	
 	public virtual IEnumerator  Start_Shake ( float delay   ){
 		Start_Shake_flag = true;
-		yield return new WaitForSeconds( delay );
+		// A state change clears the flag, which drops this shake even if a new attack has begun.
+		for (float wait = 0; wait < delay; wait += Time.deltaTime)
+		{
+			yield return null;
+			if (!Start_Shake_flag) yield break;
+		}
 		if(attack_Animals.monster_States != Monster_States_Mammoth.Attack )
 			yield break;
 		
