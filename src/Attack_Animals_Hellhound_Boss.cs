@@ -56,7 +56,7 @@ public Attack_Animals_Hellhound_Boss()
 
 public virtual void Start()
 {
-    this._transform = ((Component)this).transform;
+    this._transform = transform;
     this.init_position = this._transform.position + Vector3.up;
     this.change_shader = (Change_Shader)this.gameObject.GetComponentInChildren(typeof(Change_Shader));
     // With health_Max above zero this reduces to 10000 / 360, about 27.8, whatever health_Max is;
@@ -65,7 +65,7 @@ public virtual void Start()
     this.damage_max = this.health_Max / (360 * this.health_Max / 10000);
     this.effect_Sound = (Effect_Sound)this.gameObject.GetComponent(typeof(Effect_Sound));
     this.cameraShake = GameObject.FindWithTag("CameraShake");
-    ((Component)this).GetComponent<Rigidbody>().freezeRotation = true;
+    GetComponent<Rigidbody>().freezeRotation = true;
 }
 
 private float idle_time;
@@ -117,10 +117,10 @@ public virtual void Update()
 
         }
     }    
-    ((MonoBehaviour)this).StartCoroutine(this.Check_State());
+    StartCoroutine(this.Check_State());
 
     // Anything that has fallen to y -1000 or below is put back at init_position.
-    if(!(((Component)this).transform.position.y>-1000)) ((Component)this).transform.position=init_position;
+    if(!(transform.position.y>-1000)) transform.position=init_position;
 }
 
 /// <summary>
@@ -145,7 +145,7 @@ public virtual IEnumerator  Check_State()
             this.check_time = 0;
             this.GetComponent<Rigidbody>().AddForce(this.gameObject.transform.forward * 1000 + this.gameObject.transform.up * 500);
         }
-        else if (!this.GetComponent<Animation>().IsPlaying((string) this.jumpAnimation[0].name)) {
+        else if (!this.GetComponent<Animation>().IsPlaying(this.jumpAnimation[0].name)) {
             this.Set_Animation(this.jumpAnimation[0], 1);
             this.effect_Sound.Effect_Sound_Play(1, false);
         }
@@ -174,7 +174,7 @@ public virtual IEnumerator  Check_State()
             this.check_time = 0;
             this.status = 4;
         }
-        else if (!this.GetComponent<Animation>().IsPlaying((string) this.jumpAnimation[2].name)) {
+        else if (!this.GetComponent<Animation>().IsPlaying(this.jumpAnimation[2].name)) {
             this.check_time = 0;
             this.Set_Animation(this.jumpAnimation[2], 0.5f);
         }
@@ -184,7 +184,7 @@ public virtual IEnumerator  Check_State()
             this.check_time = 0;
             this.status = 5;
         }
-        else if (!this.GetComponent<Animation>().IsPlaying((string) this.motionAnimation[0].name)) {
+        else if (!this.GetComponent<Animation>().IsPlaying(this.motionAnimation[0].name)) {
             this.Set_Animation(this.motionAnimation[0], 1);
             this.effect_Sound.Effect_Sound_Play(1, false);
         }
@@ -194,14 +194,14 @@ public virtual IEnumerator  Check_State()
             this.status = 6;
             // Random.Range with ints returns -10 to 9, so the wander point lies within a 20 by 20
             // square around the current position.
-            this.freePosition = new Vector3(((Component) this).transform.position.x + UnityEngine.Random.Range(-10, 10), ((Component) this).transform.position.y, ((Component) this).transform.position.z + UnityEngine.Random.Range(-10, 10));
+            this.freePosition = new Vector3(transform.position.x + UnityEngine.Random.Range(-10, 10), transform.position.y, transform.position.z + UnityEngine.Random.Range(-10, 10));
             this.check_time = 0;
-            this.target = (Transform) null;
-            ((Component) this).GetComponent<Rigidbody>().isKinematic = false;
+            this.target = null;
+            GetComponent<Rigidbody>().isKinematic = false;
         }
         else {
             this.Set_Animation(this.idleAnimation, 1);
-            ((Component) this).GetComponent<Rigidbody>().isKinematic = true;
+            GetComponent<Rigidbody>().isKinematic = true;
         }
     }
     else if (this.status == 6) {
@@ -213,9 +213,8 @@ public virtual IEnumerator  Check_State()
             this.Set_Animation(this.walkAnimation, 1);
             this.RotateTowardsPosition(this.freePosition, 180f);
             int _vsp = -5;
-            Vector3 moveVelocity = (Vector3) this.transform.TransformDirection(Vector3.forward) + new Vector3(0, _vsp, 0);
-            ((Component) this).GetComponent<Rigidbody>().velocity = new Vector3(0, _vsp, 0);
-            ((Component) this).GetComponent<Rigidbody>().MovePosition(((Component) this).transform.position + this.transform.TransformDirection(Vector3.forward) * this.walk_speed * Time.deltaTime);
+            GetComponent<Rigidbody>().velocity = new Vector3(0, _vsp, 0);
+            GetComponent<Rigidbody>().MovePosition(transform.position + this.transform.TransformDirection(Vector3.forward) * this.walk_speed * Time.deltaTime);
         }
     }
     else if (this.status == 7) {
@@ -239,17 +238,14 @@ public virtual void Chase_Target()
     }
     else {
         this.Set_Animation(this.runAnimation, this.runAnimationSpeed);
-        float m_Angle = 0.0f;
-        Vector3 dir = Vector3.zero;
-        m_Angle = Mathf.Abs(this.RotateTowardsPosition(this.target.position, 360f));
+        float m_Angle = Mathf.Abs(this.RotateTowardsPosition(this.target.position, 360f));
         // Forward speed falls off with heading error: 0 degrees gives full speed, 45 gives half,
         // 90 or more gives none, so the boss turns in place first.
         float angle_Range = Mathf.Clamp01((90 - m_Angle)/90);
-        dir = this._transform.TransformDirection(Vector3.forward * angle_Range);
+        Vector3 dir = this._transform.TransformDirection(Vector3.forward * angle_Range);
         int _vsp = -5;
-        Vector3 moveVelocity = (Vector3) this._transform.TransformDirection(Vector3.forward) + new Vector3(0, _vsp, 0);
-        ((Component)this).GetComponent<Rigidbody>().velocity = new Vector3(0, _vsp, 0);
-        ((Component)this).GetComponent<Rigidbody>().MovePosition(this._transform.position + dir * this.run_speed * Time.deltaTime);
+        GetComponent<Rigidbody>().velocity = new Vector3(0, _vsp, 0);
+        GetComponent<Rigidbody>().MovePosition(this._transform.position + dir * this.run_speed * Time.deltaTime);
         // Reaching attack_Distance (0.8 by default) switches to attack with a random clip index
         // from 0 to attackAnimation.Length - 1.
         if (this.attack_Distance >= (this._transform.position - this.target.position).magnitude) {
@@ -275,7 +271,7 @@ public virtual void Attack_Head_Butting()
 {
     // Once check_time passes the clip length, the attack ends; clip index 3 also shakes the
     // camera.
-    if (!(this.check_time < base.GetComponent<Animation>()[this.attackAnimation[this.attack_type].name].length)) {
+    if (!(this.check_time < GetComponent<Animation>()[this.attackAnimation[this.attack_type].name].length)) {
         if(attack_type==3) cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
         this.Attack_End(5);
     }
@@ -288,7 +284,7 @@ public virtual void Attack_Head_Butting()
         this.attack_flag = true;
         this.effect_Sound.Effect_Sound_Play_isPlaying(1, false);
     }
-    else if (!this.GetComponent<Animation>().IsPlaying((string) this.attackAnimation[this.attack_type].name)) {
+    else if (!this.GetComponent<Animation>().IsPlaying(this.attackAnimation[this.attack_type].name)) {
         this.Attack_End(5);
     }
     else if (!this.attack_Check_flag) {
@@ -310,11 +306,11 @@ public virtual void Attack_End(int _status)
 {
     this.status = _status;
     this.check_time = 0;
-    this.target = (Transform) null;
+    this.target = null;
     this.attack_flag = false;
     this.attack_type = 0;
     this.attack_Check_flag = false;
-    ((Component) this).GetComponent<Rigidbody>().isKinematic = false;
+    GetComponent<Rigidbody>().isKinematic = false;
     this.effect_Sound.Effect_Sound_Stop();
 }
 
@@ -322,37 +318,37 @@ public virtual void Check_Multiple_Attack(int _attack_range)
 {
     Debug.Log("Check_Multiple_Attack=========================");
     foreach (GameObject player in Player_Info.users_info) {
-        if ((UnityEngine.Object) player == (UnityEngine.Object) null) {
+        if (player == null) {
         }
-        else if (((UnityEngine.Object) player.gameObject).name == ((UnityEngine.Object) this.gameObject).name) {
+        else if (player.gameObject.name == this.gameObject.name) {
         }
         else {
-            Vector3 distanceVector = (Vector3) this._transform.position - player.gameObject.transform.position;
+            Vector3 distanceVector = this._transform.position - player.gameObject.transform.position;
             // Hits players within attack_Distance + 1 and within _attack_range degrees either side
             // of forward.
-            if (!((double) distanceVector.magnitude > (double) this.attack_Distance + 1f) && !((double) Mathf.Abs((float) this.Angle(player.transform)) > (double) _attack_range))
-                ((Component) this).gameObject.SendMessage("Send_Damage", (object) player.gameObject);
+            if (!(distanceVector.magnitude > this.attack_Distance + 1f) && !(Mathf.Abs(this.Angle(player.transform)) > _attack_range))
+                gameObject.SendMessage("Send_Damage", player.gameObject);
         }
     }
 }
 
 public virtual void Check_Players()
 {
-    if (!((UnityEngine.Object)this.target == (UnityEngine.Object)null)) 
+    if (this.target != null)
     return;
     int index = 0;
     foreach (GameObject player in Player_Info.users_info) {
-        Debug.Log((object) ("player: " + (object) player));
-        if ((UnityEngine.Object) player == (UnityEngine.Object) null) {
+        Debug.Log("player: " + player);
+        if (player == null) {
         }
-        else if (((UnityEngine.Object) player.gameObject).name == ((UnityEngine.Object) this.gameObject).name) {
+        else if (player.gameObject.name == this.gameObject.name) {
         }
         else {
             // Each accepted player is compared with the current target and the nearer one is kept;
             // after each one there is a 5 in 11 chance (Range 0..10 above 5) to stop, so the
             // target is the nearest among a random prefix of the list.
             if (index > 0) {
-                this.target = this.Swap_Target(((Component) this.target).gameObject, player.gameObject);
+                this.target = this.Swap_Target(this.target.gameObject, player.gameObject);
             }
             else {
                 this.target = player.gameObject.transform;
@@ -363,9 +359,9 @@ public virtual void Check_Players()
             }
         }
     }
-    if (index <= 0 || (UnityEngine.Object) this.target == (UnityEngine.Object) null)
+    if (index <= 0 || this.target == null)
     return;
-    Debug.Log((object) ("target===================== " + (object) this.target));
+    Debug.Log("target===================== " + this.target);
     this.status = 7;
     this.check_time = 0;
     this.effect_Sound.Effect_Sound_Play_isPlaying(0, true);
@@ -373,34 +369,34 @@ public virtual void Check_Players()
 
 public virtual void Damage(int _damage)
 {
-    Debug.Log((object)("Damage: " + (object)this.gameObject + " / " + (object)_damage));   
-    Debug.Log((object)("status: " + (object)status));
-    Debug.Log((object)("transparent_state: " + (object)transparent_state));
+    Debug.Log("Damage: " + this.gameObject + " / " + _damage);   
+    Debug.Log("status: " + status);
+    Debug.Log("transparent_state: " + transparent_state);
     // Standby, dead and the transparent phase all ignore damage.
     if (this.status == -99 || this.transparent_state ==1 || this.status == -1) return;
     // The cast truncates, so with the default cap of about 27.8 the largest hit taken is 27.
     if (_damage > damage_max) _damage = (int) this.damage_max;
-    this.health = this.health - (float) _damage;
+    this.health = this.health - _damage;
     // At or below half health the transparency cycle starts and is never switched off except by
     // death.
     if (!(this.health_Max / 2 < this.health)) this.transparent_flag = true;
 
     this.Blood();
     // Death is entered once: status -99 blocks further Damage calls.
-    if (!((double)this.health > 0)) {
-        ((Component)this).gameObject.SendMessage("Death_Boss", SendMessageOptions.DontRequireReceiver);
+    if (!(this.health > 0)) {
+        gameObject.SendMessage("Death_Boss", SendMessageOptions.DontRequireReceiver);
         this.status = -99;
         this.check_time = 0;
         this.health = 0;
-        ((MonoBehaviour)this).StartCoroutine(this.Death());
+        StartCoroutine(this.Death());
     }
 }
 
 public virtual void Blood()
 {
-    if ((bool) (UnityEngine.Object) this.BloodEffect) {
-        if ((UnityEngine.Object) this.blood_position == (UnityEngine.Object) null)
-            this.blood_position = ((Component) this).gameObject.transform;
+    if (this.BloodEffect) {
+        if (this.blood_position == null)
+            this.blood_position = gameObject.transform;
         GameObject Blood= Instantiate(BloodEffect, this.blood_position.position + Vector3.down, Quaternion.identity);
         Blood.SendMessage("Set_Blood", this.blood_size, SendMessageOptions.DontRequireReceiver);
     }
@@ -411,14 +407,14 @@ public virtual IEnumerator  Death()
     Debug.Log("Death======================");
     transparent_flag = false;
     this.change_shader.Set_Shader(0);
-    ((Component)this).gameObject.layer = LayerMask.NameToLayer("Ragdoll_No_Eat");
-    ((Component)this).gameObject.tag = "Ragdoll";
+    gameObject.layer = LayerMask.NameToLayer("Ragdoll_No_Eat");
+    gameObject.tag = "Ragdoll";
     this.effect_Sound.Effect_Sound_Play(2, false);
     this.GetComponent<Animation>()[deathAnimation.name].wrapMode = WrapMode.Once;
     this.Set_Animation(deathAnimation, 1);
     // The body stays physical for the death clip plus three seconds, then freezes.
     yield return new WaitForSeconds(this.GetComponent<Animation>()[deathAnimation.name].length + 3f);
-    ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+    GetComponent<Rigidbody>().isKinematic = true;
 }
 
 public Transform Swap_Target(GameObject taget_0, GameObject taget_1)
@@ -432,29 +428,29 @@ public Transform Swap_Target(GameObject taget_0, GameObject taget_1)
 public float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)
 {
     Vector3 relative = this.transform.InverseTransformPoint(targetPos);
-    // 57.29578 converts radians to degrees; the result is signed, positive to the right, in
+    // Rad2Deg converts radians to degrees; the result is signed, positive to the right, in
     // -180..180.
-    float angle = Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+    float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
     // rotateSpeed is in degrees per second; the turn is capped per frame, while the full angle is
     // returned.
     float maxAngle = rotateSpeed * Time.deltaTime;
     float finalAngle = Mathf.Clamp(angle, -maxAngle, maxAngle);
-    ((Component) this).transform.Rotate(0.0f, finalAngle, 0.0f);
+    transform.Rotate(0.0f, finalAngle, 0.0f);
     return angle;
 }
 
 public float Angle()
 {
-    Vector3 relative = ((Component) this).transform.InverseTransformPoint(this.target.position);
-    return Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+    Vector3 relative = transform.InverseTransformPoint(this.target.position);
+    return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 }
 
 public float Angle(Transform _target)
 {
-    if ((UnityEngine.Object) _target == (UnityEngine.Object) null)
+    if (_target == null)
         return 0.0f;
-    Vector3 relative = ((Component) this).transform.InverseTransformPoint(_target.position);
-    return Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+    Vector3 relative = transform.InverseTransformPoint(_target.position);
+    return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 }
 
 public virtual void Set_Animation(AnimationClip animation_clip, float animation_speed)
@@ -471,7 +467,7 @@ public virtual bool Check_Ground(float distance, Transform _transform)
     Vector3 dir = _transform.TransformDirection(Vector3.down);
     // The ray starts 0.1 above the pivot so that it can still hit ground the collider already
     // touches.
-    return Physics.Raycast(_transform.position + Vector3.up * 0.1f, dir, distance, (int) raycastMask);
+    return Physics.Raycast(_transform.position + Vector3.up * 0.1f, dir, distance, raycastMask);
 }
 
 //-----------------------ETC---------------------------------------------
