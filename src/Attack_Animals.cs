@@ -200,11 +200,11 @@ public class Attack_Animals : MonoBehaviour {
 	}
 	
 	public virtual Transform Swap_Target (GameObject taget_0, GameObject taget_1) {
-		Vector3 target_0 = _transform.position - taget_0.gameObject.transform.position;
-		Vector3 target_1 = _transform.position - taget_1.gameObject.transform.position;
+		Vector3 distance_0 = _transform.position - taget_0.gameObject.transform.position;
+		Vector3 distance_1 = _transform.position - taget_1.gameObject.transform.position;
 
 		// Ties keep the current target.
-		GameObject target = (target_0.magnitude <= target_1.magnitude) ? taget_0 : taget_1;
+		GameObject target = (distance_0.magnitude <= distance_1.magnitude) ? taget_0 : taget_1;
 
 		return target.transform;
 	}

@@ -419,10 +419,10 @@ public virtual IEnumerator  Death()
 
 public Transform Swap_Target(GameObject taget_0, GameObject taget_1)
 {
-    Vector3 target_0 = this._transform.position - taget_0.gameObject.transform.position;
-    Vector3 target_1 = this._transform.position - taget_1.gameObject.transform.position;
+    Vector3 distance_0 = this._transform.position - taget_0.gameObject.transform.position;
+    Vector3 distance_1 = this._transform.position - taget_1.gameObject.transform.position;
     // On equal distance the current target (first argument) is kept.
-    return target_0.magnitude <= target_1.magnitude ? taget_0.transform : taget_1.transform;
+    return distance_0.magnitude <= distance_1.magnitude ? taget_0.transform : taget_1.transform;
 }
 
 public float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)

@@ -158,7 +158,7 @@ public class Ragdoll_Animals : MonoBehaviour{
 	/// stream carries it back.
 	/// </summary>
 	public virtual void  Set_Hunter ( GameObject  _hunter  ){
-		hunter_ID = (int)((PhotonView)_hunter.GetComponent(typeof(PhotonView))).viewID;
+		hunter_ID = ((PhotonView)_hunter.GetComponent(typeof(PhotonView))).viewID;
 		
 		if(_PhotonView.isMine){
 			
