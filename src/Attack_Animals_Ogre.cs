@@ -196,7 +196,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 			monster_States = Monster_States_Ogre.Walking;
 			// Random.Range with int arguments excludes the upper bound, so each offset is from -10
 			// to 9 units on the ground plane.
-			freePosition = new Vector3(_transform.position.x + (float)UnityEngine.Random.Range(-10, 10), _transform.position.y, _transform.position.z + (float)UnityEngine.Random.Range(-10, 10));
+			freePosition = new Vector3(_transform.position.x + UnityEngine.Random.Range(-10, 10), _transform.position.y, _transform.position.z + UnityEngine.Random.Range(-10, 10));
 			check_time = 0f;
 			target = null;
 			attack_flag = false;
@@ -207,7 +207,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		}
 		else
 		{
-			Set_Animation((AnimationClip)idleAnimation[idleAnimation_type], 1f);
+			Set_Animation(idleAnimation[idleAnimation_type], 1f);
 			// Kinematic while idle so players cannot push the boss around; Idle's exit and
 			// Attack_End turn physics back on.
 			GetComponent<Rigidbody>().isKinematic = true;
@@ -224,10 +224,9 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		}
 		Set_Animation(walkAnimation, 1f);
 		RotateTowardsPosition(freePosition, 180f);
-		int num = -5;
 		// A constant downward velocity keeps the body pressed to the ground while MovePosition
 		// drives the horizontal motion.
-		GetComponent<Rigidbody>().velocity = new Vector3(0f, (float)num, 0f);
+		GetComponent<Rigidbody>().velocity = new Vector3(0f, -5f, 0f);
 		GetComponent<Rigidbody>().MovePosition(_transform.position + _transform.TransformDirection(Vector3.forward) * (walk_speed * Time.deltaTime));
 	}
 
@@ -251,7 +250,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		// Check_Players returns before switching to Chasing while in this state, so it only picks
 		// a target here.
 		Check_Players();
-		if ((UnityEngine.Object)target == (UnityEngine.Object)null)
+		if (target == null)
 		{
 			Attack_End(Monster_States_Ogre.Idle);
 			return;
@@ -300,7 +299,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 			Set_Animation(stomp_AttackAnimation, 1f);
 			// Delays the shake and sound by 1 second so they land with the stomp's impact in the
 			// animation.
-			yield return (object)new WaitForSeconds(1f);
+			yield return new WaitForSeconds(1f);
 			cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
 			effect_Sound.Effect_Sound_Play(2, false);
 		}
@@ -319,31 +318,28 @@ public class Attack_Animals_Ogre : MonoBehaviour
 				Check_Multiple_Attack(45);
 			}
 		}
-		yield return (object)null;
+		yield return null;
 	}
 
 	public virtual void Running_Attack()
 	{
-		if ((UnityEngine.Object)target == (UnityEngine.Object)null)
+		if (target == null)
 		{
 			Attack_End(Monster_States_Ogre.Idle);
 			return;
 		}
 		Set_Animation(running_AttackAnimation, 2f);
-		float f = default(float);
-		Vector3 vector = default(Vector3);
-		f = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
+		float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
 		// Forward speed falls linearly with the angle to the target: 0 degrees gives 1, 45 gives
 		// 0.5, 90 or more gives 0, so the boss turns in place instead of running off sideways.
-		float min = Mathf.Clamp01((90f - f) / 90f);
-		vector = _transform.TransformDirection(Vector3.forward * min);
-		int num = -5;
-		GetComponent<Rigidbody>().velocity = new Vector3(0f, (float)num, 0f);
-		GetComponent<Rigidbody>().MovePosition(_transform.position + vector * (run_speed * 2f * Time.deltaTime));
-		Vector3 vector2 = _transform.position - target.position;
+		float min = Mathf.Clamp01((90f - angle) / 90f);
+		Vector3 direction = _transform.TransformDirection(Vector3.forward * min);
+		GetComponent<Rigidbody>().velocity = new Vector3(0f, -5f, 0f);
+		GetComponent<Rigidbody>().MovePosition(_transform.position + direction * (run_speed * 2f * Time.deltaTime));
+		Vector3 offset = _transform.position - target.position;
 		// On reaching the target the charge hits and goes back to Ready for the next pass;
 		// otherwise it hits anything in range once per second along the way.
-		if (!(attack_Distance < vector2.magnitude))
+		if (!(attack_Distance < offset.magnitude))
 		{
 			Check_Multiple_Attack(45);
 			Attack_End(Monster_States_Ogre.Running_Attack_Ready);
@@ -358,7 +354,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 
 	public virtual IEnumerator Attack()
 	{
-		if ((UnityEngine.Object)target == (UnityEngine.Object)null)
+		if (target == null)
 		{
 			Attack_End(Monster_States_Ogre.Idle);
 			yield break;
@@ -391,7 +387,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		if (!attack_flag)
 		{
 			attack_flag = true;
-			((AnimationState)GetComponent<Animation>()[attackAnimation[attack_type].name]).wrapMode = WrapMode.ClampForever;
+			GetComponent<Animation>()[attackAnimation[attack_type].name].wrapMode = WrapMode.ClampForever;
 			Set_Animation(attackAnimation[attack_type], attackAnimation_speed[attack_type]);
 			RotateTowardsPosition(target.position, 360f);
 			_transform.Rotate(0f, Angle(), 0f);
@@ -399,7 +395,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 			// seconds.
 			if (attack_type == 2 || attack_type == 5)
 			{
-				yield return (object)new WaitForSeconds(0.6f);
+				yield return new WaitForSeconds(0.6f);
 				cameraShake.SendMessage("Start_Shake", SendMessageOptions.DontRequireReceiver);
 				effect_Sound.Effect_Sound_Play(2, false);
 			}
@@ -422,7 +418,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 				Check_Multiple_Attack(45);
 			}
 		}
-		yield return (object)null;
+		yield return null;
 	}
 
 	public virtual void Damage(int _damage)
@@ -456,7 +452,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		gameObject.layer = LayerMask.NameToLayer("Ragdoll_No_Eat");
 		gameObject.tag = "Ragdoll";
 		effect_Sound.Effect_Sound_Play(3, false);
-		((AnimationState)GetComponent<Animation>()[deathAnimation.name]).wrapMode = WrapMode.Once;
+		GetComponent<Animation>()[deathAnimation.name].wrapMode = WrapMode.Once;
 		Set_Animation(deathAnimation, 0.5f);
 	}
 
@@ -464,40 +460,37 @@ public class Attack_Animals_Ogre : MonoBehaviour
 	{
 		if ((bool)BloodEffect)
 		{
-			if ((UnityEngine.Object)blood_position == (UnityEngine.Object)null)
+			if (blood_position == null)
 			{
 				blood_position = gameObject.transform;
 			}
-			GameObject obj = UnityEngine.Object.Instantiate(BloodEffect, (Vector3)(blood_position.position + Vector3.down), Quaternion.identity) as GameObject;
-			obj.SendMessage("Set_Blood", blood_size, SendMessageOptions.DontRequireReceiver);
+			GameObject blood = UnityEngine.Object.Instantiate(BloodEffect, blood_position.position + Vector3.down, Quaternion.identity) as GameObject;
+			blood.SendMessage("Set_Blood", blood_size, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
 	public virtual void Chase_Target()
 	{
-		if ((UnityEngine.Object)target == (UnityEngine.Object)null)
+		if (target == null)
 		{
 			Attack_End(Monster_States_Ogre.Idle);
 			return;
 		}
 		Set_Animation(runAnimation, runAnimationSpeed);
-		float f = default(float);
-		Vector3 vector = default(Vector3);
-		f = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
-		float min = Mathf.Clamp01((90f - f) / 90f);
-		vector = _transform.TransformDirection(Vector3.forward * min);
-		int num = -5;
-		GetComponent<Rigidbody>().velocity = new Vector3(0f, (float)num, 0f);
-		GetComponent<Rigidbody>().MovePosition(_transform.position + vector * (run_speed * Time.deltaTime));
-		Vector3 vector2 = _transform.position - target.position;
+		float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
+		float min = Mathf.Clamp01((90f - angle) / 90f);
+		Vector3 direction = _transform.TransformDirection(Vector3.forward * min);
+		GetComponent<Rigidbody>().velocity = new Vector3(0f, -5f, 0f);
+		GetComponent<Rigidbody>().MovePosition(_transform.position + direction * (run_speed * Time.deltaTime));
+		Vector3 offset = _transform.position - target.position;
 		// Attacks start at twice attack_Distance, wider than the charge's contact range.
-		if (!(attack_Distance * 2f < vector2.magnitude))
+		if (!(attack_Distance * 2f < offset.magnitude))
 		{
 			monster_States = Monster_States_Ogre.Attack;
-			attack_min = UnityEngine.Random.Range(0, ((Array)attackAnimation).Length);
+			attack_min = UnityEngine.Random.Range(0, attackAnimation.Length);
 			// attack_max is at least attack_min and below the clip count, so every index reached
 			// in the combo is valid.
-			attack_max = UnityEngine.Random.Range(attack_min, ((Array)attackAnimation).Length);
+			attack_max = UnityEngine.Random.Range(attack_min, attackAnimation.Length);
 			attack_cur = 0;
 			attack_type = attack_min;
 			check_time = 0f;
@@ -507,40 +500,34 @@ public class Attack_Animals_Ogre : MonoBehaviour
 
 	public virtual void Check_Players()
 	{
-		int num = 0;
-		GameObject gameObject = null;
+		int candidate_count = 0;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
 		while (enumerator.MoveNext())
 		{
-			object current = enumerator.Current;
-			if (!(current is GameObject))
-			{
-				current = RuntimeServices.Coerce(current, typeof(GameObject));
-			}
-			gameObject = (GameObject)current;
-			if ((UnityEngine.Object)gameObject == (UnityEngine.Object)null)
+			GameObject player = (GameObject)RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
+			if (player == null)
 			{
 				continue;
 			}
 			// Entries with the same name as the boss are skipped so it never targets itself.
-			if (gameObject.gameObject.name == this.gameObject.name)
+			if (player.gameObject.name == this.gameObject.name)
 			{
 				continue;
 			}
 			// After the first candidate, about 8 in 11 times the closer of the current and new
 			// player is kept; otherwise the new one replaces it. About 5 in 11 chances per player
 			// to stop scanning early.
-			if (num > 0 && UnityEngine.Random.Range(0, 11) < 8)
+			if (candidate_count > 0 && UnityEngine.Random.Range(0, 11) < 8)
 			{
-				target = Swap_Target(target.gameObject, gameObject.gameObject);
-				UnityRuntimeServices.Update(enumerator, gameObject);
+				target = Swap_Target(target.gameObject, player.gameObject);
+				UnityRuntimeServices.Update(enumerator, player);
 			}
 			else
 			{
-				target = gameObject.gameObject.transform;
-				UnityRuntimeServices.Update(enumerator, gameObject);
+				target = player.gameObject.transform;
+				UnityRuntimeServices.Update(enumerator, player);
 			}
-			num++;
+			candidate_count++;
 			if (UnityEngine.Random.Range(0, 11) > 5)
 			{
 				break;
@@ -550,7 +537,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		{
 			return;
 		}
-		if (num > 0 && !((UnityEngine.Object)target == (UnityEngine.Object)null))
+		if (candidate_count > 0 && !(target == null))
 		{
 			monster_States = Monster_States_Ogre.Chasing;
 			check_time = 0f;
@@ -590,64 +577,58 @@ public class Attack_Animals_Ogre : MonoBehaviour
 
 	public virtual void Check_Multiple_Attack(int _attack_range)
 	{
-		Vector3 vector = default(Vector3);
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
 		while (enumerator.MoveNext())
 		{
-			object current = enumerator.Current;
-			if (!(current is GameObject))
-			{
-				current = RuntimeServices.Coerce(current, typeof(GameObject));
-			}
-			GameObject gameObject = (GameObject)current;
-			if ((UnityEngine.Object)gameObject == (UnityEngine.Object)null)
+			GameObject player = (GameObject)RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
+			if (player == null)
 			{
 				continue;
 			}
-			if (gameObject.gameObject.name == this.gameObject.name)
+			if (player.gameObject.name == this.gameObject.name)
 			{
 				continue;
 			}
-			vector = _transform.position - gameObject.gameObject.transform.position;
-			UnityRuntimeServices.Update(enumerator, gameObject);
+			Vector3 offset = _transform.position - player.gameObject.transform.position;
+			UnityRuntimeServices.Update(enumerator, player);
 			// Hit test: within attack_Distance + 5 units and within _attack_range degrees either
 			// side of the boss's facing.
-			if (!(vector.magnitude > attack_Distance + 5f) && !(Mathf.Abs(Angle(gameObject.transform)) > (float)_attack_range))
+			if (!(offset.magnitude > attack_Distance + 5f) && !(Mathf.Abs(Angle(player.transform)) > _attack_range))
 			{
-				this.gameObject.SendMessage("Send_Damage", gameObject.gameObject);
-				UnityRuntimeServices.Update(enumerator, gameObject);
+				this.gameObject.SendMessage("Send_Damage", player.gameObject);
+				UnityRuntimeServices.Update(enumerator, player);
 			}
 		}
 	}
 
 	public virtual Transform Swap_Target(GameObject taget_0, GameObject taget_1)
 	{
-		Vector3 vector = _transform.position - taget_0.gameObject.transform.position;
-		Vector3 vector2 = _transform.position - taget_1.gameObject.transform.position;
-		GameObject gameObject = (!(vector.magnitude <= vector2.magnitude)) ? taget_1 : taget_0;
-		return gameObject.transform;
+		Vector3 offset_0 = _transform.position - taget_0.gameObject.transform.position;
+		Vector3 offset_1 = _transform.position - taget_1.gameObject.transform.position;
+		GameObject closer = (!(offset_0.magnitude <= offset_1.magnitude)) ? taget_1 : taget_0;
+		return closer.transform;
 	}
 
 	public virtual float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)
 	{
-		Vector3 vector = base.transform.InverseTransformPoint(targetPos);
+		Vector3 relativePos = transform.InverseTransformPoint(targetPos);
 		// Signed bearing of the point in degrees, positive to the right; the turn itself is capped
 		// at rotateSpeed degrees per second, but the full bearing is returned.
-		float num = Mathf.Atan2(vector.x, vector.z) * 57.29578f;
-		float num2 = rotateSpeed * Time.deltaTime;
-		float num3 = Mathf.Clamp(num, (float)(-num2), num2);
-		base.transform.Rotate(0f, num3, 0f);
-		return num;
+		float angle = Mathf.Atan2(relativePos.x, relativePos.z) * 57.29578f;
+		float maxTurn = rotateSpeed * Time.deltaTime;
+		float turn = Mathf.Clamp(angle, -maxTurn, maxTurn);
+		transform.Rotate(0f, turn, 0f);
+		return angle;
 	}
 
 	public virtual float Angle()
 	{
-		return ((!(target == (UnityEngine.Object)null)) ? (Mathf.Atan2(base.transform.InverseTransformPoint(target.position).x, base.transform.InverseTransformPoint(target.position).z) * 57.29578f) : 0f);
+		return ((!(target == null)) ? (Mathf.Atan2(transform.InverseTransformPoint(target.position).x, transform.InverseTransformPoint(target.position).z) * 57.29578f) : 0f);
 	}
 
 	public virtual float Angle(Transform _target)
 	{
-		return ((!(_target == (UnityEngine.Object)null)) ? (Mathf.Atan2(base.transform.InverseTransformPoint(_target.position).x, base.transform.InverseTransformPoint(_target.position).z) * 57.29578f) : 0f);
+		return ((!(_target == null)) ? (Mathf.Atan2(transform.InverseTransformPoint(_target.position).x, transform.InverseTransformPoint(_target.position).z) * 57.29578f) : 0f);
 	}
 
 	public virtual void Set_Animation(AnimationClip animation_clip, float animation_speed)
