@@ -105,14 +105,13 @@ public class Attack_Animals_Ogre_Remote : MonoBehaviour
 	public void Update()
 	{	
 
-		bool temp = true;
 		
 		if(!PhotonNetwork.isMasterClient)
 		{
 
 
 			// The role switch below runs only after a first packet has arrived.
-			if(first_flag == temp)
+			if(first_flag)
 			if(!isMaster)
 			{
 				// This eases toward the host's pose by a fraction of the remaining gap each frame:
@@ -120,7 +119,7 @@ public class Attack_Animals_Ogre_Remote : MonoBehaviour
 				transform.position = Vector3.Lerp (transform.position, correctPlayerPos, Time.deltaTime*5);
 				transform.rotation  = Quaternion.Lerp (transform.rotation, correctPlayerRot, Time.deltaTime*10);
 			}
-			else if(isMaster == temp)
+			else if(isMaster)
 			{
 			
 				Set_Client();
