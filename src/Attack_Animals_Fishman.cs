@@ -81,9 +81,9 @@ public class Attack_Animals_Fishman : MonoBehaviour
 
 	public virtual void Start()
 	{
-	_transform = base.transform;
+	_transform = transform;
 	// Raised one unit so a reset does not place the boss inside the ground.
-	init_position = base.transform.position + Vector3.up;
+	init_position = transform.position + Vector3.up;
 	cameraShake = GameObject.FindWithTag("CameraShake");
 	effect_Sound = (Effect_Sound)gameObject.GetComponent(typeof(Effect_Sound));
 	// damage_max works out to 10000/360, about 27.8 per hit for any positive health_Max;
@@ -396,8 +396,6 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	Attack_End(Monster_States.Idle);
 	return;
 	}
-	float angle;
-	Vector3 deltaPosition;
 	if (monster_pattern == 0)
 	{
 	Set_Animation(runAnimation, runAnimationSpeed);
@@ -406,11 +404,11 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	{
 	Set_Animation(runAnimation_swim, 1);
 	}
-	angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+	float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
 	// Forward speed scales down with the turn angle: 0 degrees gives full speed, 45 gives half,
 	// and 90 or more stands still while turning.
 	float scale = Mathf.Clamp01((90 - angle) / 90);
-	deltaPosition = _transform.TransformDirection(Vector3.forward * scale);
+	Vector3 deltaPosition = _transform.TransformDirection(Vector3.forward * scale);
 	int downY = -5;
 	GetComponent<Rigidbody>().velocity = new Vector3(0, downY, 0);
 	GetComponent<Rigidbody>().MovePosition(_transform.position + deltaPosition * run_speed * Time.deltaTime);
@@ -438,14 +436,14 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	public virtual void Check_Players()
 	{
 	var checkCount = 0;
-	foreach (GameObject gameObject in Player_Info.users_info)
+	foreach (GameObject player in Player_Info.users_info)
 	{
-	if (gameObject == null)
+	if (player == null)
 	{
 	continue;
 	}
 	// Objects sharing this object's name are skipped so the boss never targets itself.
-	if (gameObject.name == this.gameObject.name)
+	if (player.name == this.gameObject.name)
 	{
 	continue;
 	}
@@ -454,11 +452,11 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	// choice is not always the nearest.
 	if (checkCount > 0 && UnityEngine.Random.Range(0, 11) < 8)
 	{
-	target = Swap_Target(target.gameObject, gameObject.gameObject);
+	target = Swap_Target(target.gameObject, player.gameObject);
 	}
 	else
 	{
-	target = gameObject.gameObject.transform;
+	target = player.gameObject.transform;
 	}
 	checkCount++;
 	if (UnityEngine.Random.Range(0, 11) > 5)
@@ -487,25 +485,25 @@ public class Attack_Animals_Fishman : MonoBehaviour
 
 	public virtual void Check_Multiple_Attack(int _attack_range)
 	{
-	foreach (GameObject gameObject in Player_Info.users_info)
+	foreach (GameObject player in Player_Info.users_info)
 	{
-	if (gameObject == null)
-	{
-	continue;
-	}
-	if (gameObject.name == this.gameObject.name)
+	if (player == null)
 	{
 	continue;
 	}
-	var distance = _transform.position - gameObject.gameObject.transform.position;
+	if (player.name == this.gameObject.name)
+	{
+	continue;
+	}
+	var distance = _transform.position - player.gameObject.transform.position;
 	UnityEngine.Debug.Log(RuntimeServices.op_Addition("distance============== ", distance.magnitude));
 	// This logs the angle to the current target, not to the player being checked.
 	UnityEngine.Debug.Log(RuntimeServices.op_Addition(" Mathf.Abs( Angle() )============== ", Mathf.Abs(Angle())));
 	// The hit area is wider than the chase range: within attack_Distance plus 3 units and within
 	// _attack_range degrees either side of forward.
-	if (!(distance.magnitude > attack_Distance + 3) && !(Mathf.Abs(Angle(gameObject.transform)) > _attack_range))
+	if (!(distance.magnitude > attack_Distance + 3) && !(Mathf.Abs(Angle(player.transform)) > _attack_range))
 	{
-	this.gameObject.SendMessage("Send_Damage", gameObject.gameObject);
+	this.gameObject.SendMessage("Send_Damage", player.gameObject);
 	}
 	}
 	}
