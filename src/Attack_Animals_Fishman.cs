@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 public enum Monster_States
 {
@@ -297,7 +296,7 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	public virtual void Water_Get_Out()
 	{
 	monster_pattern = 0;
-	UnityEngine.Debug.Log(RuntimeServices.op_Addition("animation[ water_Get_Out_Animation.name ].length: ", GetComponent<Animation>()[water_Get_Out_Animation.name].length));
+	UnityEngine.Debug.Log("animation[ water_Get_Out_Animation.name ].length: " + GetComponent<Animation>()[water_Get_Out_Animation.name].length);
 	if (!(check_time < GetComponent<Animation>()[water_Get_Out_Animation.name].length))
 	{
 	UnityEngine.Debug.Log("Water_Get_Out============= end");
@@ -496,9 +495,9 @@ public class Attack_Animals_Fishman : MonoBehaviour
 	continue;
 	}
 	var distance = _transform.position - player.gameObject.transform.position;
-	UnityEngine.Debug.Log(RuntimeServices.op_Addition("distance============== ", distance.magnitude));
+	UnityEngine.Debug.Log("distance============== " + distance.magnitude);
 	// This logs the angle to the current target, not to the player being checked.
-	UnityEngine.Debug.Log(RuntimeServices.op_Addition(" Mathf.Abs( Angle() )============== ", Mathf.Abs(Angle())));
+	UnityEngine.Debug.Log(" Mathf.Abs( Angle() )============== " + Mathf.Abs(Angle()));
 	// The hit area is wider than the chase range: within attack_Distance plus 3 units and within
 	// _attack_range degrees either side of forward.
 	if (!(distance.magnitude > attack_Distance + 3) && !(Mathf.Abs(Angle(player.transform)) > _attack_range))

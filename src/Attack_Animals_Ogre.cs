@@ -366,7 +366,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 			attack_cur++;
 			if (attack_min + attack_cur > attack_max)
 			{
-				UnityEngine.Debug.Log(RuntimeServices.op_Addition("Attack ================================== ", attack_max));
+				UnityEngine.Debug.Log("Attack ================================== " + attack_max);
 				// attack_cur is already incremented here, so it is 1 only when the combo was a
 				// single attack (min equal to max); only that case leads into the stomp.
 				if (attack_cur <= 1)
@@ -603,9 +603,9 @@ public class Attack_Animals_Ogre : MonoBehaviour
 
 	public virtual Transform Swap_Target(GameObject taget_0, GameObject taget_1)
 	{
-		Vector3 offset_0 = _transform.position - taget_0.gameObject.transform.position;
-		Vector3 offset_1 = _transform.position - taget_1.gameObject.transform.position;
-		GameObject closer = (!(offset_0.magnitude <= offset_1.magnitude)) ? taget_1 : taget_0;
+		Vector3 distance_0 = _transform.position - taget_0.gameObject.transform.position;
+		Vector3 distance_1 = _transform.position - taget_1.gameObject.transform.position;
+		GameObject closer = (!(distance_0.magnitude <= distance_1.magnitude)) ? taget_1 : taget_0;
 		return closer.transform;
 	}
 
@@ -614,7 +614,7 @@ public class Attack_Animals_Ogre : MonoBehaviour
 		Vector3 relativePos = transform.InverseTransformPoint(targetPos);
 		// Signed bearing of the point in degrees, positive to the right; the turn itself is capped
 		// at rotateSpeed degrees per second, but the full bearing is returned.
-		float angle = Mathf.Atan2(relativePos.x, relativePos.z) * 57.29578f;
+		float angle = Mathf.Atan2(relativePos.x, relativePos.z) * Mathf.Rad2Deg;
 		float maxTurn = rotateSpeed * Time.deltaTime;
 		float turn = Mathf.Clamp(angle, -maxTurn, maxTurn);
 		transform.Rotate(0f, turn, 0f);
@@ -623,12 +623,12 @@ public class Attack_Animals_Ogre : MonoBehaviour
 
 	public virtual float Angle()
 	{
-		return ((!(target == null)) ? (Mathf.Atan2(transform.InverseTransformPoint(target.position).x, transform.InverseTransformPoint(target.position).z) * 57.29578f) : 0f);
+		return ((!(target == null)) ? (Mathf.Atan2(transform.InverseTransformPoint(target.position).x, transform.InverseTransformPoint(target.position).z) * Mathf.Rad2Deg) : 0f);
 	}
 
 	public virtual float Angle(Transform _target)
 	{
-		return ((!(_target == null)) ? (Mathf.Atan2(transform.InverseTransformPoint(_target.position).x, transform.InverseTransformPoint(_target.position).z) * 57.29578f) : 0f);
+		return ((!(_target == null)) ? (Mathf.Atan2(transform.InverseTransformPoint(_target.position).x, transform.InverseTransformPoint(_target.position).z) * Mathf.Rad2Deg) : 0f);
 	}
 
 	public virtual void Set_Animation(AnimationClip animation_clip, float animation_speed)

@@ -19,8 +19,6 @@ namespace Boo.Lang.Runtime
 
 		public static float UnboxSingle(object value) => Convert.ToSingle(value);
 		public static int UnboxInt32(object value) => Convert.ToInt32(value);
-
-		public static object op_Addition(string lhs, object rhs) => lhs + rhs;
 	}
 }
 
