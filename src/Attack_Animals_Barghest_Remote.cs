@@ -46,17 +46,16 @@ public class Attack_Animals_Barghest_Remote : MonoBehaviour
 	}
 
 	public virtual void Update () {			
-		bool b = true;
 
 		if (!PhotonNetwork.isMasterClient) {
 			//Update remote player (smooth this, this looks good, at the cost of some accuracy)
-			if (first_flag == b)
+			if (first_flag)
 			if(!isMaster){
 				// Eases toward the last received pose: about 5×deltaTime of the gap per frame for
 				// position and 10× for rotation.
 				transform.position = Vector3.Lerp (transform.position, correctPlayerPos, Time.deltaTime * 5);
 				transform.rotation = Quaternion.Lerp (transform.rotation, correctPlayerRot, Time.deltaTime * 10);
-			}else if(isMaster == b){
+			}else if(isMaster){
 				// A former master that lost the role hands control back.
 				Set_Client();
 			}

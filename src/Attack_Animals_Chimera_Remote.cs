@@ -65,17 +65,16 @@ public class Attack_Animals_Chimera_Remote : MonoBehaviour
 
 	public virtual void Update ()
 	{
-		bool b = true;
 		// The master client can change while the object exists. Each frame checks the role again
 		// and switches between Set_Server and Set_Client to match.
 		if (!PhotonNetwork.isMasterClient) {
-			if (first_flag == b || isMaster == b)
+			if (first_flag || isMaster)
 				if (!isMaster) {
 					// Each frame closes a share of the gap equal to deltaTime*5. At 60 fps that is
 					// about 8% of the distance to the last received pose.
 					transform.position = Vector3.Lerp (transform.position, correctPlayerPos, Time.deltaTime * 5);
 					transform.rotation = Quaternion.Lerp (transform.rotation, correctPlayerRot, Time.deltaTime * 10);
-				} else if (isMaster == b)
+				} else if (isMaster)
 					Set_Client ();
 
 		} else {

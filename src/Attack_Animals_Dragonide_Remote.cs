@@ -77,17 +77,16 @@ public class Attack_Animals_Dragonide_Remote : MonoBehaviour
 	/// </summary>
 	public virtual void Update ()
 	{
-		bool b = true;
 		if (!PhotonNetwork.isMasterClient)
 		{
-			if (first_flag == b && !(isMaster))
+			if (first_flag && !(isMaster))
 			{
 				// Eases toward the synced pose; at 60 fps about 8% of the remaining distance per
 				// frame.
 				transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5 );
 				transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
 			}
-			else if (isMaster == b)
+			else if (isMaster)
 			{
 				Set_Client();
 			}
