@@ -68,18 +68,17 @@ public class Attack_Animals_Evil_Watcher_Remote : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		check_time += Time.deltaTime;
 		if (!PhotonNetwork.isMasterClient)
 		{
 			// Smoothing waits for the first update; before that the target pose is still zero and
 			// identity.
-			if ((bool)first_flag && !isMaster)
+			if (first_flag && !isMaster)
 			{
 				transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 				transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
 			}
-			else if (isMaster == flag)
+			else if (isMaster)
 			{
 				Set_Client();
 			}
@@ -127,22 +126,20 @@ public class Attack_Animals_Evil_Watcher_Remote : MonoBehaviour
 			}
 			// Reads must match the write order above exactly; adding or reordering a field on one
 			// side breaks every later cast.
-			attack_Animals.check_time = (float)RuntimeServices.UnboxSingle(stream.ReceiveNext());
+			attack_Animals.check_time = RuntimeServices.UnboxSingle(stream.ReceiveNext());
 			correctPlayerPos = (Vector3)stream.ReceiveNext();
 			correctPlayerRot = (Quaternion)stream.ReceiveNext();
-			object obj;
-			object obj2 = ((obj = stream.ReceiveNext()) is string) ? obj : RuntimeServices.Coerce(obj, typeof(string));
-			string animationName = (string)obj2;
-			float animationSpeed = (float)RuntimeServices.UnboxSingle(stream.ReceiveNext());
+			string animationName = (string)RuntimeServices.Coerce(stream.ReceiveNext(), typeof(string));
+			float animationSpeed = RuntimeServices.UnboxSingle(stream.ReceiveNext());
 			attack_Animals.Set_Animation(animationName, animationSpeed);
-			float num = (float)RuntimeServices.UnboxSingle(stream.ReceiveNext());
+			float receivedHealth = RuntimeServices.UnboxSingle(stream.ReceiveNext());
 			// Blood plays only on a health drop after the first update, so the initial value never
 			// counts as a hit.
-			if ((bool)first_flag && num < health)
+			if (first_flag && receivedHealth < health)
 			{
 				attack_Animals.Blood();
 			}
-			health = num;
+			health = receivedHealth;
 			attack_Animals.health = health;
 			attack_Animals.monster_States = (Monster_States_Evil_Watcher)stream.ReceiveNext();
 			attack_Animals.attack_type = RuntimeServices.UnboxInt32(stream.ReceiveNext());
