@@ -56,7 +56,6 @@ public class Attack_Animals_Remote : MonoBehaviour
 	
 	void Update()
 	{
-		bool flags = true;
 
 		if (! PhotonNetwork.isMasterClient)
 		{
@@ -66,7 +65,7 @@ public class Attack_Animals_Remote : MonoBehaviour
 				transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
 			} 
 			
-			else if (isMaster == flags && first_flag == flags)
+			else if (isMaster && first_flag)
 			{
 				Set_Client ();
 			}
@@ -114,9 +113,9 @@ public class Attack_Animals_Remote : MonoBehaviour
 
 			// The received clip is made current so this copy sends the same name if it becomes
 			// master.
-			_animation.clip = _animation.GetClip ((string)animationClipName);
+			_animation.clip = _animation.GetClip (animationClipName);
 
-			_animation.CrossFade ((string)animationClipName);
+			_animation.CrossFade (animationClipName);
 
 			if (attack_Animals.attackAnimation.name == animationClipName)
 			{
