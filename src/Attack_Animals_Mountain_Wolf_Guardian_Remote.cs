@@ -104,13 +104,13 @@ public class Attack_Animals_Mountain_Wolf_Guardian_Remote : MonoBehaviour
 			if (!jumpAnimation_flag)
 			{
 				jumpAnimation_flag = true;
-				GetComponent<Animation> ().CrossFade ((string)animationClipName);
+				GetComponent<Animation> ().CrossFade (animationClipName);
 			}
 
 		} 
 		else 
 		{
-			GetComponent<Animation> ().CrossFade ((string)animationClipName);
+			GetComponent<Animation> ().CrossFade (animationClipName);
 		}
 
 		float tempHealth = (float)stream.ReceiveNext ();
