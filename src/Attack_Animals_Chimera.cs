@@ -355,7 +355,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 			else
 			{
 				// The monster skips any entry with its own name.
-				if (((UnityEngine.Object)user_get.gameObject).name == ((UnityEngine.Object)gameObject).name)
+				if (user_get.gameObject.name == gameObject.name)
 				{
 					continue;
 				}
@@ -364,7 +364,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 				// candidate also ends the search with chance 5/11.
 				if (count > 0 && UnityEngine.Random.Range(0, 11) < 8)
 				{
-					target = Swap_Target(((UnityEngine.Component)target).gameObject, user_get.gameObject);
+					target = Swap_Target(target.gameObject, user_get.gameObject);
 					UnityRuntimeServices.Update(enumerator0, user_get);
 				}
 				else
@@ -419,7 +419,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 			}
 			else
 			{
-				if (((UnityEngine.Object)users_get.gameObject).name == ((UnityEngine.Object)gameObject).name)
+				if (users_get.gameObject.name == gameObject.name)
 				{
 					continue;
 				}
