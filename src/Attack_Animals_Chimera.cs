@@ -311,15 +311,11 @@ public class Attack_Animals_Chimera : MonoBehaviour
 		else
 		{
 			Set_Animation(runAnimation, runAnimationSpeed);
-			float rotDegrees;
-			rotDegrees = default(float);
-			Vector3 position;
-			position = default(Vector3);
-			rotDegrees = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
+			float rotDegrees = Mathf.Abs(RotateTowardsPosition(target.position, 360f));
 			// Forward speed drops as the target moves off-axis: 0° gives full speed, 45° half, and
 			// 90° or more none.
 			float distance = Mathf.Clamp01((90 - rotDegrees) / 90);
-			position = _transform.TransformDirection(Vector3.forward * distance);
+			Vector3 position = _transform.TransformDirection(Vector3.forward * distance);
 			int add_add_y_move = -5;
 			Vector3 m = _transform.TransformDirection (Vector3.forward) + new Vector3(0, add_add_y_move, 0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0, add_add_y_move, 0);
@@ -409,7 +405,6 @@ public class Attack_Animals_Chimera : MonoBehaviour
 	public virtual void Check_Multiple_Attack(int _attack_range)
 	{
 		GameObject users_get = null;
-		Vector3 distance = default(Vector3);
 		IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
 		while (enumerator1.MoveNext())
 		{
@@ -423,7 +418,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 				{
 					continue;
 				}
-				distance = _transform.position - users_get.gameObject.transform.position;
+				Vector3 distance = _transform.position - users_get.gameObject.transform.position;
 				UnityRuntimeServices.Update(enumerator1, users_get);
 				// Players are hit if they are within attack_Distance + 7 and within _attack_range
 				// degrees of facing on either side.
