@@ -152,7 +152,6 @@ public class Attack_Animals_Chimera : MonoBehaviour
 			Set_Animation(walkAnimation, 1f);
 			RotateTowardsPosition(freePosition, 180f);
 			int add_add_y_move = -5;
-			Vector3 m = _transform.TransformDirection (Vector3.forward) + new Vector3(0, add_add_y_move, 0);
 			// The constant downward velocity keeps the body pressed to the ground while
 			// MovePosition moves it forward.
 			GetComponent<Rigidbody>().velocity = new Vector3(0, add_add_y_move, 0);
@@ -317,11 +316,9 @@ public class Attack_Animals_Chimera : MonoBehaviour
 			float distance = Mathf.Clamp01((90 - rotDegrees) / 90);
 			Vector3 position = _transform.TransformDirection(Vector3.forward * distance);
 			int add_add_y_move = -5;
-			Vector3 m = _transform.TransformDirection (Vector3.forward) + new Vector3(0, add_add_y_move, 0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0, add_add_y_move, 0);
 			GetComponent<Rigidbody>().MovePosition(_transform.position + position * run_speed * Time.deltaTime);
 			Vector3 distance_get = _transform.position - target.position;
-			float distance_target = 0;
 			// An attack starts within twice attack_Distance. attack_min is 0 to Length-1 and
 			// attack_max is attack_min to Length-1, so the combo stays inside the array.
 			if (attack_Distance * 2 >= distance_get.magnitude)
