@@ -299,24 +299,20 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 		
 		
 		// 둘다 체크 
-		float angle;
-		Vector3 runVelocity;
 		
 		// 달리기 애니매이션
 		Set_Animation(runAnimation,runAnimationSpeed);
 		
-		angle = default(float);
-		runVelocity = default(Vector3);
 		
 		
 		{
-			angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+			float angle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
 			
 			// Speed scales with how far the target is off the facing. 0 degrees gives full speed,
 			// 45 gives half, and 90 or more gives none, so the monster turns in place.
 			float directionWeight = Mathf.Clamp01((90 - angle) / 90);
 			
-			runVelocity = _transform.TransformDirection(Vector3.forward*directionWeight);
+			Vector3 runVelocity = _transform.TransformDirection(Vector3.forward*directionWeight);
 
 			int _gravity = -5;
 			
