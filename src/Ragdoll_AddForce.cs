@@ -15,13 +15,13 @@ public class Ragdoll_AddForce : MonoBehaviour{
 	}
 	public virtual void  AddForce (){
 		Vector3 DIRECTION = Vector3.zero;
-		int num = (int)Random.Range(0,3);
-		if(fish_flag) num = 3;
+		int direction_type = Random.Range(0,3);
+		if(fish_flag) direction_type = 3;
 		// This overwrite means the forward-and-up branch always runs, whatever the random pick or
 		// fish_flag gave.
-		num = 1;
-		if(num == 0) DIRECTION = transform.TransformDirection(Vector3.forward) * -8000;
-		else if(num == 1) DIRECTION = transform.TransformDirection(Vector3.up) * 5000 + transform.TransformDirection(Vector3.forward) * 5000;
+		direction_type = 1;
+		if(direction_type == 0) DIRECTION = transform.TransformDirection(Vector3.forward) * -8000;
+		else if(direction_type == 1) DIRECTION = transform.TransformDirection(Vector3.up) * 5000 + transform.TransformDirection(Vector3.forward) * 5000;
 		else DIRECTION = transform.TransformDirection(Vector3.up) * 5000;
 		
 		
