@@ -447,7 +447,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 		Vector3 relative = transform.InverseTransformPoint(targetPos);
 		// Converts radians to degrees. The returned angle is the full, unclamped bearing; only the
 		// applied turn is limited to rotateSpeed degrees per second.
-		float angle = Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 		float maxRotation = rotateSpeed * Time.deltaTime;
 		float clampedAngle = Mathf.Clamp(angle, -maxRotation, maxRotation);
 		transform.Rotate(0f, clampedAngle, 0f);
@@ -461,7 +461,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 			return 0f;
 		}
 		Vector3 relative = transform.InverseTransformPoint(target.position);
-		float angle = Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 		return angle;
 	}
 	
@@ -472,7 +472,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 			return 0f;
 		}
 		Vector3 relative = transform.InverseTransformPoint(_target.position);
-		float angle = Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 		return angle;
 	}
 	

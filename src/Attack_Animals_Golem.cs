@@ -667,9 +667,8 @@ public class Attack_Animals_Golem : MonoBehaviour
 	public virtual float  RotateTowardsPosition (Vector3 targetPos, float rotateSpeed)
 	{
 		Vector3 relative = transform.InverseTransformPoint(targetPos);
-		// 57.29578 converts radians to degrees. The result is signed, positive to the right, 0
-		// straight ahead and ±180 behind.
-		float angle = Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		// The result is signed, positive to the right, 0 straight ahead and ±180 behind.
+		float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 		float maxRotation = rotateSpeed * Time.deltaTime;
 		// Turning is capped at rotateSpeed degrees per second. The full unclamped angle is
 		// returned so callers can judge alignment.
@@ -688,7 +687,7 @@ public class Attack_Animals_Golem : MonoBehaviour
 
 		Vector3 relative = transform.InverseTransformPoint(target.position);
 
-		return Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 	}
 	
 	public virtual float  Angle (Transform _target)
@@ -698,7 +697,7 @@ public class Attack_Animals_Golem : MonoBehaviour
 
 		Vector3 relative = transform.InverseTransformPoint(_target.position);
 
-		return Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 	}
 
 	#endregion

@@ -657,9 +657,8 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 	public virtual float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)
 	{
 		Vector3 relative = transform.InverseTransformPoint(targetPos);
-		// 57.29578 converts radians to degrees; atan2(x, z) in local space gives 0 straight ahead,
-		// positive to the right.
-		float angle = Mathf.Atan2 (relative.x, relative.z) * 57.29578f;
+		// atan2(x, z) in local space gives 0 straight ahead, positive to the right.
+		float angle = Mathf.Atan2 (relative.x, relative.z) * Mathf.Rad2Deg;
 		// A rotateSpeed of 360 turns at most 360 degrees per second; the returned angle is the
 		// unclamped remaining error.
 		float maxRotation = rotateSpeed * Time.deltaTime;
@@ -675,7 +674,7 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 	{ 
 		if(!target) return 0; 						
 		Vector3 relative = transform.InverseTransformPoint(target.position);
-		float angle = Mathf.Atan2 (relative.x, relative.z) * 57.29578f;
+		float angle = Mathf.Atan2 (relative.x, relative.z) * Mathf.Rad2Deg;
 		return angle;
 	}
 	
@@ -684,7 +683,7 @@ public class Attack_Animals_Gorilla : MonoBehaviour
 	{ 
 		if(!_target) return 0; 						
 		Vector3 relative = transform.InverseTransformPoint(_target.position);
-		float angle = Mathf.Atan2 (relative.x, relative.z) * 57.29578f;
+		float angle = Mathf.Atan2 (relative.x, relative.z) * Mathf.Rad2Deg;
 		return angle;
 	}
 	

@@ -428,8 +428,7 @@ public Transform Swap_Target(GameObject taget_0, GameObject taget_1)
 public float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)
 {
     Vector3 relative = this.transform.InverseTransformPoint(targetPos);
-    // Rad2Deg converts radians to degrees; the result is signed, positive to the right, in
-    // -180..180.
+    // The result is signed, positive to the right, in -180..180.
     float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
     // rotateSpeed is in degrees per second; the turn is capped per frame, while the full angle is
     // returned.
