@@ -418,7 +418,6 @@ public class Attack_Animals_Troll : MonoBehaviour
 
 
         Vector3 a = _transform.position - target.position;
-        float m = 0;
         if (attack_Distance >= a.magnitude)//가까우면
         {
             monster_States = Monster_States_Troll.Attack;

@@ -382,7 +382,6 @@ public class Attack_Animals_Dragonide : MonoBehaviour
             
             Vector3 diff = _transform.position - target.position;
             
-            float accel_time = 0;
             
             // The attack starts at twice attack_Distance, so a range of 0.8 begins the attack at
             // 1.6 units.

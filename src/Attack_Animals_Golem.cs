@@ -518,7 +518,6 @@ public class Attack_Animals_Golem : MonoBehaviour
 			
 			Vector3 distance = _transform.position - target.position;
 			
-			float hh = 0;
 			
 			
 			

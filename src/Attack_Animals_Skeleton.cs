@@ -286,7 +286,6 @@ public class Attack_Animals_Skeleton : MonoBehaviour{
 			GetComponent<Rigidbody>().MovePosition(_transform.position + target_pos * run_speed * Time.deltaTime); 
 			
 			Vector3 Distance_Check = _transform.position - target.position;
-			float distance = 0;
 			if(Distance_Check.magnitude <= attack_Distance) {
 				monster_States = Monster_States_Skeleton.Attack;
 					// attack_max is drawn from attack_min upward, so min <= max < Length. An empty

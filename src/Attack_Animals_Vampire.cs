@@ -630,7 +630,6 @@ public class Attack_Animals_Vampire : MonoBehaviour
 			// 딜 체크
 			Vector3 distance = (_transform.position - target.position) ;
 
-			float speed_per_update = 0 ;
 
 
 			// 공격 사정 거리

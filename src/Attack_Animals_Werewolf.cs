@@ -449,7 +449,6 @@ public class Attack_Animals_Werewolf : MonoBehaviour
 		GetComponent<Rigidbody>().MovePosition(_transform.position + v * run_speed * Time.deltaTime);
 
 		Vector3 distance = _transform.position - target.position;
-		float magnitude = 0;
 
         if (distance.magnitude <= attack_Distance)
         {
