@@ -67,20 +67,18 @@ public class Attack_Animals_Cerberus_Remote : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		// end is always true, so comparisons with it are plain boolean tests.
-		bool end = true;
 		// If this client becomes master mid-game it switches to server mode. A former master that
 		// loses the role switches back to client mode.
 		if (PhotonNetwork.isMasterClient == false) 
 		{	
-				if (first_flag == end) {
+				if (first_flag) {
 					if (isMaster == false) {
 						// Non-masters ease toward the last received pose, at 5 and 10 times the
 						// frame time, so position and rotation move smoothly between packets.
 						transform.position = Vector3.Lerp (transform.position, this.correctPlayerPos, Time.deltaTime * 5);
 						transform.rotation = Quaternion.Lerp (transform.rotation, this.correctPlayerRot, Time.deltaTime * 10);
 				}
-				else if (isMaster == end)
+				else if (isMaster)
 					{
 					Set_Client ();
 				}

@@ -50,20 +50,19 @@ public class Attack_Animals_Cyclop_Remote : MonoBehaviour {
 	
 	// Update is called once per frame
 	public virtual void Update () {
-		bool stopgame=true;
 	
 		// The master role can move to this client, so each frame checks it and switches between
 		// host and client setup.
 		if(!PhotonNetwork.isMasterClient)
 		{
-			if(first_flag==stopgame && !isMaster)
+			if(first_flag && !isMaster)
 			{
 				// Non-hosts ease toward the last received pose; at 60 fps position covers about 8%
 				// of the gap per frame and rotation about 17%.
 				transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 				transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
 			}
-			else if(isMaster==stopgame)
+			else if(isMaster)
 				Set_Client();		
 		}
 		else

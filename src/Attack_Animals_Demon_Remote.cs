@@ -78,7 +78,6 @@ public class Attack_Animals_Demon_Remote : MonoBehaviour
     
     public virtual void Update()
     {
-        bool bool_true = true;
         
         //로그인 안했을때 멀리 존재하는 몬스터는 클라이언트에서 처리 되기때문에 클라이언트역활을 해줌
         if(!PhotonNetwork.isMasterClient)
@@ -86,14 +85,14 @@ public class Attack_Animals_Demon_Remote : MonoBehaviour
             // Clients do not lerp until the first packet has arrived, because before that
             // correctPlayerPos is still Vector3.zero and the monster would slide toward the world
             // origin.
-            if(first_flag == bool_true || isMaster == bool_true)
+            if(first_flag || isMaster)
             {
                 if(isMaster == false)
                 {
                     transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
                     transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
                 }
-                else if(isMaster == bool_true)
+                else if(isMaster)
                 {
                     // This client was the host earlier and the master role has since moved away,
                     // so it drops back to client setup.

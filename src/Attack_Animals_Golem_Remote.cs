@@ -75,12 +75,11 @@ public class Attack_Animals_Golem_Remote : MonoBehaviour
 
 	
 	public virtual void Update (){
-		bool		isMasterTemp		= true;
 
 		if (!PhotonNetwork.isMasterClient) {
 			// first_flag is true only after the first update has arrived, so clients do not
 			// interpolate toward the zero default position.
-			if(first_flag == isMasterTemp)
+			if(first_flag)
 				if(!isMaster){
 					// This eases toward the received pose; at 60 fps a factor of 5 closes about 8%
 					// of the gap per frame.
@@ -88,7 +87,7 @@ public class Attack_Animals_Golem_Remote : MonoBehaviour
 					transform.rotation = Quaternion.Lerp(transform.rotation, this.correctPlayerRot, Time.deltaTime * 10);
 				}else{
 					// A client that was master before is switched back to client mode.
-					if(isMaster == isMasterTemp)
+					if(isMaster)
 						Set_Client();
 				}
 		}else{

@@ -64,17 +64,16 @@ public class Attack_Animals_Mammoth_Remote : MonoBehaviour {
 	
 	
 	void  Update (){
-		var temp_flag = true;
 		if (!PhotonNetwork.isMasterClient)
 		{
-			if(first_flag == temp_flag)
+			if(first_flag)
 			if(!isMaster)
 			{
 				// Interpolates toward the last received pose only after the first packet has
 				// arrived; before that, the pose is snapped on receipt.
 				transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 			    transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
-			}else if(isMaster == temp_flag)
+			}else if(isMaster)
 			    Set_Client();
 		}else{
 			

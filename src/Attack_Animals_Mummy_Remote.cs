@@ -70,20 +70,19 @@ public class Attack_Animals_Mummy_Remote : MonoBehaviour {
 	}
 	
 	public virtual void Update (){
-		bool everythingReady = true;
 		
 		check_time += Time.deltaTime;
 		if(!PhotonNetwork.isMasterClient){
 		
 			// Smoothing starts only after the first packet has snapped the position.
-			if(first_flag==everythingReady){
+			if(first_flag){
 				if(!isMaster){
 						
 						transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 						transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
 					
 					
-				} else if(isMaster==everythingReady){	
+				} else if(isMaster){	
 					Set_Client();
 				}
 			}

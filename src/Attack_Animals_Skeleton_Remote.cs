@@ -53,15 +53,14 @@ public class Attack_Animals_Skeleton_Remote : MonoBehaviour {
 	}
 	
 	public virtual void Update () {
-		bool true_value = true;
 		// On clients, transforms come from the stream. Nothing moves them until the first packet
 		// has set first_flag.
 		if (!PhotonNetwork.isMasterClient){ //seconde or more
-			if(first_flag == true_value){
+			if(first_flag){
 				if(!isMaster){				
 					transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 					transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
-				}else if(isMaster == true_value){
+				}else if(isMaster){
 					// This client used to be the host and has lost the role, so it goes back to
 					// client mode.
 					Set_Client();

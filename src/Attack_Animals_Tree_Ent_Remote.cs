@@ -77,13 +77,12 @@ public class Attack_Animals_Tree_Ent_Remote:MonoBehaviour
 
         // Smoothing starts only after the first packet has set first_flag, so the default zero
         // position is never used as a target.
-        bool first_flag_other = true;
 
         //서버가 아니라면
         if (!PhotonNetwork.isMasterClient)
         {
             //최초 수신 후라면
-            if (first_flag == first_flag_other)
+            if (first_flag)
                 //마스터가 아니라면
                 if (!isMaster)
                 {
@@ -97,7 +96,7 @@ public class Attack_Animals_Tree_Ent_Remote:MonoBehaviour
 
 
                 //내가 서버라면
-                else if (isMaster == first_flag_other)
+                else if (isMaster)
                     Set_Client();
         }
         //나는 서버라면

@@ -61,14 +61,13 @@ public class Attack_Animals_Troll_Remote : MonoBehaviour {
 
     public virtual void Update()
     {
-        bool bTemp = true;
         check_time += Time.deltaTime;
         Start_Shake();
 
         
         if (!PhotonNetwork.isMasterClient)
         {
-            if (first_flag == bTemp)
+            if (first_flag)
             {
                 if (!isMaster) {
                     // Moves a fixed share of the gap each frame. At 60 fps, position closes about
@@ -76,7 +75,7 @@ public class Attack_Animals_Troll_Remote : MonoBehaviour {
                     transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
                     transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 10);
                 }
-                else if (isMaster == bTemp)
+                else if (isMaster)
                     Set_Client();
             }
         }
