@@ -338,10 +338,10 @@ public class Attack_Animals_Chimera : MonoBehaviour
 	{
 		int count = 0;
 		GameObject user_get = null;
-		IEnumerator enumerator0 = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
-		while (enumerator0.MoveNext())
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
+		while (enumerator.MoveNext())
 		{
-			user_get = (GameObject)RuntimeServices.Coerce(enumerator0.Current, typeof(GameObject));
+			user_get = (GameObject)RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
 			if (user_get == null)
 			{
 			}
@@ -358,12 +358,12 @@ public class Attack_Animals_Chimera : MonoBehaviour
 				if (count > 0 && UnityEngine.Random.Range(0, 11) < 8)
 				{
 					target = Swap_Target(target.gameObject, user_get.gameObject);
-					UnityRuntimeServices.Update(enumerator0, user_get);
+					UnityRuntimeServices.Update(enumerator, user_get);
 				}
 				else
 				{
 					target = user_get.gameObject.transform;
-					UnityRuntimeServices.Update(enumerator0, user_get);
+					UnityRuntimeServices.Update(enumerator, user_get);
 				}
 				count++;
 				if (UnityEngine.Random.Range(0, 11) > 5)
@@ -402,10 +402,10 @@ public class Attack_Animals_Chimera : MonoBehaviour
 	public virtual void Check_Multiple_Attack(int _attack_range)
 	{
 		GameObject users_get = null;
-		IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
-		while (enumerator1.MoveNext())
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
+		while (enumerator.MoveNext())
 		{
-			users_get = (GameObject)RuntimeServices.Coerce(enumerator1.Current, typeof(GameObject));
+			users_get = (GameObject)RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
 			if (users_get == null)
 			{
 			}
@@ -416,7 +416,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 					continue;
 				}
 				Vector3 distance = _transform.position - users_get.gameObject.transform.position;
-				UnityRuntimeServices.Update(enumerator1, users_get);
+				UnityRuntimeServices.Update(enumerator, users_get);
 				// Players are hit if they are within attack_Distance + 7 and within _attack_range
 				// degrees of facing on either side.
 				if (distance.magnitude > attack_Distance + 7f)
@@ -428,7 +428,7 @@ public class Attack_Animals_Chimera : MonoBehaviour
 				else
 				{
 					gameObject.SendMessage("Send_Damage", users_get.gameObject);
-					UnityRuntimeServices.Update(enumerator1, users_get);
+					UnityRuntimeServices.Update(enumerator, users_get);
 				}
 			}
 		}
