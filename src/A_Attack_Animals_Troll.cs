@@ -168,7 +168,6 @@ public class Attack_Animals_Troll : MonoBehaviour
             
             int jumpSpeed = -5;
 
-            Vector3 _direction = _transform.TransformDirection(Vector3.forward) + new Vector3(0, jumpSpeed, 0);
             // Holds a constant downward speed of 5. The forward step is applied separately by
             // MovePosition.
             GetComponent<Rigidbody>().velocity = new Vector3(0, jumpSpeed, 0);
@@ -411,7 +410,6 @@ public class Attack_Animals_Troll : MonoBehaviour
         Vector3 _direction = _transform.TransformDirection(Vector3.forward * forward);
 
         int jumpSpeed = -5;
-        Vector3 _direction2 = _transform.TransformDirection(Vector3.forward) + new Vector3(0, jumpSpeed, 0);
         GetComponent<Rigidbody>().velocity = new Vector3(0, jumpSpeed, 0);
 
         GetComponent<Rigidbody>().MovePosition(_transform.position + _direction * run_speed * Time.deltaTime);

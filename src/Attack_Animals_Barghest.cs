@@ -122,7 +122,6 @@ public class Attack_Animals_Barghest : MonoBehaviour
 			float angle = RotateTowardsPosition(freePosition, 180);
 
 			int g = -5;
-			var aaa = _transform.TransformDirection(Vector3.forward)+new Vector3(0, g, 0);
 			// The host turns gravity off in Set_Server, so this fixed downward velocity keeps the
 			// body pressed to the ground.
 			this.GetComponent<Rigidbody>().velocity = new Vector3(0, g, 0); 
@@ -236,7 +235,6 @@ public class Attack_Animals_Barghest : MonoBehaviour
 			
 
 			int g = -5;
-			var aaa = _transform.TransformDirection(Vector3.forward)+new Vector3(0, g, 0);
 			this.GetComponent<Rigidbody>().velocity = new Vector3(0, g, 0); 
 			
 			this.GetComponent<Rigidbody>().MovePosition(_transform.position + out_put_vec * run_speed * Time.deltaTime);		

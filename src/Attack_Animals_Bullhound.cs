@@ -195,7 +195,6 @@ public class Attack_Animals_Bullhound : MonoBehaviour
 				Set_Animation(walkAnimation,1);
 				RotateTowardsPosition(freePosition,180);
 				int move_y=-5;
-				Vector3 targetDir=transform.TransformDirection(Vector3.forward)+new Vector3(0,move_y,0);
 				GetComponent<Rigidbody>().velocity = new Vector3(0, move_y, 0);
 				GetComponent<Rigidbody>().MovePosition(transform.position + transform.TransformDirection(Vector3.forward)*walk_speed*Time.deltaTime);
 			}
@@ -235,7 +234,6 @@ public class Attack_Animals_Bullhound : MonoBehaviour
 		targetDir = _transform.TransformDirection(Vector3.forward * reverse);
 
 		int move_y=-5;
-		Vector3 moveDir=_transform.TransformDirection(Vector3.forward)+new Vector3(0,move_y,0);
 		// The constant downward velocity holds the body to the ground while MovePosition moves it
 		// sideways.
 		GetComponent<Rigidbody>().velocity = new Vector3(0, move_y, 0);

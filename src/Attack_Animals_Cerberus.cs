@@ -199,7 +199,6 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 			// The velocity is pinned downward every frame to keep the body on the ground, while
 			// MovePosition does the horizontal movement.
 			int down_speed = -5;
-			Vector3 movement = _transform.TransformDirection(Vector3.forward) + new Vector3(0, down_speed, 0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0, down_speed, 0);
 
 			GetComponent<Rigidbody>().MovePosition(_transform.position + (_transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime));
@@ -270,7 +269,6 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 
 
 			int down_speed = -5;
-			Vector3 movement = _transform.TransformDirection(Vector3.forward) + new Vector3(0, down_speed, 0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0, down_speed, 0);
 
 			GetComponent<Rigidbody>().MovePosition(_transform.position + (temp_move_Vector3 * run_speed * 2 * Time.deltaTime));
@@ -509,7 +507,6 @@ public class Attack_Animals_Cerberus : MonoBehaviour
 
 
 			int down_speed = -5;
-			Vector3 movement = _transform.TransformDirection(Vector3.forward) + new Vector3(0, down_speed, 0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0, down_speed, 0);
 
 			GetComponent<Rigidbody>().MovePosition(_transform.position + (temp_move_Vector3 * run_speed * Time.deltaTime));

@@ -269,7 +269,6 @@ public class Attack_Animals_Demon : MonoBehaviour
 
                 RotateTowardsPosition (freePosition, 180);
                 int gravity_Power       = -5;
-                Vector3 v               = _transform.TransformDirection (Vector3.forward)+new Vector3(0,gravity_Power,0);
                 // Vertical velocity is forced to -5 each frame to keep the body pressed down,
                 // while MovePosition does the horizontal move.
                 GetComponent<Rigidbody>().velocity      = new Vector3(0,gravity_Power,0);
@@ -344,7 +343,6 @@ public class Attack_Animals_Demon : MonoBehaviour
 				forward_speed = _transform.TransformDirection (Vector3.forward * speed);
 
 				int gravity_Power       = -5;
-				Vector3 v               = _transform.TransformDirection (Vector3.forward)+new Vector3(0,gravity_Power,0);
 				GetComponent<Rigidbody>().velocity      = new Vector3(0,gravity_Power,0);
 				// A charge moves at twice run_speed.
 				GetComponent<Rigidbody>().MovePosition (_transform.position + forward_speed * run_speed * 2 * Time.deltaTime);
@@ -590,7 +588,6 @@ public class Attack_Animals_Demon : MonoBehaviour
 
 	
 				int gravity_Power       = -5;
-				Vector3 v               = _transform.TransformDirection (Vector3.forward)+new Vector3(0,gravity_Power,0);
 				GetComponent<Rigidbody>().velocity      = new Vector3(0,gravity_Power,0);
 				GetComponent<Rigidbody>().MovePosition (_transform.position + forward_speed * run_speed * Time.deltaTime);
 

@@ -374,7 +374,6 @@ public class Attack_Animals_Dragonide : MonoBehaviour
             moveDir = _transform.TransformDirection(Vector3.forward * whenAccerelate);
             
             int _raypostion = -5;
-            Vector3 forward = _transform.TransformDirection(Vector3.forward) + new Vector3(0, _raypostion, 0);
             
             GetComponent<Rigidbody>().velocity = new Vector3(0, _raypostion, 0);
 

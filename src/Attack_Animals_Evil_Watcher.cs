@@ -139,7 +139,6 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 			RotateTowardsPosition(freePosition, 180);
 			// 이동
 			int gravitity = -5;
-			Vector3 myforward = _transform.TransformDirection(Vector3.forward) + new Vector3(0, gravitity, 0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0, gravitity, 0);
 			GetComponent<Rigidbody>().MovePosition(_transform.position + _transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime);
 		}
@@ -266,7 +265,6 @@ public class Attack_Animals_Evil_Watcher : MonoBehaviour
 		Vector3 myforward = _transform.TransformDirection(Vector3.forward * speed);
 
 		int gravitity = -5;
-		Vector3 vel = _transform.TransformDirection(Vector3.forward) + new Vector3(0, gravitity, 0);;
 		GetComponent<Rigidbody>().velocity = new Vector3(0, gravitity, 0);
 		GetComponent<Rigidbody>().MovePosition(_transform.position + myforward * run_speed * Time.deltaTime);
 

@@ -242,7 +242,6 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 	tempVect = _transform.TransformDirection( Vector3.forward * vTemp2SR );
 		
 	int tempV = -5;
-	Vector3 tempVect2 = _transform.TransformDirection( Vector3.forward ) + new Vector3(0,tempV,0);
 	
 	// A constant downward velocity of 5 keeps the body pressed to the ground, while MovePosition
 	// only supplies the horizontal step.
@@ -409,7 +408,6 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 			
 			
 			int tempV = -5;
-			Vector3 tempVect = _transform.TransformDirection( Vector3.forward ) + new Vector3(0,tempV,0);
 	
 			gameObject.GetComponent<Rigidbody>().velocity = new Vector3(0,tempV,0);
 			gameObject.GetComponent<Rigidbody> ().MovePosition (_transform.position + ( _transform.TransformDirection( Vector3.forward )  * walk_speed * Time.deltaTime));
@@ -704,7 +702,6 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		Vector3 tempVect = _transform.TransformDirection( Vector3.forward * vTemp2SR );
 			
 		int tempV = -5;
-		Vector3 tempVect2 = _transform.TransformDirection( Vector3.forward ) + new Vector3(0,tempV,0);
 		
 		gameObject.GetComponent<Rigidbody>().velocity = new Vector3(0,tempV,0);
 		
@@ -747,7 +744,6 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		Vector3 tempVect = _transform.TransformDirection( Vector3.forward * vTemp2SR );
 			
 		int tempV = -5;
-		Vector3 tempVect2 = _transform.TransformDirection( Vector3.forward ) + new Vector3(0,tempV,0);
 		
 		gameObject.GetComponent<Rigidbody>().velocity = new Vector3(0,tempV,0);
 		gameObject.GetComponent<Rigidbody> ().MovePosition (_transform.position + (tempVect * run_speed * Time.deltaTime));

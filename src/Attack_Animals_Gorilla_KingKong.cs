@@ -133,7 +133,6 @@ using System;
 				// The constant downward velocity keeps the body pressed to the ground while
 				// MovePosition does the horizontal motion.
 				var speedY = -5; 
-				Vector3 forward = _transform.TransformDirection(Vector3.forward) + new Vector3(0, speedY, 0);
 				GetComponent<Rigidbody>().velocity = new Vector3(0, speedY, 0);
 				GetComponent<Rigidbody>().MovePosition (_transform.position + targetPoint * walk_speed * Time.deltaTime);
 				
@@ -390,7 +389,6 @@ using System;
 	        	targetPoint = _transform.TransformDirection(Vector3.forward * speed);
 				
 				var speedY = -5; 
-				Vector3 forward = _transform.TransformDirection(Vector3.forward) + new Vector3(0, speedY, 0);
 				GetComponent<Rigidbody>().velocity = new Vector3(0, speedY, 0);
 				GetComponent<Rigidbody>().MovePosition (_transform.position + targetPoint * run_speed * Time.deltaTime);
 

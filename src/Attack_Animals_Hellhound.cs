@@ -127,7 +127,6 @@ public class Attack_Animals_Hellhound : MonoBehaviour
                 RotateTowardsPosition(freePosition, 120.0f);
 
                 int gravity = -5;
-                Vector3 targetDir = transform.TransformDirection(Vector3.forward) + new Vector3(0, gravity, 0);
                 GetComponent<Rigidbody>().velocity = new Vector3(0, gravity, 0);
                 GetComponent<Rigidbody>().MovePosition(transform.position + transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime);//앞으로 이동
             }
@@ -208,7 +207,6 @@ public class Attack_Animals_Hellhound : MonoBehaviour
 
 
             int gravity = -5;
-            Vector3 fallDir = transform.TransformDirection(Vector3.forward) + new Vector3(0, gravity, 0);
             GetComponent<Rigidbody>().velocity = new Vector3(0, gravity, 0);
             GetComponent<Rigidbody>().MovePosition(transform.position + targetDir * run_speed * Time.deltaTime);//앞으로 이동
 

@@ -192,9 +192,8 @@ public class Attack_Animals_Mammoth : MonoBehaviour {
 			RotateTowardsPosition(freePosition, 180 );
 			
 			// Setting the velocity to straight down keeps the body on slopes while MovePosition
-			// does the forward movement; velocityDirection is unused.
+			// does the forward movement.
 			int y = -5;
-			Vector3 velocityDirection = _transform.TransformDirection( Vector3.forward ) + new Vector3 (0,y,0);
 			GetComponent<Rigidbody>().velocity = new Vector3 (0,y,0);                              //슬로프에서 멈추기
 			GetComponent<Rigidbody>().MovePosition(_transform.position + _transform.TransformDirection( Vector3.forward ) * walk_speed * Time.deltaTime );
 			
@@ -344,7 +343,6 @@ public class Attack_Animals_Mammoth : MonoBehaviour {
 			
 			
 			int y = -5;
-			Vector3 temp = _transform.TransformDirection( Vector3.forward ) + new Vector3 (0,y,0);
 			GetComponent<Rigidbody>().velocity = new Vector3 (0,y,0);                              //슬로프에서 멈추기
 			GetComponent<Rigidbody>().MovePosition(_transform.position + velocityDirection * run_speed * Time.deltaTime );
 			

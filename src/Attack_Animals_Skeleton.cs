@@ -141,7 +141,6 @@ public class Attack_Animals_Skeleton : MonoBehaviour{
 			Set_Animation(walkAnimation,1);
 			RotateTowardsPosition(freePosition,180);
 			int y_gravity = -5;
-			Vector3 target_pos = _transform.TransformDirection(Vector3.forward) + new Vector3(0,y_gravity,0);	
 			// Vertical velocity is pinned at -5 so the body keeps pressing to the ground while
 			// MovePosition drives it forward.
 			GetComponent<Rigidbody>().velocity = new Vector3(0,y_gravity,0);
@@ -281,7 +280,6 @@ public class Attack_Animals_Skeleton : MonoBehaviour{
 			float target_speed = Mathf.Clamp01((90 - ang)/90);
 			Vector3 target_pos = _transform.TransformDirection(Vector3.forward)*target_speed;
 			int y_gravity = -5;
-			Vector3 target_pos_Result = _transform.TransformDirection(Vector3.forward) + new Vector3(0,y_gravity,0);	
 			GetComponent<Rigidbody>().velocity = new Vector3(0,y_gravity,0);
 			GetComponent<Rigidbody>().MovePosition(_transform.position + target_pos * run_speed * Time.deltaTime); 
 			

@@ -250,7 +250,6 @@ public class Attack_Animals_Vampire : MonoBehaviour
 			RotateTowardsPosition(freePosition, 180) ;
 			
 			int gravity_y = -5 ;
-			Vector3 direction = _transform.TransformDirection(Vector3.forward) + new Vector3(0, gravity_y, 0) ;
 			// The vertical velocity is forced to -5 each frame to keep the body grounded, while
 			// MovePosition does the horizontal movement.
 			GetComponent<Rigidbody>().velocity = new Vector3(0, gravity_y, 0) ;
@@ -398,7 +397,6 @@ public class Attack_Animals_Vampire : MonoBehaviour
 			
 			// 중력
 			int gravity_y = -5 ;
-			Vector3 direction_gravity = _transform.TransformDirection(Vector3.forward) + new Vector3(0, gravity_y, 0) ;
 			GetComponent<Rigidbody>().velocity = new Vector3(0, gravity_y, 0) ;
 		
 			// The charge moves at twice run_speed.
@@ -621,7 +619,6 @@ public class Attack_Animals_Vampire : MonoBehaviour
 			
 			// 중력
 			int gravity_y = -5 ;
-			Vector3 direction_gravity = _transform.TransformDirection(Vector3.forward) + new Vector3(0, gravity_y, 0) ;
 			GetComponent<Rigidbody>().velocity = new Vector3(0, gravity_y, 0) ;
 		
 			GetComponent<Rigidbody>().MovePosition(_transform.position + direction * run_speed * Time.deltaTime);

@@ -177,7 +177,6 @@ public class Attack_Animals_Werewolf : MonoBehaviour
 	    	RotateTowardsPosition(freePosition, 180);
 	    	
 			int gravity = -5;
-			Vector3 v = _transform.TransformDirection (Vector3.forward) + new Vector3(0, gravity, 0);
 			// Vertical velocity is forced to -5 each frame to keep it on the ground. Horizontal
 			// motion comes only from MovePosition.
 			GetComponent<Rigidbody>().velocity = new Vector3(0, gravity, 0);
@@ -443,7 +442,6 @@ public class Attack_Animals_Werewolf : MonoBehaviour
 		Vector3 v = _transform.TransformDirection(Vector3.forward * dir);
 
 		int gravity = -5;
-		Vector3 moveDirection = _transform.TransformDirection (Vector3.forward) + new Vector3(0, gravity, 0);
 
 		GetComponent<Rigidbody>().velocity = new Vector3(0, gravity, 0);
 		GetComponent<Rigidbody>().MovePosition(_transform.position + v * run_speed * Time.deltaTime);

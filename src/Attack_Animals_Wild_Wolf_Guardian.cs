@@ -126,7 +126,6 @@ public class Attack_Animals_Wild_Wolf_Guardian : MonoBehaviour
 				float angle = RotateTowardsPosition(freePosition, 180);
 				int increaseValue = -10;
 					
-				Vector3 velocity = _transform.TransformDirection(Vector3.forward) + new Vector3(0, increaseValue, 0);
 				GetComponent<Rigidbody>().MovePosition(_transform.position + _transform.TransformDirection(Vector3.forward) * walk_speed * Time.deltaTime);
 			}
 		}
@@ -176,7 +175,6 @@ public class Attack_Animals_Wild_Wolf_Guardian : MonoBehaviour
 			
 			velocity = _transform.TransformDirection(Vector3.forward * motionPower);
 			int increaseValue = -10;
-			Vector3 velocity_Jump = _transform.TransformDirection(Vector3.forward) + new Vector3(0, increaseValue, 0);
 			
 			GetComponent<Rigidbody>().MovePosition(_transform.position + velocity * run_speed * Time.deltaTime);
 			
@@ -264,7 +262,6 @@ public class Attack_Animals_Wild_Wolf_Guardian : MonoBehaviour
 						velocity = _transform.TransformDirection(Vector3.forward * motionPower);
 			
 						int increaseValue = -10;
-						Vector3 velocity_Jump = _transform.TransformDirection(Vector3.forward) + new Vector3(0, increaseValue, 0);
 					
 						GetComponent<Rigidbody>().MovePosition(_transform.position + velocity * run_speed * Time.deltaTime);
 					}

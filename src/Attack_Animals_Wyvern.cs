@@ -167,7 +167,6 @@ public class Attack_Animals_Wyvern : MonoBehaviour {
 			RotateTowardsPosition(freePosition,180);
 			
 			int height = -5;
-			Vector3 moveDirection = _transform.TransformDirection(Vector3.forward)+new Vector3(0,height,0);
 			// A constant downward velocity stands in for gravity, while MovePosition does the
 			// horizontal step.
 			GetComponent<Rigidbody>().velocity = new Vector3(0,height,0);
@@ -396,7 +395,6 @@ public class Attack_Animals_Wyvern : MonoBehaviour {
      		//Move toward Player
      		Vector3 moveDirection; moveDirection = _transform.TransformDirection(Vector3.forward * speedModifier);
      		int height = -5;
-			Vector3 moveDirection_Ver3 = _transform.TransformDirection(Vector3.forward)+new Vector3(0,height,0);
 			GetComponent<Rigidbody>().velocity = new Vector3(0,height,0);
 			
      		GetComponent<Rigidbody>().MovePosition( _transform.position + moveDirection * run_speed * Time.deltaTime);
