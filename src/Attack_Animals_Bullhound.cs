@@ -445,8 +445,8 @@ public class Attack_Animals_Bullhound : MonoBehaviour
 	public Transform Swap_Target(GameObject taget_0,GameObject taget_1) {
 		Vector3 distance_0 = _transform.position-taget_0.gameObject.transform.position;
 		Vector3 distance_1 = _transform.position-taget_1.gameObject.transform.position;
-		GameObject Bigger=(distance_0.magnitude<=distance_1.magnitude)?taget_0:taget_1;
-		return Bigger.transform;	
+		GameObject closer=(distance_0.magnitude<=distance_1.magnitude)?taget_0:taget_1;
+		return closer.transform;	
 	}//end=======Swap_Target
 	
 

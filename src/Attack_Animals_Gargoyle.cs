@@ -237,9 +237,9 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 	tempAngle = Mathf.Abs(RotateTowardsPosition(target.position, 360));
 	// This scales speed by how far off-axis the target is: 0 degrees gives 1, 45 gives 0.5, and 90
 	// or more gives 0, so the creature turns on the spot before moving toward something behind it.
-	float fTempGA2S =(( (90 - tempAngle) ) / 90) ;
-	float vTemp2SR =Mathf.Clamp01(fTempGA2S );
-	tempVect = _transform.TransformDirection( Vector3.forward * vTemp2SR );
+	float tempAngleScale =(( (90 - tempAngle) ) / 90) ;
+	float tempSpeedRate =Mathf.Clamp01(tempAngleScale );
+	tempVect = _transform.TransformDirection( Vector3.forward * tempSpeedRate );
 		
 	int tempV = -5;
 	
@@ -260,8 +260,8 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 			// ignored and later code can tell an already-taken body apart.
 			Component[] rigidbody_array = target.gameObject.GetComponentsInChildren(typeof(Rigidbody));
 			
-			for(int Decls_loop_pos=0;Decls_loop_pos < rigidbody_array.Length;Decls_loop_pos++){			
-				((Rigidbody)rigidbody_array[Decls_loop_pos]).gameObject.layer = LayerMask.NameToLayer("Ragdoll_No_Eat");
+			for(int i=0;i < rigidbody_array.Length;i++){			
+				((Rigidbody)rigidbody_array[i]).gameObject.layer = LayerMask.NameToLayer("Ragdoll_No_Eat");
 			}
 			
 			HingeJoint hingejoint = ((HingeJoint)gameObject.GetComponentInChildren(typeof(HingeJoint)));
@@ -671,8 +671,8 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 			
 			// The effect spawns one unit below blood_position, which falls back to this object's
 			// own transform.
-			GameObject tempB = Instantiate(BloodEffect, blood_position.position +  Vector3.down, Quaternion.identity) as GameObject;
-			tempB.SendMessage("Set_Blood",blood_size,SendMessageOptions.DontRequireReceiver);
+			GameObject tempBlood = Instantiate(BloodEffect, blood_position.position +  Vector3.down, Quaternion.identity) as GameObject;
+			tempBlood.SendMessage("Set_Blood",blood_size,SendMessageOptions.DontRequireReceiver);
 
 		}
 	}
@@ -697,9 +697,9 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		
 		// ground walk
 		float tempAngle =Mathf.Abs(RotateTowardsPosition(target.position, 360));
-		float fTempGA2S =(( (90 - tempAngle) ) / 90) ;
-		float vTemp2SR =Mathf.Clamp01(fTempGA2S );
-		Vector3 tempVect = _transform.TransformDirection( Vector3.forward * vTemp2SR );
+		float tempAngleScale =(( (90 - tempAngle) ) / 90) ;
+		float tempSpeedRate =Mathf.Clamp01(tempAngleScale );
+		Vector3 tempVect = _transform.TransformDirection( Vector3.forward * tempSpeedRate );
 			
 		int tempV = -5;
 		
@@ -739,9 +739,9 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		
 		// ground walk
 		float tempAngle =Mathf.Abs(RotateTowardsPosition(target.position, 360));
-		float fTempGA2S =(( (90 - tempAngle) ) / 90) ;
-		float vTemp2SR =Mathf.Clamp01(fTempGA2S );
-		Vector3 tempVect = _transform.TransformDirection( Vector3.forward * vTemp2SR );
+		float tempAngleScale =(( (90 - tempAngle) ) / 90) ;
+		float tempSpeedRate =Mathf.Clamp01(tempAngleScale );
+		Vector3 tempVect = _transform.TransformDirection( Vector3.forward * tempSpeedRate );
 			
 		int tempV = -5;
 		
@@ -974,15 +974,15 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		Vector3 tempPos =   transform.InverseTransformPoint(targetPos);
 		
 		
-		float tempvector = Mathf.Atan2(tempPos.x , tempPos.z)  * Mathf.Rad2Deg  ;
+		float tempAngle = Mathf.Atan2(tempPos.x , tempPos.z)  * Mathf.Rad2Deg  ;
 		
-		float tempvector2 = rotateSpeed *    Time.deltaTime ;
-		float tempvector3 = Mathf.Clamp(tempvector,-tempvector2,tempvector2);
+		float tempMaxTurn = rotateSpeed *    Time.deltaTime ;
+		float tempTurn = Mathf.Clamp(tempAngle,-tempMaxTurn,tempMaxTurn);
 		
-		transform.Rotate(0,tempvector3,0);
+		transform.Rotate(0,tempTurn,0);
 		
 		
-		return  tempvector;
+		return  tempAngle;
 		
 		
 	}
@@ -996,12 +996,12 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		Vector3 tempPos =   transform.InverseTransformPoint(target.transform.position);
 		
 		
-		float tempvector = Mathf.Atan2(tempPos.x , tempPos.z)  * Mathf.Rad2Deg  ;
+		float tempAngle = Mathf.Atan2(tempPos.x , tempPos.z)  * Mathf.Rad2Deg  ;
 		
 		
 
 		
-		return  tempvector;
+		return  tempAngle;
 		
 		
 	}
@@ -1015,11 +1015,11 @@ public class Attack_Animals_Gargoyle : MonoBehaviour{
 		Vector3 tempPos =   transform.InverseTransformPoint(_target.transform.position);
 		
 		
-		float tempvector = Mathf.Atan2(tempPos.x , tempPos.z)  * Mathf.Rad2Deg  ;
+		float tempAngle = Mathf.Atan2(tempPos.x , tempPos.z)  * Mathf.Rad2Deg  ;
 		
 		
 		
-		return  tempvector;
+		return  tempAngle;
 		
 		
 	}

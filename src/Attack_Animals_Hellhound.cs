@@ -359,8 +359,8 @@ public class Attack_Animals_Hellhound : MonoBehaviour
         {
             // With no blood position set, the effect spawns one unit below the body.
             if (blood_position == null) blood_position = gameObject.transform;
-            GameObject Opp = (GameObject)Instantiate(BloodEffect, blood_position.position + Vector3.down, Quaternion.identity);
-            Opp.SendMessage("Set_Blood", blood_size, SendMessageOptions.DontRequireReceiver);
+            GameObject blood = (GameObject)Instantiate(BloodEffect, blood_position.position + Vector3.down, Quaternion.identity);
+            blood.SendMessage("Set_Blood", blood_size, SendMessageOptions.DontRequireReceiver);
         }
     }
 	

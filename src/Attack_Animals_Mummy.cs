@@ -460,11 +460,11 @@ public class Attack_Animals_Mummy : MonoBehaviour {
 	// 목표 가까운 오브젝트 선정 하기
 	public virtual Transform Swap_Target(GameObject taget_0, GameObject taget_1){
 		
-		Vector3 taget_00 = _transform.position - taget_0.gameObject.transform.position;
-		Vector3 taget_11 = _transform.position - taget_1.gameObject.transform.position;
+		Vector3 distance_0 = _transform.position - taget_0.gameObject.transform.position;
+		Vector3 distance_1 = _transform.position - taget_1.gameObject.transform.position;
 		
 		// On equal distance the first argument wins.
-		GameObject nearestEnemy = taget_00.magnitude <= taget_11.magnitude ? taget_0 : taget_1;
+		GameObject nearestEnemy = distance_0.magnitude <= distance_1.magnitude ? taget_0 : taget_1;
 		
 		return nearestEnemy.transform;
 	}
